@@ -1,0 +1,6 @@
+using Evolution.Webservice.Consumers;
+using UnityEngine;
+
+namespace Evolution.Multiplayer
+{
+}

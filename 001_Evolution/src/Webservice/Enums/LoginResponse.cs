@@ -1,0 +1,13 @@
+namespace Evolution.Webservice.Enums
+{
+	/// <summary>
+	/// Values are implicit: Success is 0.
+	/// </summary>
+	public enum LoginResponse
+	{
+		Success,
+		Failed,
+		PlayerNotFound,
+		NewerVersionRequired
+	}
+}

@@ -1,0 +1,15 @@
+namespace Evolution.Webservice.Enums
+{
+    /// <summary>
+    /// Failed is last, with the value 5.
+    /// </summary>
+    public enum RegistrationResponse
+    {
+        Success,
+        NameAlreadyInUse,
+        UserAlreadyRegistered,
+        InvalidZipcode,
+        NewerVersionRequired,
+		Failed
+    }
+}

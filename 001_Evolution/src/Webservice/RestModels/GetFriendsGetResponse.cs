@@ -1,0 +1,11 @@
+using Evolution.Social;
+namespace Evolution.Webservice.RestModels
+{
+    /// <summary>
+    /// Friends arrive as full User objects.
+    /// </summary>
+    public class GetFriendsGetResponse
+    {
+        public User[] Friends;
+    }
+}

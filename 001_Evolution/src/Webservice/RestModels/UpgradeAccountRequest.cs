@@ -1,0 +1,10 @@
+namespace Evolution.Webservice.RestModels
+{
+    /// <summary>
+    /// Names only the user whose account is upgraded.
+    /// </summary>
+    class UpgradeAccountRequest
+    {
+        public int UserId;
+    }
+}

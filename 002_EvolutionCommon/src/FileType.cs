@@ -1,0 +1,14 @@
+namespace Evolution.Common
+{
+	/// <summary>
+	/// Values number from zero in order; reordering changes their numeric values.
+	/// </summary>
+	public enum FileType
+	{
+		Image,
+		Audio,
+		Video,
+		Generic,
+		Unknown,
+	}
+}

@@ -1,0 +1,12 @@
+namespace Evolution.UI.Tweening
+{
+    /// <summary>
+    /// Toggle reverses whichever direction played last.
+    /// </summary>
+    public enum TweenDirection
+    {
+        Forwards,
+        Backwards,
+        Toggle
+    }
+}

@@ -1,0 +1,3 @@
+namespace QuizCore.Webservice.RestModels
+{
+}

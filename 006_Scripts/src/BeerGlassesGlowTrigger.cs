@@ -1,0 +1,16 @@
+using Evolution;
+
+/// <summary>
+/// Like its base, but only reacts for the first round.
+/// </summary>
+public class BeerGlassesGlowTrigger : SetActiveTriggerReceiver
+{
+    public SingleRoundViewController ViewController;
+    protected override void OnActionDataReceived(ActionData obj)
+    {
+        // Only execute for first round.
+        if (ViewController.Round.Index != 0)
+            return;
+        base.OnActionDataReceived(obj);
+    }
+}

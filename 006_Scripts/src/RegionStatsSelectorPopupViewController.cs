@@ -1,0 +1,6 @@
+/// <summary>
+/// Popup with no behaviour beyond GenericPopup.
+/// </summary>
+public class RegionStatsSelectorPopupViewController : GenericPopup
+{
+}
