@@ -1,4 +1,3 @@
-#if MANAGERS
 using System;
 
 namespace Evolution
@@ -32,4 +31,3 @@ namespace Evolution
 		string Serialize<T>(T value, bool prettyJson = false);
 	}
 }
-#endif

@@ -1,5 +1,4 @@
 using Evolution;
-using Evolution.Lang;
 using Evolution.Multiplayer;
 using Evolution.Webservice;
 

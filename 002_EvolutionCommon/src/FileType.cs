@@ -10,5 +10,8 @@ namespace Evolution.Common
 		Video,
 		Generic,
 		Unknown,
+		Texture = Image,
+		Undefined = Unknown,
+		Movie = Video,
 	}
 }

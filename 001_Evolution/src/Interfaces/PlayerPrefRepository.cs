@@ -68,6 +68,14 @@ namespace Evolution.Interfaces
             StoreIndices();
         }
 
+        public void Store(T t)
+        {
+            var id = 0;
+            while (_indices.ContainsKey(id))
+                id++;
+            Store(id, t);
+        }
+
         public T Get(int id)
         {
             // An unknown id reads an empty string and deserializes to the default value.

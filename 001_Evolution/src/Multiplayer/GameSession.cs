@@ -24,11 +24,33 @@ namespace Evolution.Multiplayer
         public bool UserGaveUp { get; set; }
         public int MyDeltaElo { get; set; }
 
+        public GameSession()
+        {
+        }
+
+        public GameSession(GameSessionResponse<T> r)
+        {
+            PayLoad = r.Data;
+            Id = r.SessionId;
+            MyOpponentId = r.OpponentId;
+            MyOpponentsName = r.OpponentName;
+            MyId = r.MyId;
+            MyName = r.MyName;
+            UserInitiatedChallenge = r.InitiatedChallenge;
+            LastResponseTime = r.LastResponseTime;
+            IsMyTurn = r.IsMyTurn;
+            NewMessageCount = r.NewMessageCount;
+            UserGaveUp = r.UserHasGivenUp;
+            OpponentGaveUp = r.OpponentHasGivenUp;
+            MyDeltaElo = r.MyDeltaElo;
+            Status = r.Data != null ? r.Data.GetStatus(r.Status, r.UserHasGivenUp, r.OpponentHasGivenUp, r.IsMyTurn) : SessionStatus.Unknown;
+        }
+
         public bool IsOver
         {
             // The double negation reduces to this: true when Status equals any value named in the
             // chain, or is UserGaveUp.
-            get { return !(Status != SessionStatus.Won && Status != SessionStatus.Lost && Status != SessionStatus.Draw && Status != SessionStatus.Timeout && Status != SessionStatus.Rejected && Status != SessionStatus.New && Status != SessionStatus.OpponentGaveUp) || Status == SessionStatus.UserGaveUp; }
+            get { return !(Status != SessionStatus.Won && Status != SessionStatus.Lost && Status != SessionStatus.Draw && Status != SessionStatus.Timeout && Status != SessionStatus.Rejected && Status != SessionStatus.OpponentGaveUp) || Status == SessionStatus.UserGaveUp; }
         }
 
         /// <summary>
@@ -36,7 +58,7 @@ namespace Evolution.Multiplayer
         /// </summary>
         public virtual bool Equals(GameSession<T> other)
         {
-            if (Id != other.Id) return false;
+            if (other == null || Id != other.Id) return false;
             return true;
         }
 

@@ -46,7 +46,7 @@ namespace Evolution.Social
                 {
                     // Friendship is judged against the cache, which IsFriend may only start
                     // loading; with no cache yet, every result counts as not a friend.
-                    IEnumerable<User> result = friendArray.FindAll(friend => this.IsFriend(friend) == false);
+                    IEnumerable<User> result = friendArray?.Where(friend => this.IsFriend(friend) == false);
                     callback(result != null ? result.ToArray() : null);
                 }
                 else

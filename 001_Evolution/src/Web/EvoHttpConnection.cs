@@ -75,6 +75,10 @@ namespace Evolution.Web
         /// Unity creates the component through AddComponent, which does not pass serviceUrl, so the
         /// field stays null.
         /// </summary>
+        public EvoHttpConnection()
+        {
+        }
+
         public EvoHttpConnection(String serviceUrl)
         {
             this.serviceUrl = serviceUrl;

@@ -99,7 +99,7 @@ namespace Evolution.Webservice.Consumers
 
 		public void SetValue(string key, string value, string group, bool Override = false, Action<string> callBack = null)
 		{
-			var data = new SetKeyValueGetRequest { Key = key, Group = group, Value = value, Override = true };
+			var data = new SetKeyValueGetRequest { Key = key, Group = group, Value = value, Override = Override };
 
 
 			string json = JsonConvert.SerializeObject(data);
