@@ -1,0 +1,159 @@
+// Stands in for the Unity engine: Object base, destroy, instantiate and find.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
+
+    public class Object
+    {
+        static int _nextId;
+        [NonSerialized] internal bool _destroyed;
+        [NonSerialized] int _id;
+        [NonSerialized] string _name;
+        public virtual string name { get => _name ?? ""; set => _name = value; }
+        public HideFlags hideFlags { get; set; }
+        public int GetInstanceID() => _id != 0 ? _id : (_id = ++_nextId);
+        public override string ToString() => $"{name} ({GetType().FullName})";
+        public override int GetHashCode() => GetInstanceID();
+        public override bool Equals(object o) => o is Object x ? this == x : o is null && _destroyed;
+
+        public static implicit operator bool(Object o) => o is not null && !o._destroyed;
+        public static bool operator ==(Object a, Object b)
+        {
+            if (a is null && b is null) return true;
+            if (b is null) return a._destroyed;
+            if (a is null) return b._destroyed;
+            return ReferenceEquals(a, b);
+        }
+        public static bool operator !=(Object a, Object b) => !(a == b);
+
+        public static void Destroy(Object obj) => Destroy(obj, 0f);
+        public static void Destroy(Object obj, float t)
+        {
+            if (!obj) return;
+            EngineLoop.ScheduleDestroy(obj, t);
+        }
+        public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { if (obj) EngineLoop.DestroyNow(obj); }
+        public static void DontDestroyOnLoad(Object target) { }
+
+        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
+        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            var r = new List<Object>();
+            foreach (var go in EngineLoop.AllObjects())
+            {
+                if (!go.activeInHierarchy) continue;
+                if (type.IsInstanceOfType(go)) r.Add(go);
+                foreach (var c in go._components) if (type.IsInstanceOfType(c) && !(c is Behaviour b && !b.enabled)) r.Add(c);
+            }
+            return r.ToArray();
+        }
+
+        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null, null);
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays, null, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, true, position, rotation);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, true, position, rotation);
+        public static Object Instantiate(Object original) => Clone(original, null, false, null, null);
+        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null, null);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, true, position, rotation);
+
+        static Object Clone(Object original, Transform parent, bool stays, Vector3? pos, Quaternion? rot)
+        {
+            if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
+            GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
+            if (srcGo == null)
+            {
+                var o = (Object)New(original.GetType());
+                CopyFields(original, o, new Dictionary<object, object>(), true);
+                o.name = original.name + "(Clone)";
+                return o;
+            }
+            var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+            var root = CreateShell(srcGo, map);
+            foreach (var kv in map.ToList())
+                if (kv.Key is Component sc) CopyFields(sc, (Component)kv.Value, map, sc.GetType().Assembly == typeof(Object).Assembly);
+            root.name = srcGo.name + "(Clone)";
+            if (pos.HasValue) root.transform.position = pos.Value;
+            if (rot.HasValue) root.transform.rotation = rot.Value;
+            if (parent != null) root.transform.SetParent(parent, stays);
+            GameObject.Activate(root, false);
+            return original is GameObject ? root : (Object)map[original];
+        }
+
+        static GameObject CreateShell(GameObject src, Dictionary<object, object> map)
+        {
+            var go = new GameObject(src.name, src.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes) { tag = src.tag, layer = src.layer };
+            go._activeSelf = src._activeSelf;
+            map[src] = go;
+            map[src.transform] = go.transform;
+            foreach (var c in src._components)
+            {
+                if (c is Transform) continue;
+                var n = (Component)GameObject.Create(c.GetType());
+                n._gameObject = go;
+                go._components.Add(n);
+                map[c] = n;
+            }
+            foreach (var ch in src.transform._children) CreateShell(ch.gameObject, map).transform.SetParent(go.transform, false);
+            return go;
+        }
+
+        static void CopyFields(object src, object dst, Dictionary<object, object> map, bool all, int depth = 0)
+        {
+            for (var t = src.GetType(); t != null && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsNotSerialized || f.IsInitOnly && !all) continue;
+                    bool engine = t.Assembly == typeof(Object).Assembly;
+                    if (!(all || engine || f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
+                    if (!engine && typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    f.SetValue(dst, CloneValue(f.GetValue(src), map, depth));
+                }
+        }
+
+        internal static object New(Type t) => t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
+
+        static object CloneValue(object v, Dictionary<object, object> map, int depth)
+        {
+            if (v == null || v is string || v.GetType().IsPrimitive || v.GetType().IsEnum) return v;
+            if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
+            if (depth > 8 || v is Delegate) return v;
+            var t = v.GetType();
+            if (v is Array a)
+            {
+                var na = Array.CreateInstance(t.GetElementType(), a.Length);
+                for (int i = 0; i < a.Length; i++) na.SetValue(CloneValue(a.GetValue(i), map, depth + 1), i);
+                return na;
+            }
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var nl = (IList)Activator.CreateInstance(t);
+                foreach (var e in (IList)v) nl.Add(CloneValue(e, map, depth + 1));
+                return nl;
+            }
+            if (t.IsValueType || t.IsSerializable || t.Assembly == typeof(Object).Assembly)
+            {
+                var n = New(t);
+                CopyFields(v, n, map, t.Assembly == typeof(Object).Assembly, depth + 1);
+                return n;
+            }
+            return v;
+        }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+        public static ScriptableObject CreateInstance(Type t) => (ScriptableObject)Activator.CreateInstance(t, true);
+    }
+}
