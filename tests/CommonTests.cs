@@ -118,6 +118,7 @@ namespace Tests
         [Fact]
         public void AudioServiceStoresClampedVolumes()
         {
+            Camera.main.gameObject.AddComponent<AudioListener>();
             var store = new LocalKeyValueStore("config", new JsonDotNetSerializer());
             var audio = new AudioService(new MusicPlayer(), store);
             audio.MasterVolume = 1.5f;
