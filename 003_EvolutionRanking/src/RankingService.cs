@@ -220,6 +220,7 @@ namespace Evolution.Ranking
             {
                 var response = JsonConvert.DeserializeObject<WSResponse>(jsonResponse);
                 var restModel = JsonConvert.DeserializeObject<GetUserRankResponse>(JsonConvert.SerializeObject(response.data));
+                if (callBack != null) callBack(restModel != null ? restModel.MyRank : -1);
             }, true);
         }
 

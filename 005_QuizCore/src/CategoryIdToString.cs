@@ -33,13 +33,13 @@ namespace QuizCore
         }
 
         /// <summary>
-        /// The localization service is fetched once, lazily, on first use, so GameServices must
+        /// The localization service is fetched once, lazily, on first use, so ServiceContainer must
         /// have it registered before the first call.
         /// </summary>
         public static string GetLocalizedName(int id)
         {
             if (_localization == null)
-                _localization = GameServices.Instance.GetService<ILocalization>();
+                _localization = ServiceContainer.Instance.GetService<ILocalization>();
             return _localization.GetText(GetKey(id));
         }
 

@@ -6,6 +6,7 @@ namespace Evolution.Web
 	public enum StatusCode
 	{
 		OK = 0,
+		StatusCodeOk = OK,
 		// User errors
 		PlayerNotLoggedInOrTimeout = 3, 
 		PlayerNotFound = 100,

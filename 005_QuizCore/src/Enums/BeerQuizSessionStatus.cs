@@ -10,6 +10,7 @@ namespace QuizCore.Enums
 		/// Unknown state
 		/// </summary>
 		Unknown,
+		Invalid = Unknown,
 		/// <summary>
 		/// Game session has timed out
 		/// </summary>
@@ -26,6 +27,7 @@ namespace QuizCore.Enums
 		/// User has played (but their opponent hasn't). Waiting for for opponent to play
 		/// </summary>
 		WaitingForOpponentsTurn,
+		OpponentsTurn = WaitingForOpponentsTurn,
 		/// <summary>
 		/// Waiting for current player to play current round
 		/// </summary>

@@ -512,11 +512,11 @@ namespace QuizCore.Game
 			if(_lastSyncTime == -1)
 			{
 				// 1st gather timestamp from last time
-				if (PlayerPrefs.HasKey(LastSyncTimePlayerPref))
+				if (_playerPrefs.Get(LastSyncTimePlayerPref, null) != null)
 				{
 					try
 					{
-						_lastSyncTime = int.Parse(PlayerPrefs.GetString(LastSyncTimePlayerPref));
+						_lastSyncTime = int.Parse(_playerPrefs.Get(LastSyncTimePlayerPref));
 					}
 					catch(Exception)
 					{

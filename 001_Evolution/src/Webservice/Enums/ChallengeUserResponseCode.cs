@@ -5,6 +5,7 @@ namespace Evolution.Webservice.Enums
 	/// </summary>
 	public enum ChallengeUserResponseCode
 	{
+		Unknown = -2,
 		Failed = -1,
 		OK = 0,
 		SessionAlreadyRunning = 6000,

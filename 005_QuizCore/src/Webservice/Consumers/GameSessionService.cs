@@ -43,7 +43,7 @@ namespace QuizCore.Webservice.Consumers
                 // Status matching ignores case. A status that does not name a
                 // ChallengeUserResponseCode becomes Unknown, so callers always get a code, never
                 // an exception from parsing.
-                if (EnumX.TryParse(response.status, true, ref responseEnum))
+                if (EnumX.TryParse(response.status, true, out responseEnum))
                 {
                     callback?.Invoke(responseEnum);
                 }
@@ -68,7 +68,7 @@ namespace QuizCore.Webservice.Consumers
                 WSResponse response = JsonConvert.DeserializeObject<WSResponse>(jsonStr);
                 ChallengeUserResponseCode responseEnum = default(ChallengeUserResponseCode);
 
-                if (EnumX.TryParse(response.status, true, ref responseEnum))
+                if (EnumX.TryParse(response.status, true, out responseEnum))
                 {
                     callback?.Invoke(responseEnum);
                 }
@@ -93,7 +93,7 @@ namespace QuizCore.Webservice.Consumers
 
                 WSResponse response = JsonConvert.DeserializeObject<WSResponse>(jsonStr);
                 ChallengeUserResponseCode responseEnum = default(ChallengeUserResponseCode);
-                if (EnumX.TryParse(response.status, true, ref responseEnum))
+                if (EnumX.TryParse(response.status, true, out responseEnum))
                 {
                     callback?.Invoke(responseEnum);
                 }
@@ -113,7 +113,7 @@ namespace QuizCore.Webservice.Consumers
             {
                 WSResponse response = JsonConvert.DeserializeObject<WSResponse>(jsonStr);
                 ChallengeUserResponseCode responseEnum = default(ChallengeUserResponseCode);
-                if (EnumX.TryParse(response.status, true, ref responseEnum))
+                if (EnumX.TryParse(response.status, true, out responseEnum))
                 {
                     callback?.Invoke(responseEnum);
                 }
@@ -222,7 +222,7 @@ namespace QuizCore.Webservice.Consumers
 
         public void UpdateSession(GameSession session, Action<bool> callback)
         {
-            EVODebug.GaltaRio.Logger.Info("Updating Session: " + session.Id);
+            Evolution.EVODebug.GaltaRio.Logger.Info("Updating Session: " + session.Id);
             // The cast throws for any GameSession that is not a BeerQuizSession.
             UpdateSessionRequest request = new UpdateSessionRequest { GameSession = (BeerQuizSession)session };
             string json = JsonConvert.SerializeObject(request);
