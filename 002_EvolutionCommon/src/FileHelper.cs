@@ -16,5 +16,16 @@ namespace Evolution.Common
             var code = io.HResult & 0xFFFF;
             return code == ErrorHandleDiskFull || code == ErrorDiskFull || io.Message.Contains("No space left");
         }
+
+        public static FileType GetFileTypeFromExtension(string extension)
+        {
+            switch ((extension ?? "").TrimStart('.').ToLowerInvariant())
+            {
+                case "png": case "jpg": case "jpeg": return FileType.Image;
+                case "mp3": case "ogg": case "wav": return FileType.Audio;
+                case "mp4": case "mov": return FileType.Video;
+                default: return FileType.Unknown;
+            }
+        }
     }
 }
