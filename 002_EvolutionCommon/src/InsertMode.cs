@@ -7,5 +7,6 @@ namespace Evolution.Common
 	{
 		Normal,
 		First,
+		TopItems = First,
 	}
 }

@@ -95,6 +95,8 @@ public class OpponentStatsViewController : MonoBehaviour, IPopup
         transform.SetParent(parent, false);
     }
 
+    Transform IPopup.transform { get { return transform; } }
+
     /// <summary>
     /// Hides the popup at once so nothing shows before data exists. The services are resolved here,
     /// so Init has to run after Awake.
@@ -131,7 +133,6 @@ public class OpponentStatsViewController : MonoBehaviour, IPopup
     {
         _loadingPopup.Kill();
         Show();
-        _loadingPopup.Kill();
         _rawData = data;
         ResultsStatsView.Model = GetResultStats();
     }

@@ -8,6 +8,8 @@ namespace Evolution.Webservice.Enums
 		Success,
 		Failed,
 		PlayerNotFound,
-		NewerVersionRequired
+		NewerVersionRequired,
+		Error = Failed,
+		PlayerCouldNotBeFound = PlayerNotFound
 	}
 }

@@ -10,6 +10,10 @@ namespace Evolution.Webservice.Enums
         UserAlreadyRegistered,
         InvalidZipcode,
         NewerVersionRequired,
-		Failed
+		Failed,
+        ErrorNameDuplicate = NameAlreadyInUse,
+        ErrorEmailDuplicate = UserAlreadyRegistered,
+        ErrorRegistration = Failed,
+        ErrorInvalidZipcode = InvalidZipcode
     }
 }

@@ -15,6 +15,11 @@ namespace Evolution.Webservice.Enums
 		OpponentGaveUp = 7,
 		Won = 8,
 		Lost = 9,
-		Draw = 10
+		Draw = 10,
+		Inactive = Unknown,
+		TimedOut = Timeout,
+		WaitingForOpponentTurn = WaitingForOpponentsTurn,
+		WaitingForUsersTurn = UsersTurn,
+		SelfGaveUp = UserGaveUp
 	};
 }

@@ -53,7 +53,7 @@ namespace Evolution.UI {
                 // Own score first, then the opponent's, e.g. "3 - 5". Empty when there is no
                 // payload.
                 Result = _model.PayLoad != null ? String.Format("{0} - {1}",
-                    _model.PayLoad.GetFinalScore(),
+                    _model.PayLoad.GetFinalScore(false),
                     _model.PayLoad.GetFinalScore(true)) : "";
             }
         }

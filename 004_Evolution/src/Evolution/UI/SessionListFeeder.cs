@@ -50,13 +50,11 @@ namespace Evolution.UI
 
             if (WaitingForAgreement != null)
             {
-                // && binds tighter than ||, so READY_TO_START_WITH_ERROR sessions are listed
-                // whoever initiated the challenge.
-                WaitingForAgreement.Model = sessions.FindAll(item => item.Status == SessionStatus.INVITED && item.UserInitiatedChallenge || item.Status == SessionStatus.READY_TO_START_WITH_ERROR);
+                WaitingForAgreement.Model = sessions.FindAll(item => item.Status == SessionStatus.WaitingForAgreement && item.UserInitiatedChallenge);
             }
             if (_runningSessions != null)
             {
-                _runningSessions.Model = sessions.FindAll(item => item.Status == SessionStatus.STARTED);
+                _runningSessions.Model = sessions.FindAll(item => item.Status == SessionStatus.WaitingForOpponentsTurn || item.Status == SessionStatus.UsersTurn);
             }
             if (_finishedSessions != null)
             {

@@ -1,9 +1,7 @@
 using Evolution.Common;
-using Evolution.ErrorHandling;
 using Evolution.Multiplayer;
 using Evolution.UI.Popup;
 using Evolution.Webservice;
-using Evolution.Webservice.Exceptions;
 
 namespace Evolution.UI
 {

@@ -14,7 +14,7 @@ public class PopupFactory : MonoSingleton<PopupFactory> {
     public GameObject MultiplayerPopupGameOver;
 
 
-    public IPopup Create(Dictionary<PopupElements, string> text, PopupElements popupElements , Action<PopupElements> callback) {
+    public IPopup Create(Dictionary<PopupElements, string> text, PopupElements popupElements , Action<PopupElements> callback = null) {
         if (prefab == null) {
             Debug.LogError("Unable to instantiate popup. Did you forget to assign the prefab?");
             return null;

@@ -90,7 +90,7 @@ namespace Evolution.UI.Tweening
 
                 // Passes true at the end of a forward run and false at the start of a backward
                 // run.
-                if (_progress >= 1.0f && OnTweenComplete != null) OnTweenComplete(_isPlayingForwards);
+                if (_progress >= 1.0f && OnTweenComplete != null) OnTweenComplete.Invoke(_isPlayingForwards);
             }
             else if (!_isPlayingForwards && _progress > 0.0f)
             {
@@ -98,7 +98,7 @@ namespace Evolution.UI.Tweening
                 _progress = Mathf.Max(_progress, 0.0f);
                 SampleTo(_progress);
 
-                if (_progress <= 0.0f && OnTweenComplete != null) OnTweenComplete(_isPlayingForwards);
+                if (_progress <= 0.0f && OnTweenComplete != null) OnTweenComplete.Invoke(_isPlayingForwards);
             }
         }
 

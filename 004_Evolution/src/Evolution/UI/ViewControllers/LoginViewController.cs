@@ -9,6 +9,7 @@ using Evolution.Webservice.Enums;
 using Evolution.Webservice.Interfaces;
 using UnityEngine;
 using UnityEngine.UI;
+using Validation = Evolution.Web.Validation;
 
 namespace Evolution.UI.ViewControllers
 {
@@ -76,7 +77,7 @@ namespace Evolution.UI.ViewControllers
 
                     userAuthorization.Login(Email, Password,
                         (loginResponse)=> {
-                            PlayerPrefs.SetInt("AuthorizationMethod", (int)AuthorizationMethod.Email);
+                            PlayerPrefs.SetInt("AuthorizationMethod", (int)AuthentificationMethod.Standard);
                             loadingPopup.Kill();
                             OnLoginResponseReceived(loginResponse);
                         });
@@ -137,7 +138,7 @@ namespace Evolution.UI.ViewControllers
 
         private void OnLoginResponseRecieved(string hash, LoginResponse loginResponse) {
             Email = hash;
-            PlayerPrefs.SetInt("AuthorizationMethod", (int)AuthorizationMethod.Facebook);
+            PlayerPrefs.SetInt("AuthorizationMethod", (int)AuthentificationMethod.Facebook);
             OnLoginResponseReceived(loginResponse);
         }
 

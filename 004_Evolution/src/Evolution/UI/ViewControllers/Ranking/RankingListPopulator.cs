@@ -5,7 +5,7 @@ namespace Evolution.UI.ViewControllers.Ranking
     using System.Linq.Expressions;
     using Common;
     using Popup;
-    using Ranking;
+    using Evolution.Ranking;
     using Social;
     using UnityEngine;
     using Webservice;

@@ -1,5 +1,6 @@
 namespace Evolution.UI.ViewControllers.Ranking
 {
+    using Common;
     using Interfaces;
     using Social;
     using UnityEngine;
