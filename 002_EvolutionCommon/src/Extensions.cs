@@ -29,6 +29,11 @@ namespace Evolution.Common
             return gameObject.GetComponentsInChildren<Component>(true).OfType<T>().ToArray();
         }
 
+        public static RectTransform AsRectTransform(this Transform transform)
+        {
+            return transform as RectTransform;
+        }
+
         public static void DestroyChildren(this Transform transform)
         {
             foreach (Transform child in transform)

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 
 namespace Evolution.Common
@@ -6,7 +7,7 @@ namespace Evolution.Common
     /// Highest Priority first; among equal priorities in order of arrival, or ahead of them with
     /// InsertMode.First.
     /// </summary>
-    public class PriorityQueue<T> where T : IPriorityItem
+    public class PriorityQueue<T> : IEnumerable<T> where T : IPriorityItem
     {
         private readonly List<T> _items = new List<T>();
 
@@ -38,6 +39,16 @@ namespace Evolution.Common
         public void Clear()
         {
             _items.Clear();
+        }
+
+        public IEnumerator<T> GetEnumerator()
+        {
+            return _items.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
     }
 }
