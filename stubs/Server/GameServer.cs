@@ -21,8 +21,9 @@ namespace StubServer
         /// <summary>The map-tile address; any file name below it is served as a blank file.</summary>
         public string MapUrl => $"http://127.0.0.1:{Port}/soccerquiz_ws/Maps/";
         public string MinClientVersion = "1.0";
-        /// <summary>Every request received, as "method jsonstring".</summary>
-        public readonly List<string> Calls = new List<string>();
+        /// <summary>The requests received so far (last 10000), each as "method jsonstring".</summary>
+        public string[] Calls { get { lock (_lock) return _calls.ToArray(); } }
+        readonly List<string> _calls = new List<string>();
 
         readonly HttpListener _listener = new HttpListener();
         readonly object _lock = new object();
@@ -97,7 +98,8 @@ namespace StubServer
 
         Reply Handle(Req r)
         {
-            Calls.Add(r.Method + " " + r.Json);
+            _calls.Add(r.Method + " " + r.Json);
+            if (_calls.Count > 10000) _calls.RemoveRange(0, 5000);
             try { r.J = string.IsNullOrWhiteSpace(r.Json) ? new JObject() : JToken.Parse(r.Json) as JObject ?? new JObject(); }
             catch (JsonException) { r.J = new JObject(); }
             if (!_methods.TryGetValue(r.Method, out var h)) return Err(-1, "Failed");
@@ -232,6 +234,12 @@ namespace StubServer
         {
             var c = Norm(code);
             return string.IsNullOrEmpty(c) ? null : Zips.FirstOrDefault(z => z.Code == c && (string.IsNullOrEmpty(country) || Eq(z.Country, country)));
+        }
+        /// <summary>The request's Zipcode (in the given country, else any), or the player's own when none is sent.</summary>
+        Zip ZipParam(Req r, User me, string country = null)
+        {
+            var code = S(r.J, "Zipcode");
+            return string.IsNullOrWhiteSpace(code) ? ZipOf(me) : FindZip(country ?? me.Country, code) ?? FindZip(null, code);
         }
         Zip ZipOf(User u) => FindZip(u.Country, u.Zipcode) ?? FindZip(null, u.Zipcode);
         List<User> Ranked(IEnumerable<User> us) => us.OrderByDescending(u => u.Elo).ThenBy(u => u.Id).ToList();
