@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class AudioClipData
+{
+    public string Name;
+    public AudioClip Clip;
+}

@@ -1,0 +1,7 @@
+namespace Evolution.Interfaces
+{
+    public interface ICommand
+    {
+        void Execute();
+    }
+}

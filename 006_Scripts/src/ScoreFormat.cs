@@ -1,0 +1,6 @@
+public enum ScoreFormat
+{
+    Integer,
+    Time,
+    Points = Integer
+}

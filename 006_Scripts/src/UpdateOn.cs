@@ -1,0 +1,6 @@
+public enum UpdateOn
+{
+    Awake,
+    Start,
+    Update
+}
