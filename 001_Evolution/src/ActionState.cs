@@ -18,6 +18,7 @@ namespace Evolution
         Stopped,
         Paused,
         Continued,
-        Cancelled
+        Cancelled,
+        NONE
     }
 }

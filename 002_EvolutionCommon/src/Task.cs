@@ -37,14 +37,14 @@ namespace Evolution.Common
 
         #region STATIC METHODS
 
-        public Task(IEnumerator coroutine, bool startImmediately = false)
+        public Task(IEnumerator coroutine, bool startImmediately = true)
         {
             _coroutine = coroutine;
             if (startImmediately)
                 Start();
         }
 
-        public static Task Create(IEnumerator coroutine, bool startImmediately = false)
+        public static Task Create(IEnumerator coroutine, bool startImmediately = true)
         {
             return new Task(coroutine, startImmediately);
         }

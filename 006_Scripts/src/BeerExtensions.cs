@@ -2,13 +2,11 @@ using Evolution.Common;
 using Evolution.Interfaces;
 using Evolution.Social;
 using Evolution.UI.Popup;
-using Evolution.UI.Screen;
 using Evolution.Webservice;
 using Evolution.Webservice.Interfaces;
 using QuizCore;
 using QuizCore.CharacterCreator;
 using QuizCore.Game;
-using QuizCore.JsonModels;
 using UnityEngine;
 
 // this class needs to belong to the global namespace, else the component extension method will not be recognized

@@ -9,6 +9,7 @@ using Evolution.Webservice.Interfaces;
 using Facebook.Unity;
 using UnityEngine;
 using Contents = System.Collections.Generic.Dictionary<Evolution.UI.Popup.PopupElements, string>;
+using Validation = Evolution.Web.Validation;
 
 public class ChangePasswordViewController : MonoBehaviour
 {

@@ -50,7 +50,7 @@ public class CheckForNewGiftsCommand : Command
             
             if (gifts.Count > 0)
             {
-                ServiceContainer.Instance.GetService<IPlayerPrefs>().GetAll("IAP");
+                ServiceContainer.Instance.GetService<IPlayerPrefs>().GetAll("IAP", null);
             }
         });
     }

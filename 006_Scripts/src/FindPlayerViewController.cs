@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Scripts.Types;
 using Evolution;
 using Evolution.Common;
 using Evolution.EVODebug;

@@ -3,7 +3,6 @@ using Evolution;
 using Evolution.Common;
 using Evolution.UI.Popup;
 using Evolution.Interfaces;
-using QuizCore.Enums.Extensions;
 using QuizCore.Game;
 using UnityEngine;
 

@@ -122,7 +122,7 @@ public class IAPViewController : MonoBehaviour
             // closes.
             if (popupResponse == PopupElements.Button)
             {
-                ShopCommand.Buy();
+                ShopCommand.Buy(null);
             }
         });
 

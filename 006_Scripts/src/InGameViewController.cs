@@ -90,7 +90,7 @@ public class InGameViewController : MonoBehaviour, IViewModel<BeerQuizRound>, IV
             _miniGameController.GameOver += OnMiniGameOver;
             // Marks the mini game as a round game before the screen switch.
             _miniGameController.IsRoundGame = true;
-            Evolution.MonoSingleton<ScreenManager>.Instance.ChangeScreen(UIScreen.InMinigame);
+            MonoSingleton<ScreenManager>.Instance.ChangeScreen(UIScreen.InMinigame);
         }
     }
 
@@ -237,7 +237,7 @@ public class InGameViewController : MonoBehaviour, IViewModel<BeerQuizRound>, IV
             {
                 IUserAuthorization userAuthorization = ServiceLocator<WebserviceLocator>.Instance.GetService<IUserAuthorization>();
                 Evolution.Social.User user = userAuthorization.User;
-                Evolution.MonoSingleton<ScreenManager>.Instance.ChangeScreen(user.HasPremiumAccount ? UIScreen.FriendsPage : UIScreen.Interstitial);
+                MonoSingleton<ScreenManager>.Instance.ChangeScreen(user.HasPremiumAccount ? UIScreen.FriendsPage : UIScreen.Interstitial);
             }
         }
     }
@@ -267,7 +267,7 @@ public class InGameViewController : MonoBehaviour, IViewModel<BeerQuizRound>, IV
             {
                 IUserAuthorization userAuthorization = ServiceLocator<WebserviceLocator>.Instance.GetService<IUserAuthorization>();
                 Evolution.Social.User user = userAuthorization.User;
-                Evolution.MonoSingleton<ScreenManager>.Instance.ChangeScreen(user.HasPremiumAccount ? UIScreen.FriendsPage : UIScreen.Interstitial);
+                MonoSingleton<ScreenManager>.Instance.ChangeScreen(user.HasPremiumAccount ? UIScreen.FriendsPage : UIScreen.Interstitial);
             }
         });
     }

@@ -1,4 +1,3 @@
-using System.ComponentModel.Design;
 using Assets.Scripts.Types;
 using Evolution;
 using QuizCore.CharacterCreator;

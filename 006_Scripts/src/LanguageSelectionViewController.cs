@@ -1,4 +1,5 @@
 using Evolution;
+using Evolution.Common;
 using Evolution.Interfaces;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,7 @@
 using Assets.Scripts.Types;
 using Evolution;
 using Evolution.Common;
-using Evolution.Quiz;
+using Evolution.Webservice;
 using Evolution.Social;
 using QuizCore.CharacterCreator;
 using UnityEngine;

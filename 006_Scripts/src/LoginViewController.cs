@@ -6,9 +6,7 @@ using Assets.Scripts.Misc;
 using Assets.Scripts.Types;
 using Assets.Scripts.UI.ViewControllers;
 using Evolution;
-using Evolution.Ads;
 using Evolution.Common;
-using Evolution.Live;
 using Evolution.UI.Popup;
 using Evolution.Webservice;
 using Evolution.Webservice.Enums;
@@ -16,6 +14,7 @@ using Evolution.Webservice.Interfaces;
 using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.UI;
+using Validation = Evolution.Web.Validation;
 
 public class LoginViewController : MonoBehaviour
 {
@@ -88,7 +87,7 @@ public class LoginViewController : MonoBehaviour
 
 			userAuth.Login(Email, Password, loginResponse =>
 			{
-				PlayerPrefs.SetInt("AuthorizationMethod", (int) AuthorizationMethod.EmailAndPassword);
+				PlayerPrefs.SetInt("AuthorizationMethod", (int) AuthentificationMethod.Standard);
 				loadingPopup.Kill();
 				OnLoginResponseReceived(loginResponse);
 			});
@@ -262,7 +261,7 @@ public class LoginViewController : MonoBehaviour
 			userAuth.Login(md5string, (LoginResponse response) =>
 			{
 				Email = md5string;
-				PlayerPrefs.SetInt("AuthorizationMethod", (int) AuthorizationMethod.Facebook);
+				PlayerPrefs.SetInt("AuthorizationMethod", (int) AuthentificationMethod.Facebook);
 
 				OnLoginResponseReceived(response);
 			});

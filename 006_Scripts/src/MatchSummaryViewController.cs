@@ -1,15 +1,13 @@
 using Assets.Scripts.GameLogic;
 using Evolution;
 using Evolution.Common;
-using Evolution.EVODebug.GaltaRio;
+using static Evolution.EVODebug.GaltaRio;
 using Evolution.Interfaces;
-using Evolution.Quiz;
 using Evolution.Social;
 using Evolution.UI.Popup;
 using QuizCore.CharacterCreator;
 using QuizCore.Game;
 using UnityEngine;
-using Logger = Evolution.EVODebug.GaltaRio.Logger;
 
 public class MatchSummaryViewController : MonoBehaviour, IViewModel<BeerQuizSession>
 {

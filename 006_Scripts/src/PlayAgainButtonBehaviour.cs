@@ -59,7 +59,7 @@ public class PlayAgainButtonBehaviour : MonoBehaviour, IClickable
         _gameManager.SessionChanged += OnGameSessionChanged;
         _quizSession = _gameManager.GameSession;
         bool existingOpenSession = HasOpenSessionAgainstOpponent(_quizSession.MyOpponentId);
-        gameObject.SetActive(_quizSession.IsOver && _quizSession.Status != BeerQuizSessionStatus.Interrupted && !existingOpenSession);
+        gameObject.SetActive(_quizSession.IsOver && _quizSession.Status != BeerQuizSessionStatus.Timeout && !existingOpenSession);
     }
 
     /// <summary>
@@ -68,7 +68,7 @@ public class PlayAgainButtonBehaviour : MonoBehaviour, IClickable
     private void OnGameSessionChanged(BeerQuizSession gameSession)
     {
         bool existingOpenSession = HasOpenSessionAgainstOpponent(gameSession.MyOpponentId);
-        gameObject.SetActive(gameSession.IsOver && gameSession.Status != BeerQuizSessionStatus.Interrupted && !existingOpenSession);
+        gameObject.SetActive(gameSession.IsOver && gameSession.Status != BeerQuizSessionStatus.Timeout && !existingOpenSession);
     }
 
     private void OnChallengeResponseReceived(ChallengeUserResponseCode response)

@@ -6,7 +6,6 @@ using Evolution;
 using Evolution.Common;
 using Evolution.Ranking;
 using Evolution.UI.Popup;
-using Evolution.UI.Animations;
 using Evolution.UI.ViewControllers.Ranking;
 using Evolution.Webservice;
 using Evolution.Webservice.Interfaces;
@@ -51,7 +50,7 @@ public class PlayerStatsViewController : MonoBehaviour
         _keyValueService = ServiceLocator<WebserviceLocator>.Instance.GetService<IKeyValueService>();
         if (_keyValueService == null)
         {
-            EVODebug.GaltaRio.Logger.Info("Unable to get KeyValueService. Was it initialized correctly?");
+            Evolution.EVODebug.GaltaRio.Logger.Info("Unable to get KeyValueService. Was it initialized correctly?");
             Destroy(this);
             return;
         }
@@ -59,7 +58,7 @@ public class PlayerStatsViewController : MonoBehaviour
         _rankingService = ServiceLocator<WebserviceLocator>.Instance.GetService<IRankingService>();
         if (_rankingService == null)
         {
-            EVODebug.GaltaRio.Logger.Info("Unable to get RankingService. Was it initialized correctly?");
+            Evolution.EVODebug.GaltaRio.Logger.Info("Unable to get RankingService. Was it initialized correctly?");
             Destroy(this);
             return;
         }

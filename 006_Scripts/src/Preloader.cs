@@ -13,7 +13,6 @@ using Evolution.Webservice;
 using Evolution.Webservice.Consumers;
 using Evolution.Webservice.Interfaces;
 using Facebook.Unity;
-using Facebook.Unity.Mobile;
 using QuizCore;
 using QuizCore.CharacterCreator;
 using QuizCore.Game;
@@ -59,7 +58,7 @@ public class Preloader : MonoSingleton<Preloader>
 
         var config = Singleton<ServiceContainer>.Instance.AddService<ILocalKeyValueStore>(new LocalKeyValueStore("config", new JsonDotNetSerializer()));
         var language = string.Empty;
-        if (!config.TryGetValue("OPTIONS", "language", ref language))
+        if (!config.TryGetValue("OPTIONS", "language", out language))
         {
             language = Application.systemLanguage.ToString();
         }

@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Behaviours;
-using Assets.Scripts.IAP;
 using Evolution;
 using Evolution.Common;
 using Evolution.Interfaces;
+using Evolution.Social;
 using Evolution.UI.Popup;
 using Evolution.Webservice;
 using Evolution.Webservice.Interfaces;

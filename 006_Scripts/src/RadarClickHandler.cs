@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Evolution.Common;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 using UnityEngine.Events;
 
 

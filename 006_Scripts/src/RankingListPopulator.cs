@@ -4,6 +4,7 @@ using Evolution;
 using Evolution.Common;
 using Evolution.Ranking;
 using Evolution.Social;
+using Evolution.UI.ViewControllers.Ranking;
 using Evolution.Webservice;
 using Evolution.Webservice.Interfaces;
 using Evolution.Webservice.RestModels;

@@ -95,7 +95,7 @@ public class RedeemPromoCodeViewController : GenericPopup
           
           
           break;
-        case PromoCodeResponse.Expired:
+        case PromoCodeResponse.PromoCodeAlreadyUsed:
           this.Kill();
           loading.Kill();
 

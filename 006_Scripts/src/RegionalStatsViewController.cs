@@ -52,7 +52,7 @@ public class RegionalStatsViewController : MonoBehaviour
             PopupRequest.Send(PopupPriority.High, _loading);
 
             string[] ids = BillingIdentifier.GetFederalStatenameToIdentifier(iapIdentifier);
-            _rankingService.GetRegionalStats(ids, 10, OnRegionalStatsReceived);
+            _rankingService.GetRegionalStats(string.Join(",", ids), 10, OnRegionalStatsReceived);
         }
 
         private void OnRegionalStatsReceived(GetRegionalStatsResponse stats)

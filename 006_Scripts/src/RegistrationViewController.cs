@@ -11,6 +11,7 @@ using Evolution.Webservice.Interfaces;
 using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.UI;
+using Validation = Evolution.Web.Validation;
 
 public class RegistrationViewController : MonoBehaviour
 {

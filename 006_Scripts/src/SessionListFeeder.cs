@@ -43,12 +43,12 @@ public class SessionListFeeder : MonoBehaviour
         {
             WaitingForAgreement.Model = sessions.FindAll(item => 
                 item.Status == BeerQuizSessionStatus.WaitingForOpponentAccept && item.UserInitiatedChallenge
-                || item.Status == BeerQuizSessionStatus.ConfirmedChallenge);
+                || item.Status == BeerQuizSessionStatus.WaitingForOpponentsTurn);
         }
 
         if(RunningSessions)
         {
-            RunningSessions.Model = sessions.FindAll(item => item.Status == BeerQuizSessionStatus.InProgress);
+            RunningSessions.Model = sessions.FindAll(item => item.Status == BeerQuizSessionStatus.UsersTurn);
         }
 
         if(FinishedSessions)

@@ -18,7 +18,7 @@ public class SessionPoller : MonoBehaviour, IViewController
     public void OnViewDidAppear()
     {
         _forgetUpdate = false;
-        if (_gameManager.GameSession.Status == BeerQuizSessionStatus.ConfirmedChallenge)
+        if (_gameManager.GameSession.Status == BeerQuizSessionStatus.WaitingForOpponentsTurn)
             _pollingTask = new Evolution.Common.Task(DoPolling());
     }
 

@@ -51,9 +51,9 @@ public class ShowDeltaEloOnSessionEnd : MonoBehaviour
 
     private void ShowPopup()
     {
-        // Only accepted, finished or rejected sessions get a result popup; other statuses leave
-        // any open popup alone.
-        if (_gameSession.Status == BeerQuizSessionStatus.ChallengeAccepted || _gameSession.Status == BeerQuizSessionStatus.SessionFinished || _gameSession.Status == BeerQuizSessionStatus.SessionRejected)
+        // Only sessions that are over get a result popup; other statuses leave any open popup
+        // alone.
+        if (_gameSession.IsOver)
         {
             // The old popup is killed first so a new status never stacks a second result popup.
             if (_popup != null)

@@ -33,7 +33,7 @@ public class ShowResultCommand : ICommand
 
 	    switch (_session.Status)
 	    {
-	        case BeerQuizSessionStatus.Playing:
+	        case BeerQuizSessionStatus.Lost:
 
 	            switch (GetResult())
 	            {
@@ -57,13 +57,13 @@ public class ShowResultCommand : ICommand
 
 	            break;
 
-	        case BeerQuizSessionStatus.DrawNotPlayedOut:
-	        case BeerQuizSessionStatus.LostByTime:
+	        case BeerQuizSessionStatus.Timeout:
+	        case BeerQuizSessionStatus.UserGaveUp:
 	            title = _localization.GetText("Lost");
 	            description = string.Format("{1} vs {2}\n\n" + _localization.GetText("PlayerLostDesc"), _session.MyDeltaElo, _session.MyName, _session.MyOpponentsName);
 	            break;
 
-	        case BeerQuizSessionStatus.WonByTime:
+	        case BeerQuizSessionStatus.OpponentGaveUp:
 	        case BeerQuizSessionStatus.WonPlayedOut:
 	            won = true;
 	            title = _localization.GetText("Won");

@@ -21,7 +21,7 @@ public class StartGameButtonBehaviour : MonoBehaviour, IViewModel<BeerQuizSessio
             _model = value;
             // The button shows only for an open session, on this player's turn, after the
             // challenge was accepted. A null session throws here.
-            Visible = !Model.IsOver && Model.IsMyTurn && Model.Status == BeerQuizSessionStatus.ChallengeAccepted;
+            Visible = !Model.IsOver && Model.IsMyTurn && Model.Status == BeerQuizSessionStatus.UsersTurn;
         }
     }
 
@@ -46,7 +46,7 @@ public class StartGameButtonBehaviour : MonoBehaviour, IViewModel<BeerQuizSessio
         if ((Model.UserInitiatedChallenge && Model.CurrentRound % 2 != 0) ||
             (!Model.UserInitiatedChallenge && Model.CurrentRound % 2 == 0))
         {
-            EVODebug.GaltaRio.Logger.Debug("goto categorySelection");
+            Evolution.EVODebug.GaltaRio.Logger.Debug("goto categorySelection");
             MonoSingleton<ScreenManager>.Instance.ChangeScreen(UIScreen.CategorySelection, true);
         }
         else

@@ -1,3 +1,4 @@
+using Evolution;
 using Evolution.Common;
 using Evolution.Interfaces;
 using UnityEngine;

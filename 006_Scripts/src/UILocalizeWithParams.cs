@@ -1,7 +1,6 @@
 using System;
 using Evolution;
 using Evolution.Common;
-using Evolution.Interfaces.Utility;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -39,7 +38,7 @@ public class UILocalizeWithParams : MonoBehaviour {
 	    }
 	    catch (Exception)
 	    {
-	        EVODebug.GaltaRio.Logger.Warn("Couldn't find text: " + Key + " setting Key as Text");
+	        Evolution.EVODebug.GaltaRio.Logger.Warn("Couldn't find text: " + Key + " setting Key as Text");
             _textComponent.text = Key;
 	    }
 	}
@@ -55,7 +54,7 @@ public class UILocalizeWithParams : MonoBehaviour {
         }
         catch (Exception)
 	    {
-	        EVODebug.GaltaRio.Logger.Warn("Couldnt find key: " + Key + " for Language: " + _localization.Language);
+	        Evolution.EVODebug.GaltaRio.Logger.Warn("Couldnt find key: " + Key + " for Language: " + _localization.Language);
 	    }
 	}
 

@@ -1,7 +1,6 @@
 using Evolution;
 using Evolution.Common;
 using Evolution.Interfaces;
-using Evolution.Interfaces.Utility;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

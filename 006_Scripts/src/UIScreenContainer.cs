@@ -71,7 +71,7 @@ public class UIScreenContainer : MonoBehaviour
             _instance.SetActive(true);
         }
         // The event is sent after end of frame, so the new instance has run Awake first.
-        new Task(BroadcastViewDidApearAfterAwake(), printException: true);
+        new Task(BroadcastViewDidApearAfterAwake(), true);
     }
 
     private bool IsMyScreen(UIScreen uiScreen)

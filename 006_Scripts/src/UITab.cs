@@ -1,6 +1,7 @@
 using System;
 using Evolution.Common;
 using Evolution.Interfaces;
+using Evolution.UI.Components;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

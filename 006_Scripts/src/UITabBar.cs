@@ -1,5 +1,6 @@
 using System;
 using Evolution.Common;
+using Evolution.UI.Components;
 using UnityEngine;
 using UnityEngine.Events;
 

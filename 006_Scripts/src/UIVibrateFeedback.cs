@@ -1,3 +1,4 @@
+using Evolution;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -12,7 +12,14 @@ namespace Evolution.Interfaces
 		OtherPurchaseInProgress,
 		PurchaseInProgress,
 		IdentifierNotFound,
-		IAPNotInitialised
+		IAPNotInitialised,
+		Deferred,
+		AlreadyOwned,
+		Successfull = Success,
+		GeneralError = Fail,
+		PurchaseProgress = PurchaseInProgress,
+		OtherPurchaseProgress = OtherPurchaseInProgress,
+		NotAvailable = IdentifierNotFound,
 	}
 	
 	/// <summary>

@@ -32,6 +32,8 @@ namespace Evolution.Web
 		InvalidUsername = 1 << 1,
 		InvalidEmail = 1 << 2,
 		InvalidPassword = 1 << 3,
-		InvalidValidationPassword = 1 << 4
+		InvalidValidationPassword = 1 << 4,
+		Ok = Success,
+		Valid = Success,
 	};
 }

@@ -49,6 +49,13 @@ namespace QuizCore.Enums
 		/// <summary>
 		/// The game ended up being a draw
 		/// </summary>
-		Draw
+		Draw,
+		TimeOut = Timeout,
+		WaitingForOpponentAccept = WaitingForAgreement,
+		WaitingForOpponentTurn = WaitingForOpponentsTurn,
+		YourTurn = UsersTurn,
+		UserHasGivenUp = UserGaveUp,
+		WonPlayedOut = Won,
+		Drawn = Draw,
 	}
 }

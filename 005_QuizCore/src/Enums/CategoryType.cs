@@ -6,6 +6,7 @@ namespace QuizCore.Enums
 	public enum CategoryType
 	{
 		Question,
-		MiniGame
+		MiniGame,
+		Normal = Question,
 	}
 }

@@ -8,6 +8,16 @@ namespace Evolution.Webservice.Enums
 		Failed = -1,
 		OK = 0,
 		SessionAlreadyRunning = 6000,
-		OpponentNotFound = 6001
+		OpponentNotFound = 6001,
+		None = Failed,
+		Error = Failed,
+		REQUEST_FAILED = Failed,
+		NoError = OK,
+		Success = OK,
+		SUCCEEDED = OK,
+		AlreadyOpenSession = SessionAlreadyRunning,
+		THERE_IS_ALREADY_A_SESSION = SessionAlreadyRunning,
+		UserNotFound = OpponentNotFound,
+		USER_NOT_FOUND = OpponentNotFound,
 	};
 }

@@ -8,6 +8,12 @@ namespace Evolution.Webservice.Enums
 		Success,
 		Failed,
 		PlayerNotFound,
-		NewerVersionRequired
+		NewerVersionRequired,
+		Successfull = Success,
+		WrongUserNameOrPassword = Failed,
+		WrongPassword = Failed,
+		UnknownUser = PlayerNotFound,
+		WrongUserName = PlayerNotFound,
+		UpdateRequired = NewerVersionRequired,
 	}
 }

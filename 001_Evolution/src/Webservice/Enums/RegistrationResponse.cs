@@ -10,6 +10,12 @@ namespace Evolution.Webservice.Enums
         UserAlreadyRegistered,
         InvalidZipcode,
         NewerVersionRequired,
-		Failed
+		Failed,
+		Successfull = Success,
+		UsernameTaken = NameAlreadyInUse,
+		EmailTaken = UserAlreadyRegistered,
+		WrongZipcode = InvalidZipcode,
+		WrongVersion = NewerVersionRequired,
+		UnknownError = Failed,
     }
 }

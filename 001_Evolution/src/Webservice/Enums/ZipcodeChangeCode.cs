@@ -7,6 +7,7 @@ namespace Evolution.Webservice.Enums
 	{
 		OK = 0,
 		Invalid = 110,
-		ChangeTooEarly = 111
+		ChangeTooEarly = 111,
+		ZIPCODE_INVALID = Invalid,
 	}
 }

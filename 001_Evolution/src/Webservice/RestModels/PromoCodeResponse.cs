@@ -7,6 +7,8 @@ namespace Evolution.Webservice.RestModels
 	{
 		InvalidCode = -1,
 		Success = 0,
-		PromoCodeAlreadyUsed = 1
+		PromoCodeAlreadyUsed = 1,
+		Invalid = InvalidCode,
+		Redeemed = Success,
 	}
 }

@@ -45,6 +45,14 @@ namespace Evolution.UI
         SlideOutRight,
 
 	    AlphaFadeIn,
-        AlphaFadeOut
+        AlphaFadeOut,
+        Instant = None,
+        AnimationController = Custom,
+        SlideLeft = SlideInLeft,
+        SlideRight = SlideInRight,
+        RSlideLeft = SlideOutLeft,
+        RSlideRight = SlideOutRight,
+        Fade = AlphaFadeIn,
+        FadeRev = AlphaFadeOut,
 	}
 }

@@ -9,5 +9,13 @@ namespace Evolution.UI.Popup
         Normal,
         High,
         Critical,
+        NORMAL = Normal,
+        Medium = Normal,
+        HIGH = High,
+        ALERT = High,
+        VeryHigh = Critical,
+        Highest = Critical,
+        Immediate = Critical,
+        Blocking = Critical,
     }
 }

@@ -7,6 +7,7 @@ namespace Evolution.UI.Tweening
     {
         Forwards,
         Backwards,
-        Toggle
+        Toggle,
+        From = Forwards,
     }
 }

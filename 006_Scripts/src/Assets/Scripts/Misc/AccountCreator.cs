@@ -2,7 +2,7 @@ using System;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
-using Assets.Scripts.Types;
+using Evolution.Web;
 
 namespace Assets.Scripts.Misc
 {
