@@ -34,6 +34,7 @@ public class BuyInGameMoneyCommand : PurchaseCommand
     {
         if (_purchaseInProgress)
             return;
+        _purchaseInProgress = true;
 
         _loadingPopup = MonoSingleton<PopupFactory>.Instance.CreateLoadingPopup(_localization.GetText("PleaseWait"));
         PopupRequest.Send(PopupPriority.High, _loadingPopup);
