@@ -36,6 +36,8 @@ namespace Evolution.Web
 		InvalidValidationPassword = 1 << 4,
 		NoError = Success,
 		Pass = Success,
-		InvalidValidation = InvalidValidationPassword
+		InvalidValidation = InvalidValidationPassword,
+		Ok = Success,
+		Valid = Success,
 	};
 }

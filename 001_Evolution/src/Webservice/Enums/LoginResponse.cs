@@ -10,6 +10,12 @@ namespace Evolution.Webservice.Enums
 		PlayerNotFound,
 		NewerVersionRequired,
 		Error = Failed,
-		PlayerCouldNotBeFound = PlayerNotFound
+		PlayerCouldNotBeFound = PlayerNotFound,
+		Successfull = Success,
+		WrongUserNameOrPassword = Failed,
+		WrongPassword = Failed,
+		UnknownUser = PlayerNotFound,
+		WrongUserName = PlayerNotFound,
+		UpdateRequired = NewerVersionRequired,
 	}
 }
