@@ -6,6 +6,7 @@ namespace Evolution.Web
 	public enum StatusCode
 	{
 		OK = 0,
+		StatusCodeOk = OK,
 		// User errors
 		PlayerNotLoggedInOrTimeout = 3, 
 		PlayerNotFound = 100,
@@ -32,6 +33,11 @@ namespace Evolution.Web
 		InvalidUsername = 1 << 1,
 		InvalidEmail = 1 << 2,
 		InvalidPassword = 1 << 3,
-		InvalidValidationPassword = 1 << 4
+		InvalidValidationPassword = 1 << 4,
+		NoError = Success,
+		Pass = Success,
+		InvalidValidation = InvalidValidationPassword,
+		Ok = Success,
+		Valid = Success,
 	};
 }

@@ -10,6 +10,7 @@ namespace QuizCore.Enums
 		/// Unknown state
 		/// </summary>
 		Unknown,
+		Invalid = Unknown,
 		/// <summary>
 		/// Game session has timed out
 		/// </summary>
@@ -26,6 +27,7 @@ namespace QuizCore.Enums
 		/// User has played (but their opponent hasn't). Waiting for for opponent to play
 		/// </summary>
 		WaitingForOpponentsTurn,
+		OpponentsTurn = WaitingForOpponentsTurn,
 		/// <summary>
 		/// Waiting for current player to play current round
 		/// </summary>
@@ -49,6 +51,13 @@ namespace QuizCore.Enums
 		/// <summary>
 		/// The game ended up being a draw
 		/// </summary>
-		Draw
+		Draw,
+		TimeOut = Timeout,
+		WaitingForOpponentAccept = WaitingForAgreement,
+		WaitingForOpponentTurn = WaitingForOpponentsTurn,
+		YourTurn = UsersTurn,
+		UserHasGivenUp = UserGaveUp,
+		WonPlayedOut = Won,
+		Drawn = Draw,
 	}
 }

@@ -8,6 +8,14 @@ namespace Evolution.Webservice.Enums
 		Success,
 		Failed,
 		PlayerNotFound,
-		NewerVersionRequired
+		NewerVersionRequired,
+		Error = Failed,
+		PlayerCouldNotBeFound = PlayerNotFound,
+		Successfull = Success,
+		WrongUserNameOrPassword = Failed,
+		WrongPassword = Failed,
+		UnknownUser = PlayerNotFound,
+		WrongUserName = PlayerNotFound,
+		UpdateRequired = NewerVersionRequired,
 	}
 }

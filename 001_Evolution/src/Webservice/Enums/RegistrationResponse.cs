@@ -10,6 +10,16 @@ namespace Evolution.Webservice.Enums
         UserAlreadyRegistered,
         InvalidZipcode,
         NewerVersionRequired,
-		Failed
+		Failed,
+        ErrorNameDuplicate = NameAlreadyInUse,
+        ErrorEmailDuplicate = UserAlreadyRegistered,
+        ErrorRegistration = Failed,
+        ErrorInvalidZipcode = InvalidZipcode,
+		Successfull = Success,
+		UsernameTaken = NameAlreadyInUse,
+		EmailTaken = UserAlreadyRegistered,
+		WrongZipcode = InvalidZipcode,
+		WrongVersion = NewerVersionRequired,
+		UnknownError = Failed,
     }
 }
