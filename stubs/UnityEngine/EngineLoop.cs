@@ -64,13 +64,16 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (var g in _objects.ToArray()) if (g && g.transform._parent == null) DestroyNow(g);
-            foreach (var g in _objects.ToArray()) if (g) DestroyNow(g);
+            PlayerPrefs._frozen = true;
+            for (int i = 0; i < 5 && _objects.Count > 0; i++)
+                foreach (var g in _objects.ToArray()) if (g) DestroyNow(g);
+            foreach (var g in _objects) { g._destroyed = true; g._components.ForEach(c => c._destroyed = true); }
             _objects.Clear(); _behaviours.Clear(); _coroutines.Clear(); _invokes.Clear(); _destroys.Clear();
             QuitRequested = false;
             Time.timeScale = 1f;
             Camera._main = null;
             EventSystems.EventSystem.current = null;
+            PlayerPrefs._frozen = false;
             PlayerPrefs.Load();
         }
 

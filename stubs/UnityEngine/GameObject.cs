@@ -73,8 +73,6 @@ namespace UnityEngine
             foreach (var ch in go.transform._children.ToArray()) Propagate(ch.gameObject, on, false);
         }
 
-        internal static object Create(Type t) => t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
@@ -86,7 +84,7 @@ namespace UnityEngine
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var q in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
                     if (q != null && GetComponent(q) == null) AddComponent(q);
-            var c = (Component)Create(type);
+            var c = (Component)New(type);
             c._gameObject = this;
             _components.Add(c);
             if (c is Behaviour b && activeInHierarchy)

@@ -99,7 +99,7 @@ namespace UnityEngine
             foreach (var c in src._components)
             {
                 if (c is Transform) continue;
-                var n = (Component)GameObject.Create(c.GetType());
+                var n = (Component)New(c.GetType());
                 n._gameObject = go;
                 go._components.Add(n);
                 map[c] = n;
@@ -108,46 +108,46 @@ namespace UnityEngine
             return go;
         }
 
+        internal static object New(Type t) => t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
+        static readonly object Skip = new object();
         static void CopyFields(object src, object dst, Dictionary<object, object> map, bool all, int depth = 0)
         {
             for (var t = src.GetType(); t != null && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly && !all) continue;
-                    bool engine = t.Assembly == typeof(Object).Assembly;
-                    if (!(all || engine || f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
-                    if (!engine && typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    f.SetValue(dst, CloneValue(f.GetValue(src), map, depth));
+                    bool engine = all || t.Assembly == typeof(Object).Assembly;
+                    if (f.IsNotSerialized || !engine && (f.IsInitOnly || !f.IsPublic && !f.IsDefined(typeof(SerializeField)))) continue;
+                    var v = CloneValue(f.GetValue(src), map, depth, engine);
+                    if (v != Skip) f.SetValue(dst, v);
                 }
         }
 
-        internal static object New(Type t) => t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
-
-        static object CloneValue(object v, Dictionary<object, object> map, int depth)
+        static object CloneValue(object v, Dictionary<object, object> map, int depth, bool engine)
         {
-            if (v == null || v is string || v.GetType().IsPrimitive || v.GetType().IsEnum) return v;
+            if (v == null || v is string || v.GetType().IsValueType) return v;
             if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
-            if (depth > 8 || v is Delegate) return v;
             var t = v.GetType();
+            if (depth > 8 || v is Delegate) return engine ? v : Skip;
             if (v is Array a)
             {
                 var na = Array.CreateInstance(t.GetElementType(), a.Length);
-                for (int i = 0; i < a.Length; i++) na.SetValue(CloneValue(a.GetValue(i), map, depth + 1), i);
+                for (int i = 0; i < a.Length; i++) { var e = CloneValue(a.GetValue(i), map, depth + 1, engine); na.SetValue(e == Skip ? null : e, i); }
                 return na;
             }
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var nl = (IList)Activator.CreateInstance(t);
-                foreach (var e in (IList)v) nl.Add(CloneValue(e, map, depth + 1));
+                foreach (var e in (IList)v) { var c = CloneValue(e, map, depth + 1, engine); nl.Add(c == Skip ? null : c); }
                 return nl;
             }
-            if (t.IsValueType || t.IsSerializable || t.Assembly == typeof(Object).Assembly)
+            bool own = t.Assembly == typeof(Object).Assembly;
+            if (own || t.IsSerializable && !t.Assembly.GetName().Name.StartsWith("System") && t.Assembly != typeof(object).Assembly)
             {
                 var n = New(t);
-                CopyFields(v, n, map, t.Assembly == typeof(Object).Assembly, depth + 1);
+                CopyFields(v, n, map, own, depth + 1);
                 return n;
             }
-            return v;
+            return engine ? v : Skip;
         }
     }
 

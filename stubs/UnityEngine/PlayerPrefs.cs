@@ -16,7 +16,7 @@ namespace UnityEngine
             public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
             public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
         }
-        internal static bool _loaded;
+        internal static bool _loaded, _frozen;
         static Data _data = new Data();
         static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
         static Data D { get { if (!_loaded) Load(); return _data; } }
@@ -44,6 +44,7 @@ namespace UnityEngine
         public static void DeleteAll() { _data = new Data(); _loaded = true; Save(); }
         public static void Save()
         {
+            if (_frozen) return;
             try { File.WriteAllText(FilePath, JsonSerializer.Serialize(D)); }
             catch (Exception e) { Debug.LogWarning("PlayerPrefs: " + e.Message); }
         }

@@ -172,4 +172,20 @@ namespace UnityEngine
         public Vector2 GetTextureScale(string n) => GetTextureScale(Id(n));
         public bool HasProperty(string n) => true;
     }
+
+    public class Renderer : Component
+    {
+        Material _material;
+        public bool enabled { get; set; } = true;
+        public Material material { get => _material ??= new Material((Shader)null); set => _material = value; }
+        public Material sharedMaterial { get => material; set => material = value; }
+        public Material[] materials { get => new[] { material }; set => material = value.Length > 0 ? value[0] : null; }
+        public Material[] sharedMaterials { get => materials; set => materials = value; }
+        public int sortingOrder { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+        public bool isVisible => enabled && gameObject.activeInHierarchy;
+        public Bounds bounds => new Bounds(transform.position, Vector3.zero);
+    }
+    public class SpriteRenderer : Renderer { public Sprite sprite { get; set; } public Color color { get; set; } = Color.white; public bool flipX { get; set; } public bool flipY { get; set; } }
+    public class MeshRenderer : Renderer { }
 }

@@ -215,7 +215,7 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        readonly List<Toggle> _toggles = new List<Toggle>();
+        [NonSerialized] readonly List<Toggle> _toggles = new List<Toggle>();
         public bool allowSwitchOff { get; set; }
         public void RegisterToggle(Toggle t) { if (!_toggles.Contains(t)) _toggles.Add(t); }
         public void UnregisterToggle(Toggle t) => _toggles.Remove(t);
