@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
+    [RequireComponent(typeof(RectTransform))]
     public abstract class UIBehaviour : MonoBehaviour
     {
         protected virtual void Awake() { }

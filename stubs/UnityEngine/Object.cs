@@ -53,7 +53,7 @@ namespace UnityEngine
             {
                 if (!go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) r.Add(go);
-                foreach (var c in go._components) if (type.IsInstanceOfType(c) && !(c is Behaviour b && !b.enabled)) r.Add(c);
+                foreach (var c in go._components) if (type.IsInstanceOfType(c)) r.Add(c);
             }
             return r.ToArray();
         }

@@ -21,7 +21,7 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path, Type type)
         {
-            if (typeof(GameObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type)) return null;
+            if (typeof(GameObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type) || type.Assembly != typeof(Object).Assembly) return null;
             if (type.IsAssignableFrom(typeof(TextAsset)))
             {
                 var f = FindFile(path);

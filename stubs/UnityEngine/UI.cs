@@ -55,7 +55,7 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-    [RequireComponent(typeof(RectTransform)), RequireComponent(typeof(CanvasRenderer))]
+    [RequireComponent(typeof(CanvasRenderer))]
     public abstract class Graphic : UIBehaviour
     {
         public Color color = Color.white;
