@@ -40,7 +40,6 @@ namespace UnityEngine
             {
                 case WaitForSeconds _: return Time.time >= _until;
                 case Coroutine c: return c._done;
-                case AsyncOperation a: return a.isDone;
                 default: return true;
             }
         }
@@ -52,39 +51,11 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) => _seconds = seconds;
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
         public object Current => null;
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> _p;
-        public WaitUntil(Func<bool> predicate) => _p = predicate;
-        public override bool keepWaiting => !_p();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _p;
-        public WaitWhile(Func<bool> predicate) => _p = predicate;
-        public override bool keepWaiting => _p();
-    }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float _until;
-        public WaitForSecondsRealtime(float time) => _until = Time.realtimeSinceStartup + time;
-        public override bool keepWaiting => Time.realtimeSinceStartup < _until;
-    }
-
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; } = true;
-        public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 }

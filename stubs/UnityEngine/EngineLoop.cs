@@ -17,14 +17,16 @@ namespace UnityEngine
         static readonly List<Coroutine> _coroutines = new List<Coroutine>();
         static readonly List<Invocation> _invokes = new List<Invocation>();
         static readonly List<(Object obj, float at)> _destroys = new List<(Object, float)>();
+        static readonly List<Action> _posted = new List<Action>();
         static readonly Dictionary<(Type, string, int), MethodInfo> _methods = new Dictionary<(Type, string, int), MethodInfo>();
 
-        /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
 
         public static void Frame()
         {
             Time.Advance();
+            Action[] posted; lock (_posted) { posted = _posted.ToArray(); _posted.Clear(); }
+            foreach (var a in posted) { try { a(); } catch (Exception e) { Debug.LogException(e); } }
             foreach (var b in _behaviours.ToArray())
                 if (!b._started && Live(b))
                 {
@@ -68,7 +70,7 @@ namespace UnityEngine
             for (int i = 0; i < 5 && _objects.Count > 0; i++)
                 foreach (var g in _objects.ToArray()) if (g) DestroyNow(g);
             foreach (var g in _objects) { g._destroyed = true; g._components.ForEach(c => c._destroyed = true); }
-            _objects.Clear(); _behaviours.Clear(); _coroutines.Clear(); _invokes.Clear(); _destroys.Clear();
+            _objects.Clear(); _posted.Clear(); _behaviours.Clear(); _coroutines.Clear(); _invokes.Clear(); _destroys.Clear();
             QuitRequested = false;
             Time.timeScale = 1f;
             Camera._main = null;
@@ -77,11 +79,12 @@ namespace UnityEngine
             PlayerPrefs.Load();
         }
 
-        /// <summary>Sends a message (e.g. OnApplicationPause, OnApplicationFocus) to every live behaviour.</summary>
         public static void SendToAll(string message, params object[] args)
         {
             foreach (var b in _behaviours.ToArray()) if (b && b._awoken) Send(b, message, args);
         }
+
+        public static void Post(Action action) { lock (_posted) _posted.Add(action); }
 
         internal static IEnumerable<GameObject> AllObjects() => _objects.Where(g => g).ToArray();
         internal static void Register(GameObject g) => _objects.Add(g);

@@ -6,44 +6,26 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     [Serializable]
     public abstract class UnityEventBase
     {
         [NonSerialized] List<Delegate> _calls;
-        protected List<Delegate> Calls => _calls ??= new List<Delegate>();
-        protected void Add(Delegate d) { if (d != null) Calls.Add(d); }
-        protected void Remove(Delegate d) => Calls.Remove(d);
+        internal List<Delegate> Calls => _calls ??= new List<Delegate>();
         public void RemoveAllListeners() => Calls.Clear();
-        public int GetPersistentEventCount() => 0;
-        public int listenerCount => Calls.Count;
     }
 
     [Serializable] public class UnityEvent : UnityEventBase
     {
-        public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
+        public void AddListener(UnityAction call) => Calls.Add(call);
+        public void RemoveListener(UnityAction call) => Calls.Remove(call);
         public void Invoke() { foreach (UnityAction a in Calls.ToArray()) a(); }
     }
+
     [Serializable] public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
+        public void AddListener(UnityAction<T0> call) => Calls.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => Calls.Remove(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Calls.ToArray()) a(arg0); }
-    }
-    [Serializable] public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
-        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in Calls.ToArray()) a(arg0, arg1); }
-    }
-    [Serializable] public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => Remove(call);
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (UnityAction<T0, T1, T2> a in Calls.ToArray()) a(arg0, arg1, arg2); }
     }
 }

@@ -8,8 +8,6 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
-
     public class Object
     {
         static int _nextId;
@@ -17,10 +15,8 @@ namespace UnityEngine
         [NonSerialized] int _id;
         [NonSerialized] string _name;
         public virtual string name { get => _name ?? ""; set => _name = value; }
-        public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => _id != 0 ? _id : (_id = ++_nextId);
         public override string ToString() => $"{name} ({GetType().FullName})";
-        public override int GetHashCode() => GetInstanceID();
+        public override int GetHashCode() => _id != 0 ? _id : (_id = ++_nextId);
         public override bool Equals(object o) => o is Object x ? this == x : o is null && _destroyed;
 
         public static implicit operator bool(Object o) => o is not null && !o._destroyed;
@@ -39,14 +35,12 @@ namespace UnityEngine
             if (!obj) return;
             EngineLoop.ScheduleDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { if (obj) EngineLoop.DestroyNow(obj); }
+        public static void DestroyImmediate(Object obj) { if (obj) EngineLoop.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target) { }
 
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
+        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type)
+        static Object[] FindObjectsOfType(Type type)
         {
             var r = new List<Object>();
             foreach (var go in EngineLoop.AllObjects())
@@ -58,16 +52,10 @@ namespace UnityEngine
             return r.ToArray();
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, true, position, rotation);
-        public static Object Instantiate(Object original) => Clone(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, true, position, rotation);
+        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original);
+        public static Object Instantiate(Object original) => Clone(original);
 
-        static Object Clone(Object original, Transform parent, bool stays, Vector3? pos, Quaternion? rot)
+        static Object Clone(Object original)
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
@@ -83,16 +71,13 @@ namespace UnityEngine
             foreach (var kv in map.ToList())
                 if (kv.Key is Component sc) CopyFields(sc, (Component)kv.Value, map, sc.GetType().Assembly == typeof(Object).Assembly);
             root.name = srcGo.name + "(Clone)";
-            if (pos.HasValue) root.transform.position = pos.Value;
-            if (rot.HasValue) root.transform.rotation = rot.Value;
-            if (parent != null) root.transform.SetParent(parent, stays);
             GameObject.Activate(root, false);
             return original is GameObject ? root : (Object)map[original];
         }
 
         static GameObject CreateShell(GameObject src, Dictionary<object, object> map)
         {
-            var go = new GameObject(src.name, src.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes) { tag = src.tag, layer = src.layer };
+            var go = new GameObject(src.name, src.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
             go._activeSelf = src._activeSelf;
             map[src] = go;
             map[src.transform] = go.transform;
@@ -151,9 +136,5 @@ namespace UnityEngine
         }
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(Type t) => (ScriptableObject)Activator.CreateInstance(t, true);
-    }
+    public class ScriptableObject : Object { }
 }
