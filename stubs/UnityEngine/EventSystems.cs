@@ -33,6 +33,6 @@ namespace UnityEngine.EventSystems
         static EventSystem _current;
         public static EventSystem current { get => _current ? _current : (_current = new GameObject("EventSystem").AddComponent<EventSystem>()); set => _current = value; }
         public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+        public void SetSelectedGameObject(GameObject selected, PointerEventData eventData = null) => currentSelectedGameObject = selected;
     }
 }

@@ -32,9 +32,6 @@ namespace UnitySlippyMap.Input
     {
         public static void BasicTouchAndKeyboard(Map.MapBehaviour map, bool wasInputInterceptedByGUI)
         {
-            if (wasInputInterceptedByGUI) return;
-            float scroll = UnityEngine.Input.mouseScrollDelta.y;
-            if (scroll != 0f) map.CurrentZoom += scroll;
         }
     }
 }
