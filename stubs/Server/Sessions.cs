@@ -99,7 +99,7 @@ namespace StubServer
         }
 
         // ---- the match as seen by one player ----
-        static int Points(Rnd rd, int uid) => rd.Ans.TryGetValue(uid, out var a) ? rd.Qs.Sum(q => a.TryGetValue(q.Id, out var m) ? Bits(Mask(m) & q.Mask) : 0) : 0;
+        static int Points(Rnd rd, int uid) => rd.Ans.TryGetValue(uid, out var a) ? rd.Qs.Sum(q => a.TryGetValue(q.Id, out var m) && (Mask(m) & ~q.Mask) == 0 ? Bits(Mask(m) & q.Mask) : 0) : 0;
         int Total(Game g, int uid) => g.Rounds.Sum(rd => Points(rd, uid));
         static object QJ(Q q, int index) => new { q.Id, q.Text, AnswerA = q.A, AnswerB = q.B, AnswerC = q.C, AnswerD = q.D, AnswerMask = MaskString(q.Mask), Index = index, DataPath = (string)null, Source = (string)null, Url = (string)null };
         static string MaskString(int m) => string.Join("|", "ABCD".Where((c, i) => (m >> i & 1) == 1));

@@ -96,13 +96,13 @@ namespace QuizCore.Game
         }
 
         /// <summary>
-        /// HasFlag tests whether every given flag lies outside the correct set. For example, with
-        /// correct A|B, given C gives true, but given A|C gives false.
+        /// True when a given flag lies outside the correct set, or nothing was given. For example,
+        /// with correct A|B, given C or A|C gives true, but given A gives false.
         /// </summary>
         public static bool AnyAnswersWereIncorrect(BeerAnswerMask correctAnswerMask, BeerAnswerMask givenAnswers)
         {
             var incorrectAnswers = (BeerAnswerMask)(~correctAnswerMask);
-            return incorrectAnswers.HasFlag(givenAnswers);
+            return givenAnswers == BeerAnswerMask.None || (incorrectAnswers & givenAnswers) != BeerAnswerMask.None;
         }
 
         public static bool IsAnswerCorrect(BeerAnswerMask correctAnswers, BeerAnswerMask givenAnswer)
