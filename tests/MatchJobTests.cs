@@ -142,5 +142,68 @@ namespace Tests
             Assert.True(RunUntil(() => CurrentScreen == UIScreen.MainMenu && Manager.GameSessions.Count == 1));
             Assert.Equal(BeerQuizSessionStatus.WaitingForAgreement, OnlySession(near.UserId).Status);
         }
+
+        static int Me => Web<IUserAuthorization>().User.UserId;
+
+        [Fact]
+        public void AnswerChallenges()
+        {
+            RegisterAndLogIn();
+            Player rival = Opponent("Rival"), other = Opponent("Other");
+            rival.Challenge(Me);
+            other.Challenge(Me);
+            Manager.RefreshNow();
+            Popup("Rival challenges you. Do you accept?").OnOk();
+            Assert.True(RunUntil(() => OnlySession(rival.UserId).Status == BeerQuizSessionStatus.UsersTurn));
+            Popup("Other challenges you. Do you accept?").OnNo();
+            Assert.True(RunUntil(() => OnlySession(other.UserId).Status == BeerQuizSessionStatus.Rejected));
+            Assert.Equal("Running", (string)rival.Sessions()["data"]["Sessions"][0]["Status"]);
+            Assert.Equal("Rejected", (string)other.Sessions()["data"]["Sessions"][0]["Status"]);
+            Assert.Equal(2, Server.Calls.Count(c => c.StartsWith("replychallengerequest")));
+        }
+
+        static SessionListViewController SessionList()
+        {
+            var row = FirstScene.Prefab("SessionRow", typeof(SessionListButton), typeof(InstantiatePrefab));
+            row.GetComponent<InstantiatePrefab>().Prefab = Avatar();
+            row.GetComponent<SessionListButton>().PrefabInstantiator = row.GetComponent<InstantiatePrefab>();
+            return Make<SessionListViewController>(l => l.SessionButtonPrefab = row);
+        }
+
+        static string Rows(SessionListViewController list) => string.Join(",", list.GetComponentsInChildren<SessionListButton>().Select(b => b.OpponentName));
+
+        [Fact]
+        public void MatchListGroupsRefreshesAndClears()
+        {
+            RegisterAndLogIn();
+            Player a = Opponent("Anna"), b = Opponent("Ben"), c = Opponent("Cleo");
+            var feeder = Make<SessionListFeeder>(f => { f.WaitingForAgreement = SessionList(); f.RunningSessions = SessionList(); f.FinishedSessions = SessionList(); });
+            Make<SessionPollingActivator>();
+            Manager.ChallengeUser(a.UserId);
+            Manager.ChallengeUser(c.UserId);
+            b.Challenge(Me);
+            Popup("Ben challenges you").OnOk();
+            int cs = Manager.GameSessions.Values.Single(s => s.MyOpponentId == c.UserId).Id;
+            c.Reply(cs, false);
+
+            Make<UpdateSessionListCommand>().Execute();
+            Assert.True(RunUntil(() => Rows(feeder.FinishedSessions) == "Cleo"));
+            Assert.Equal("Anna", Rows(feeder.WaitingForAgreement));
+            Assert.Equal("Ben", Rows(feeder.RunningSessions));
+
+            b.Call("forfeitmatch", new { SessionId = OnlySession(b.UserId).Id, b.UserId });
+            RunUntil(() => false, 1.1f); // the clearing below must come later than the last finish
+            EngineLoop.SendToAll("OnApplicationFocus", true);
+            Assert.True(RunUntil(() => Rows(feeder.FinishedSessions).Split(',').Length == 2 && Rows(feeder.RunningSessions) == ""));
+
+            Make<EmptyFinishedSessionsListButton>().OnClick();
+            Popup("Remove all finished games from the list?").OnOk();
+            Assert.True(RunUntil(() => Rows(feeder.FinishedSessions) == ""));
+            int syncs = Server.Calls.Count(x => x.StartsWith("getallsessions"));
+            Manager.RefreshNow();
+            Assert.True(RunUntil(() => Server.Calls.Count(x => x.StartsWith("getallsessions")) > syncs && !Manager.IsSynchronizing));
+            Assert.Equal("", Rows(feeder.FinishedSessions));
+            Assert.Equal("Anna", Rows(feeder.WaitingForAgreement));
+        }
     }
 }
