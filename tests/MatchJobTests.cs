@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Assets.Scripts.GameLogic;
 using Assets.Scripts.Types;
 using Evolution.Social;
 using Evolution.UI.Popup;
@@ -204,6 +205,106 @@ namespace Tests
             Assert.True(RunUntil(() => Server.Calls.Count(x => x.StartsWith("getallsessions")) > syncs && !Manager.IsSynchronizing));
             Assert.Equal("", Rows(feeder.FinishedSessions));
             Assert.Equal("Anna", Rows(feeder.WaitingForAgreement));
+        }
+
+        /// <summary>A prefab part: parented (under the inactive prefab holder) before its components come, so none wakes.</summary>
+        static GameObject Child(GameObject parent, string name, params Type[] components)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent ? parent.transform : FirstScene.Prefabs, false);
+            foreach (var c in components) go.AddComponent(c);
+            return go;
+        }
+
+        /// <summary>The CategorySelection and QuestionScreen screens as their prefabs hold them.</summary>
+        void RoundScreens()
+        {
+            var select = Child(null, "CategorySelection", typeof(SelectCategoryViewController)).GetComponent<SelectCategoryViewController>();
+            select.CategoryIconMapping = new CategoryIconMapper { Mapping = new CategoryIconPair[0] };
+            select.Category1 = Child(select.gameObject, "C1", typeof(CategoryView));
+            select.Category2 = Child(select.gameObject, "C2", typeof(CategoryView));
+            select.Category3 = Child(select.gameObject, "C3", typeof(CategoryView));
+            Screens[UIScreen.CategorySelection].prefab = select.gameObject;
+
+            var q = Child(null, "QuestionView", typeof(QuestionViewController), typeof(AudioSource), typeof(UIPlaySoundStandalone), typeof(UIPlaySound), typeof(TimeBarViewController), typeof(QuestionContentFactory));
+            var view = q.GetComponent<QuestionViewController>();
+            view.AnswerTime = 1;
+            view.TickingSound = q.GetComponent<UIPlaySoundStandalone>();
+            view.CorrectSound = view.FalseSound = q.GetComponent<UIPlaySound>();
+            view.TimeBar = q.GetComponent<TimeBarViewController>();
+            view.ContentFactory = q.GetComponent<QuestionContentFactory>();
+            view.ContentFactory.TextQuestionViewPrefab = Child(null, "Text", typeof(QuestionContentView));
+            view.ContentContainer = Child(q, "Content").transform;
+            view.SubmitButton = Child(q, "Submit");
+            view.AnswerContainer = Child(q, "Answers").transform;
+            var glasses = Child(q, "Glasses", typeof(QuestionViewBeerGlassesController)).GetComponent<QuestionViewBeerGlassesController>();
+            view.AnswerViews = new[] { BeerAnswerMask.A, BeerAnswerMask.B, BeerAnswerMask.C, BeerAnswerMask.D }.Select(m =>
+            {
+                Child(glasses.gameObject, "Glass");
+                var a = Child(view.AnswerContainer.gameObject, m.ToString(), typeof(AnswerView), typeof(Toggle)).GetComponent<AnswerView>();
+                a.AnswerIndex = m;
+                return a;
+            }).ToList();
+            glasses.AnswerToggles = view.AnswerViews.Select(a => a.GetComponent<Toggle>()).ToArray();
+
+            var inGame = Child(null, "QuestionScreen", typeof(InGameViewController)).GetComponent<InGameViewController>();
+            inGame.QuestionViewPrefab = q;
+            inGame.ContinueButton = Child(inGame.gameObject, "Continue");
+            Screens[UIScreen.QuestionScreen].prefab = inGame.gameObject;
+            Camera.main.gameObject.AddComponent<AudioListener>();
+        }
+
+        static IGameManager<BeerQuizSession> Game => Service<IGameManager<BeerQuizSession>>();
+
+        /// <summary>A match the rival started and the player accepted: the player picks round 0.</summary>
+        Player AcceptedMatch()
+        {
+            RegisterAndLogIn();
+            var rival = Opponent();
+            rival.Challenge(Me);
+            Manager.RefreshNow();
+            Popup("Rival challenges you").OnOk();
+            Assert.True(RunUntil(() => OnlySession(rival.UserId).Status == BeerQuizSessionStatus.UsersTurn));
+            return rival;
+        }
+
+        [Fact]
+        public void PlayRound()
+        {
+            var rival = AcceptedMatch();
+            RoundScreens();
+            Game.GameSession = OnlySession(rival.UserId);
+            Make<StartGameButtonBehaviour>().StartGame();
+            SelectCategoryViewController select = null;
+            Assert.True(RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<SelectCategoryViewController>())?.Model != null));
+            var offered = new[] { select.Category1, select.Category2, select.Category3 }.Select(c => c.GetComponent<CategoryView>().Model.Name).ToList();
+            Assert.Equal(3, offered.Distinct().Count());
+            select.Category2.GetComponent<CategoryView>().Chosen();
+            Assert.True(RunUntil(() => CurrentScreen == UIScreen.QuestionScreen));
+            var round = Game.GameSession.Rounds[0];
+            Assert.Equal(offered[1], round.Category);
+            var inGame = UnityEngine.Object.FindObjectOfType<InGameViewController>();
+            int expected = 0;
+            for (int i = 0; i < 3; i++)
+            {
+                QuestionViewController view = null;
+                Assert.True(RunUntil(() => (view = UnityEngine.Object.FindObjectsOfType<QuestionViewController>().FirstOrDefault(v => v.Model?.Id == round.Questions[i].Id)) != null));
+                var correct = view.Model.AnswerMask;
+                // First all right answers, then all four glasses (a wrong pick scores 0), then none until the timer runs out.
+                foreach (var a in view.AnswerViews.Where(a => i == 0 && correct.HasFlag(a.AnswerIndex) || i == 1))
+                    a.GetComponent<Toggle>().isOn = true;
+                if (i == 1) Assert.All(view.GetComponentInChildren<QuestionViewBeerGlassesController>().transform.Cast<Transform>(), g => Assert.False(g.gameObject.activeInHierarchy));
+                if (i < 2) view.SubmitAnswer();
+                if (i == 0) expected = BeerQuestionHelper.GetMaxCorrectAnswers(correct);
+                Assert.True(RunUntil(() => inGame.ContinueButton.activeInHierarchy));
+                view.SeenResult();
+            }
+            Assert.True(RunUntil(() => CurrentScreen == UIScreen.Interstitial && !Manager.IsSynchronizing));
+            Assert.Equal(expected, round.UsersPoints);
+            var seen = rival.Sessions()["data"]["Sessions"][0];
+            Assert.True((bool)seen["IsMyTurn"]);
+            Assert.Equal(expected, (int)seen["BeerQuizRounds"][0]["OpponentPoints"]);
+            Assert.Equal(3, seen["BeerQuizRounds"][0]["OpponentsAnswers"].Count());
         }
     }
 }
