@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Assets.Scripts.GameLogic;
 using Assets.Scripts.Types;
+using Evolution.Common;
 using Evolution.Social;
 using Evolution.UI.Popup;
 using Evolution.Webservice.Interfaces;
@@ -9,6 +10,7 @@ using QuizCore.Enums;
 using QuizCore.Game;
 using UnityEngine;
 using UnityEngine.UI;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
@@ -237,12 +239,14 @@ namespace Tests
             view.ContentContainer = Child(q, "Content").transform;
             view.SubmitButton = Child(q, "Submit");
             view.AnswerContainer = Child(q, "Answers").transform;
+            var overlay = Child(null, "OpponentPick", typeof(Text));
             var glasses = Child(q, "Glasses", typeof(QuestionViewBeerGlassesController)).GetComponent<QuestionViewBeerGlassesController>();
             view.AnswerViews = new[] { BeerAnswerMask.A, BeerAnswerMask.B, BeerAnswerMask.C, BeerAnswerMask.D }.Select(m =>
             {
                 Child(glasses.gameObject, "Glass");
                 var a = Child(view.AnswerContainer.gameObject, m.ToString(), typeof(AnswerView), typeof(Toggle)).GetComponent<AnswerView>();
                 a.AnswerIndex = m;
+                a.OpponentAnswerOverlay = overlay;
                 return a;
             }).ToList();
             glasses.AnswerToggles = view.AnswerViews.Select(a => a.GetComponent<Toggle>()).ToArray();
@@ -268,43 +272,99 @@ namespace Tests
             return rival;
         }
 
+        /// <summary>Plays the player's current round from the match: StartGame, the first of the three offered categories
+        /// when the round is the player's pick, then each question with the glasses <paramref name="pick"/> gives
+        /// (null: none, the timer runs out), on to the round's end and its sync.</summary>
+        BeerQuizRound PlayOwnRound(Func<int, BeerAnswerMask, BeerAnswerMask?> pick)
+        {
+            Make<StartGameButtonBehaviour>().StartGame();
+            string chosen = null;
+            if (CurrentScreen == UIScreen.CategorySelection)
+            {
+                SelectCategoryViewController select = null;
+                Assert.True(RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<SelectCategoryViewController>())?.Model != null));
+                Assert.Equal(3, new[] { select.Category1, select.Category2, select.Category3 }.Select(c => c.GetComponent<CategoryView>().Model.Name).Distinct().Count());
+                chosen = select.Category1.GetComponent<CategoryView>().Model.Name;
+                select.Category1.GetComponent<CategoryView>().Chosen();
+            }
+            Assert.True(RunUntil(() => CurrentScreen == UIScreen.QuestionScreen));
+            var round = Game.GameSession.Rounds[Game.GameSession.CurrentRound];
+            Assert.Equal(chosen ?? round.Category, round.Category);
+            var inGame = UnityEngine.Object.FindObjectOfType<InGameViewController>();
+            for (int i = 0; i < round.Questions.Length; i++)
+            {
+                QuestionViewController view = null;
+                Assert.True(RunUntil(() => (view = UnityEngine.Object.FindObjectsOfType<QuestionViewController>().FirstOrDefault(v => v.Model?.Id == round.Questions[i].Id)) != null));
+                var picks = pick(i, view.Model.AnswerMask);
+                foreach (var a in view.AnswerViews.Where(a => picks.HasValue && picks.Value.HasFlag(a.AnswerIndex)))
+                    a.GetComponent<Toggle>().isOn = true;
+                var glasses = view.GetComponentInChildren<QuestionViewBeerGlassesController>().transform.Cast<Transform>();
+                Assert.Equal(EnumX.GetFlags(picks ?? 0).Count(), glasses.Count(g => !g.gameObject.activeInHierarchy));
+                if (picks != null) view.SubmitAnswer();
+                Assert.True(RunUntil(() => inGame.ContinueButton.activeInHierarchy));
+                view.SeenResult();
+            }
+            Assert.True(RunUntil(() => CurrentScreen == UIScreen.Interstitial && !Manager.IsSynchronizing));
+            return round;
+        }
+
+        const BeerAnswerMask AllFour = BeerAnswerMask.A | BeerAnswerMask.B | BeerAnswerMask.C | BeerAnswerMask.D;
+
         [Fact]
         public void PlayRound()
         {
             var rival = AcceptedMatch();
             RoundScreens();
             Game.GameSession = OnlySession(rival.UserId);
-            Make<StartGameButtonBehaviour>().StartGame();
-            SelectCategoryViewController select = null;
-            Assert.True(RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<SelectCategoryViewController>())?.Model != null));
-            var offered = new[] { select.Category1, select.Category2, select.Category3 }.Select(c => c.GetComponent<CategoryView>().Model.Name).ToList();
-            Assert.Equal(3, offered.Distinct().Count());
-            select.Category2.GetComponent<CategoryView>().Chosen();
-            Assert.True(RunUntil(() => CurrentScreen == UIScreen.QuestionScreen));
-            var round = Game.GameSession.Rounds[0];
-            Assert.Equal(offered[1], round.Category);
-            var inGame = UnityEngine.Object.FindObjectOfType<InGameViewController>();
-            int expected = 0;
-            for (int i = 0; i < 3; i++)
-            {
-                QuestionViewController view = null;
-                Assert.True(RunUntil(() => (view = UnityEngine.Object.FindObjectsOfType<QuestionViewController>().FirstOrDefault(v => v.Model?.Id == round.Questions[i].Id)) != null));
-                var correct = view.Model.AnswerMask;
-                // First all right answers, then all four glasses (a wrong pick scores 0), then none until the timer runs out.
-                foreach (var a in view.AnswerViews.Where(a => i == 0 && correct.HasFlag(a.AnswerIndex) || i == 1))
-                    a.GetComponent<Toggle>().isOn = true;
-                if (i == 1) Assert.All(view.GetComponentInChildren<QuestionViewBeerGlassesController>().transform.Cast<Transform>(), g => Assert.False(g.gameObject.activeInHierarchy));
-                if (i < 2) view.SubmitAnswer();
-                if (i == 0) expected = BeerQuestionHelper.GetMaxCorrectAnswers(correct);
-                Assert.True(RunUntil(() => inGame.ContinueButton.activeInHierarchy));
-                view.SeenResult();
-            }
-            Assert.True(RunUntil(() => CurrentScreen == UIScreen.Interstitial && !Manager.IsSynchronizing));
+            // All right answers, then all four glasses (a wrong pick scores 0), then none until the timer runs out.
+            var round = PlayOwnRound((i, correct) => i == 0 ? correct : i == 1 ? AllFour : (BeerAnswerMask?)null);
+            int expected = BeerQuestionHelper.GetMaxCorrectAnswers(round.Questions[0].AnswerMask);
             Assert.Equal(expected, round.UsersPoints);
             var seen = rival.Sessions()["data"]["Sessions"][0];
             Assert.True((bool)seen["IsMyTurn"]);
             Assert.Equal(expected, (int)seen["BeerQuizRounds"][0]["OpponentPoints"]);
             Assert.Equal(3, seen["BeerQuizRounds"][0]["OpponentsAnswers"].Count());
+        }
+
+        /// <summary>The rival's turn as its client posts it: it plays the current round (all answers "D"), then picks
+        /// the next one from its offer and plays it too, and hands the turn over.</summary>
+        static void RivalTurn(Player rival, int session)
+        {
+            var s = rival.Call("getsessionupdate", new { SessionId = session, rival.UserId, Language = "en" })["data"];
+            int cr = (int)s["CurrentRound"];
+            var next = (string)s["PotentialCategories"][0]["Name"];
+            object Round(int index, string category, JToken questions) => new
+            {
+                Index = index, Category = category, UserHasPlayed = true,
+                Questions = questions.Select(q => new { Id = (int)q["Id"] }),
+                UsersAnswers = questions.ToDictionary(q => (string)q["Id"], q => "D")
+            };
+            rival.Call("updatesessions", new { GameSessions = new[] { new
+            {
+                Id = session, CurrentRound = cr + 1, NextPlayersTurn = (int)s["OpponentId"], Status = 4,
+                Rounds = new[] { Round(cr, (string)s["BeerQuizRounds"][cr]["Category"], s["BeerQuizRounds"][cr]["Questions"]), Round(cr + 1, next, s["PotentialQuestions"][next]) }
+            } } });
+        }
+
+        [Fact]
+        public void PlayMatchToItsResult()
+        {
+            var rival = AcceptedMatch();
+            RoundScreens();
+            int id = OnlySession(rival.UserId).Id;
+            for (int r = 0; r < 6; r++)
+            {
+                Manager.RefreshNow();
+                Assert.True(RunUntil(() => !Manager.IsSynchronizing && Manager.GetGameSession(id).IsMyTurn));
+                Game.GameSession = Manager.GetGameSession(id);
+                PlayOwnRound((i, correct) => correct);
+                if (r % 2 == 0 && r < 5) RivalTurn(rival, id);
+            }
+            Popup("Player vs Rival\n\nYou won! Elo: +16");
+            Assert.Equal(BeerQuizSessionStatus.Won, Manager.GetGameSession(id).Status);
+            var seen = rival.Sessions()["data"]["Sessions"][0];
+            Assert.Equal("Ended", (string)seen["Status"]);
+            Assert.Equal(-16, (int)seen["MyDeltaElo"]);
         }
     }
 }
