@@ -6,6 +6,7 @@ using Evolution.Common;
 using Evolution.Social;
 using Evolution.UI.Popup;
 using Evolution.Webservice.Interfaces;
+using QuizCore.CharacterCreator;
 using QuizCore.Enums;
 using QuizCore.Game;
 using UnityEngine;
@@ -43,7 +44,7 @@ namespace Tests
         /// <summary>A user row as the lists build it: FriendListButton with a name label and an avatar instantiator.</summary>
         static GameObject UserRowPrefab()
         {
-            var row = FirstScene.Prefab("UserRow", typeof(FriendListButton), typeof(Text), typeof(InstantiatePrefab));
+            var row = Child(null, "UserRow", typeof(FriendListButton), typeof(Text), typeof(InstantiatePrefab));
             row.GetComponent<InstantiatePrefab>().Prefab = Avatar();
             row.GetComponent<FriendListButton>().NameLabel = row.GetComponent<Text>();
             row.GetComponent<FriendListButton>().PrefabInstantiator = row.GetComponent<InstantiatePrefab>();
@@ -52,12 +53,12 @@ namespace Tests
 
         static GameObject Avatar()
         {
-            var a = FirstScene.Prefab("Avatar", typeof(CharacterViewController));
+            var a = Child(null, "Avatar", typeof(CharacterViewController));
             a.GetComponent<CharacterViewController>().SlotViewController = new System.Collections.Generic.List<SlotViewController>();
             return a;
         }
 
-        static InstantiatePrefab Indicator() => Make<InstantiatePrefab>(i => i.Prefab = FirstScene.Prefab("Indicator"));
+        static InstantiatePrefab Indicator() => Make<InstantiatePrefab>(i => i.Prefab = Child(null, "Indicator"));
 
         [Fact]
         public void ChallengeRandomOpponent()
@@ -133,7 +134,7 @@ namespace Tests
             RegisterAndLogIn();
             var near = Opponent("Neighbour", "80331");
             Opponent("FarAway", "10115");
-            var item = FirstScene.Prefab("RadarItem", typeof(RadarItemView), typeof(CanvasGroup), typeof(Image));
+            var item = Child(null, "RadarItem", typeof(RadarItemView), typeof(CanvasGroup), typeof(Image));
             item.GetComponent<RadarItemView>().SelectedIcon = item.GetComponent<Image>();
             var radar = Make<RadarView>(r => r.Transform = r.GetComponent<RectTransform>());
             Make<RadarPopulator>(p => { p.Radar = radar; p.RadarItemPrefab = item; });
@@ -167,7 +168,7 @@ namespace Tests
 
         static SessionListViewController SessionList()
         {
-            var row = FirstScene.Prefab("SessionRow", typeof(SessionListButton), typeof(InstantiatePrefab));
+            var row = Child(null, "SessionRow", typeof(SessionListButton), typeof(InstantiatePrefab));
             row.GetComponent<InstantiatePrefab>().Prefab = Avatar();
             row.GetComponent<SessionListButton>().PrefabInstantiator = row.GetComponent<InstantiatePrefab>();
             return Make<SessionListViewController>(l => l.SessionButtonPrefab = row);
@@ -316,8 +317,13 @@ namespace Tests
             var rival = AcceptedMatch();
             RoundScreens();
             Game.GameSession = OnlySession(rival.UserId);
-            // All right answers, then all four glasses (a wrong pick scores 0), then none until the timer runs out.
-            var round = PlayOwnRound((i, correct) => i == 0 ? correct : i == 1 ? AllFour : (BeerAnswerMask?)null);
+            // All right answers, then all four glasses (a wrong pick scores 0), then none until the timer runs out;
+            // a sync comes in mid-round (as on app focus).
+            var round = PlayOwnRound((i, correct) =>
+            {
+                if (i == 1) Manager.RefreshNow();
+                return i == 0 ? correct : i == 1 ? AllFour : (BeerAnswerMask?)null;
+            });
             int expected = BeerQuestionHelper.GetMaxCorrectAnswers(round.Questions[0].AnswerMask);
             Assert.Equal(expected, round.UsersPoints);
             var seen = rival.Sessions()["data"]["Sessions"][0];
@@ -365,6 +371,78 @@ namespace Tests
             var seen = rival.Sessions()["data"]["Sessions"][0];
             Assert.Equal("Ended", (string)seen["Status"]);
             Assert.Equal(-16, (int)seen["MyDeltaElo"]);
+        }
+
+        /// <summary>The InGame screen: the match summary with its round rows and buttons.</summary>
+        void MatchScreen()
+        {
+            var m = Child(null, "InGame", typeof(MatchSummaryViewController), typeof(StartGameButtonBehaviour), typeof(GetNextGameButtonBehaviour), typeof(ShowDeltaEloOnSessionEnd), typeof(SessionPoller), typeof(TurnIndicatorViewController));
+            var summary = m.GetComponent<MatchSummaryViewController>();
+            var portrait = Child(null, "Portrait", typeof(PortaitViewController), typeof(InstantiatePrefab));
+            portrait.GetComponent<InstantiatePrefab>().Prefab = Avatar();
+            portrait.GetComponent<PortaitViewController>().CharacterInstantiator = portrait.GetComponent<InstantiatePrefab>();
+            summary.UserPortrait = Child(m, "Me", typeof(InstantiatePrefab)).GetComponent<InstantiatePrefab>();
+            summary.OpponentPortrait = Child(m, "Them", typeof(InstantiatePrefab)).GetComponent<InstantiatePrefab>();
+            summary.UserPortrait.Prefab = summary.OpponentPortrait.Prefab = portrait;
+            summary.TurnIndicator = m.GetComponent<TurnIndicatorViewController>();
+            summary.RoundListPopulator = Child(m, "Rounds", typeof(RoundListPopulator)).GetComponent<RoundListPopulator>();
+            var row = Child(null, "Round", typeof(RoundSummaryViewController), typeof(Image)).GetComponent<RoundSummaryViewController>();
+            row.Background = row.GetComponent<Image>();
+            row.UserResultParent = Child(row.gameObject, "Mine").transform;
+            row.OpponentResultParent = Child(row.gameObject, "Theirs").transform;
+            var glass = Child(null, "Glass", typeof(SingleRoundViewController), typeof(Image)).GetComponent<SingleRoundViewController>();
+            glass.InnerImage = glass.GetComponent<Image>();
+            row.BeerGlassPrefab = glass.gameObject;
+            summary.RoundListPopulator.RoundElementPrefab = row.gameObject;
+            m.GetComponent<ShowDeltaEloOnSessionEnd>().MatchResultPopup = Child(null, "Result", typeof(ModularPopup));
+            Child(m, "Forfeit", typeof(ForfeitGameButtonBehaviour));
+            Child(m, "PlayAgain", typeof(PlayAgainButtonBehaviour));
+            Screens[UIScreen.InGame].prefab = m;
+        }
+
+        static int Glasses(Transform parent) => parent.GetComponentsInChildren<SingleRoundViewController>().Length;
+
+        [Fact]
+        public void MatchSummaryNextGameForfeitAndPlayAgain()
+        {
+            var rival = AcceptedMatch();
+            Manager.ChallengeUser(Opponent("Other").UserId);
+            Service<IInventoryManager>().GetInventory(_ => { });
+            RoundScreens();
+            MatchScreen();
+            int id = OnlySession(rival.UserId).Id;
+            Game.GameSession = Manager.GetGameSession(id);
+            var played = PlayOwnRound((i, correct) => correct);
+            ScreenManager.Instance.ChangeScreen(UIScreen.InGame); // as the interstitial returns to the match
+            MatchSummaryViewController summary = null;
+            Assert.True(RunUntil(() => (summary = UnityEngine.Object.FindObjectOfType<MatchSummaryViewController>())?.Model != null));
+            var rows = summary.RoundListPopulator.GetComponentsInChildren<RoundSummaryViewController>();
+            Assert.Equal(6, rows.Length);
+            Assert.Equal(3, Glasses(rows[0].UserResultParent));
+            Assert.Equal(played.UsersPoints.ToString(), summary.UserScore);
+            var start = summary.GetComponent<StartGameButtonBehaviour>();
+            Assert.False(start.Visible);
+
+            RivalTurn(rival, id);
+            Assert.True(RunUntil(() => start.Visible, 8)); // the poller brings the rival's move
+            rows = summary.RoundListPopulator.GetComponentsInChildren<RoundSummaryViewController>();
+            Assert.Equal(3, Glasses(rows[0].OpponentResultParent));
+            Assert.True(rows[1].OpponentAnswersAreHidden);
+
+            var next = summary.GetComponent<GetNextGameButtonBehaviour>();
+            next.GoToNextGame();
+            Assert.Equal("Other", summary.Model.MyOpponentsName);
+            next.GoToNextGame();
+            Assert.Equal("Rival", summary.Model.MyOpponentsName);
+
+            UnityEngine.Object.FindObjectOfType<ForfeitGameButtonBehaviour>().OnClick();
+            Popup("Do you really want to give up this match?").OnOk();
+            Popup("Player vs Rival\n\nYou lost.").OnOk();
+            Assert.True(RunUntil(() => Server.Calls.Any(c => c.StartsWith("forfeitmatch"))));
+            Assert.Equal("Ended", (string)rival.Sessions()["data"]["Sessions"][0]["Status"]);
+            UnityEngine.Object.FindObjectOfType<PlayAgainButtonBehaviour>().OnClick();
+            Popup("Challenge this player again?").OnOk();
+            Assert.True(RunUntil(() => CurrentScreen == UIScreen.MainMenu && Manager.GameSessions.Values.Any(s => s.MyOpponentId == rival.UserId && s.Status == BeerQuizSessionStatus.WaitingForAgreement)));
         }
     }
 }

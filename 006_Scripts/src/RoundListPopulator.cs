@@ -27,7 +27,7 @@ public class RoundListPopulator : MonoBehaviour
         for (int i = 0; i < RoundCount; i++)
         {
             int roundIndex = i;
-            BeerQuizRound round = rounds.Find(x => x.Index == roundIndex);
+            BeerQuizRound round = rounds.Find(x => x != null && x.Index == roundIndex);
 
             if (i < playedRounds.Count)
             {

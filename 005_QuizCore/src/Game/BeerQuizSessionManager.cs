@@ -428,8 +428,10 @@ namespace QuizCore.Game
 
 		public void CacheSession(BeerQuizSession s)
 		{
-			// The flag makes the next Synchronize upload this session.
+			// The flag makes the next Synchronize upload this session; it replaces any copy a sync
+			// brought in meanwhile, so the upload takes it.
 			s.NeedsSynchronization = true;
+			_gameSessions[s.Id] = s;
 			_repo.Store(s.Id, s);
 		}
 
