@@ -444,5 +444,29 @@ namespace Tests
             Popup("Challenge this player again?").OnOk();
             Assert.True(RunUntil(() => CurrentScreen == UIScreen.MainMenu && Manager.GameSessions.Values.Any(s => s.MyOpponentId == rival.UserId && s.Status == BeerQuizSessionStatus.WaitingForAgreement)));
         }
+
+        [Fact]
+        public void ReportErrorInPlayedQuestion()
+        {
+            var rival = AcceptedMatch();
+            RoundScreens();
+            Game.GameSession = OnlySession(rival.UserId);
+            var round = PlayOwnRound((i, correct) => correct);
+            var popup = Child(null, "RoundQuestion", typeof(RoundQuestionPopupViewController)).GetComponent<RoundQuestionPopupViewController>();
+            popup.TextElementPrefab = Child(null, "Line", typeof(Text));
+            popup.QuestionsParent = Child(popup.gameObject, "Questions").transform;
+            popup.AnswersParent = Child(popup.gameObject, "Answers").transform;
+            popup.ReportError = Child(popup.gameObject, "Report", typeof(ReportErrorInQuestionButtonBehaviour)).GetComponent<ReportErrorInQuestionButtonBehaviour>();
+            var glass = Make<SingleRoundViewController>(g => { g.InnerImage = g.gameObject.AddComponent<Image>(); g.PopupPrefab = popup.gameObject; });
+            glass.Init(round, 1, 1, 1);
+            glass.OnClick();
+            RoundQuestionPopupViewController shown = null;
+            Assert.True(RunUntil(() => (shown = PopupManager.Instance.Current as RoundQuestionPopupViewController) != null));
+            Assert.Equal(round.Questions[1].Text, shown.QuestionText);
+            shown.ReportError.OnClick();
+            Popup("Report an error in this question?").OnOk();
+            Popup("Thank you, your report has been sent.");
+            Assert.Contains("reportError {\"QuestionId\":" + round.Questions[1].Id + "}", Server.Calls);
+        }
     }
 }
