@@ -86,7 +86,7 @@ public class MbTileMapLoader
             cachedFile.InsufficentDiskSpace += OnInsufficientDiskSpaceError;
             cachedFile.Loaded += OnDownloadComplete;
 
-            var url = string.Format("{0}{1}", Url, _fileName);
+            var url = string.Format("{0}{1}", System.Environment.GetEnvironmentVariable("MAP_URL") ?? Url, _fileName);
             Task.Create(cachedFile.DownloadAndCache(url));
             Task.Create(UpdateProgress(cachedFile));
         }

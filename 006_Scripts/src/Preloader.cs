@@ -66,7 +66,7 @@ public class Preloader : MonoSingleton<Preloader>
 
 
         var repo = new PlayerPrefRepository<BeerQuizSession>("KeyValueStore_");
-        var webserviceManager = Singleton<ServiceContainer>.Instance.AddService<IWebserviceManager>(new WebserviceManager(WebserviceUrl, ClientVersion));
+        var webserviceManager = Singleton<ServiceContainer>.Instance.AddService<IWebserviceManager>(new WebserviceManager(System.Environment.GetEnvironmentVariable("WEBSERVICE_URL") ?? WebserviceUrl, ClientVersion));
 
         var userAuth = Singleton<WebserviceLocator>.Instance.AddService<IUserAuthorization>(new UserAuthorization(webserviceManager));
 
