@@ -92,7 +92,7 @@ namespace Tests
         {
             var counter = new int[1];
             bool? ended = null;
-            var task = new Task(Three(counter));
+            var task = new Task(Three(counter), false);
             task.TaskEnded += completed => ended = completed;
             task.Start();
             Assert.True(RunUntil(() => ended.HasValue));
