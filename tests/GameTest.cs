@@ -8,6 +8,7 @@ using Evolution;
 using Evolution.Webservice;
 using Evolution.Webservice.Enums;
 using Evolution.Webservice.Interfaces;
+using Facebook.Unity;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using QuizCore;
@@ -35,6 +36,7 @@ namespace Tests
             Resources.Root = Path.Combine(AppContext.BaseDirectory, "Resources");
             Application.systemLanguage = SystemLanguage.English;
             UnityPurchasing.Pays = false;
+            FB.LogOut();
             Server.Start();
             Environment.SetEnvironmentVariable("WEBSERVICE_URL", Server.Url);
             Environment.SetEnvironmentVariable("MAP_URL", Server.MapUrl);
@@ -94,6 +96,7 @@ namespace Tests
 
             public JObject Challenge(int opponentId) => Call("challengeuser", new { ChallengerId = UserId.ToString(), OpponentId = opponentId.ToString(), Filter = (string)null });
             public JObject Reply(int sessionId, bool accept) => Call("replychallengerequest", new { UserId, SessionId = sessionId, Reply = accept, Language = "en" });
+            public JObject UpdateSession(object session) => Call("updatesession", new { GameSession = session });
             public JObject Sessions() => Call("getallsessions", new { UserId = UserId.ToString(), Language = "en" });
         }
 
