@@ -16,11 +16,15 @@ namespace StubServer
     public partial class GameServer : IDisposable
     {
         public int Port { get; private set; }
-        /// <summary>The webservice address the client uses (same path form as the game's constant).</summary>
-        public string Url => $"http://127.0.0.1:{Port}/soccerquiz_ws/1_0/";
+        /// <summary>The webservice address the client uses.</summary>
+        public string Url => $"http://127.0.0.1:{Port}/ws/";
         /// <summary>The map-tile address; any file name below it is served as a blank file.</summary>
-        public string MapUrl => $"http://127.0.0.1:{Port}/soccerquiz_ws/Maps/";
+        public string MapUrl => $"http://127.0.0.1:{Port}/ws/Maps/";
         public string MinClientVersion = "1.0";
+        /// <summary>Answers this many next requests with an empty body, unhandled (as a failing server does).</summary>
+        public int EmptyReplies;
+        /// <summary>Sends every empty dictionary as [] (as a PHP server does).</summary>
+        public bool EmptyDictionariesAsArrays;
         /// <summary>The requests received so far (last 10000), each as "method jsonstring".</summary>
         public string[] Calls { get { lock (_lock) return _calls.ToArray(); } }
         readonly List<string> _calls = new List<string>();
@@ -78,6 +82,7 @@ namespace StubServer
                     body = new byte[0];
                     ctx.Response.ContentType = "application/octet-stream";
                 }
+                else if (EmptyReply()) body = new byte[0];
                 else
                 {
                     var f = rq.HttpMethod == "POST" ? ParseForm(rq) : ParseQuery(rq.RawUrl);
@@ -85,7 +90,8 @@ namespace StubServer
                     Reply rep;
                     lock (_lock) rep = Handle(r);
                     var env = new JObject { ["code"] = rep.Code, ["servertime"] = Now, ["status"] = rep.Status, ["data"] = rep.Data == null ? JValue.CreateNull() : JToken.FromObject(rep.Data) };
-                    body = Encoding.UTF8.GetBytes(env.ToString(Formatting.None));
+                    var text = env.ToString(Formatting.None);
+                    body = Encoding.UTF8.GetBytes(EmptyDictionariesAsArrays ? text.Replace("{}", "[]") : text);
                     ctx.Response.ContentType = "application/json; charset=utf-8";
                 }
                 ctx.Response.StatusCode = 200;
@@ -95,6 +101,8 @@ namespace StubServer
             }
             catch (Exception e) { Console.Error.WriteLine("GameServer: " + e.Message); try { ctx.Response.Abort(); } catch { } }
         }
+
+        bool EmptyReply() { lock (_lock) return EmptyReplies > 0 && EmptyReplies-- > 0; }
 
         Reply Handle(Req r)
         {
