@@ -8,8 +8,6 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
-
     public class Object
     {
         static int _nextId;
@@ -17,10 +15,8 @@ namespace UnityEngine
         [NonSerialized] int _id;
         [NonSerialized] string _name;
         public virtual string name { get => _name ?? ""; set => _name = value; }
-        public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => _id != 0 ? _id : (_id = ++_nextId);
         public override string ToString() => $"{name} ({GetType().FullName})";
-        public override int GetHashCode() => GetInstanceID();
+        public override int GetHashCode() => _id != 0 ? _id : (_id = ++_nextId);
         public override bool Equals(object o) => o is Object x ? this == x : o is null && _destroyed;
 
         public static implicit operator bool(Object o) => o is not null && !o._destroyed;
@@ -39,35 +35,27 @@ namespace UnityEngine
             if (!obj) return;
             EngineLoop.ScheduleDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { if (obj) EngineLoop.DestroyNow(obj); }
+        public static void DestroyImmediate(Object obj) { if (obj) EngineLoop.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target) { }
 
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
+        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type)
+        static Object[] FindObjectsOfType(Type type)
         {
             var r = new List<Object>();
             foreach (var go in EngineLoop.AllObjects())
             {
                 if (!go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) r.Add(go);
-                foreach (var c in go._components) if (type.IsInstanceOfType(c) && !(c is Behaviour b && !b.enabled)) r.Add(c);
+                foreach (var c in go._components) if (type.IsInstanceOfType(c)) r.Add(c);
             }
             return r.ToArray();
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, true, position, rotation);
-        public static Object Instantiate(Object original) => Clone(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, true, position, rotation);
+        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original);
+        public static Object Instantiate(Object original) => Clone(original);
 
-        static Object Clone(Object original, Transform parent, bool stays, Vector3? pos, Quaternion? rot)
+        static Object Clone(Object original)
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
@@ -83,23 +71,20 @@ namespace UnityEngine
             foreach (var kv in map.ToList())
                 if (kv.Key is Component sc) CopyFields(sc, (Component)kv.Value, map, sc.GetType().Assembly == typeof(Object).Assembly);
             root.name = srcGo.name + "(Clone)";
-            if (pos.HasValue) root.transform.position = pos.Value;
-            if (rot.HasValue) root.transform.rotation = rot.Value;
-            if (parent != null) root.transform.SetParent(parent, stays);
             GameObject.Activate(root, false);
             return original is GameObject ? root : (Object)map[original];
         }
 
         static GameObject CreateShell(GameObject src, Dictionary<object, object> map)
         {
-            var go = new GameObject(src.name, src.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes) { tag = src.tag, layer = src.layer };
+            var go = new GameObject(src.name, src.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
             go._activeSelf = src._activeSelf;
             map[src] = go;
             map[src.transform] = go.transform;
             foreach (var c in src._components)
             {
                 if (c is Transform) continue;
-                var n = (Component)GameObject.Create(c.GetType());
+                var n = (Component)New(c.GetType());
                 n._gameObject = go;
                 go._components.Add(n);
                 map[c] = n;
@@ -108,52 +93,48 @@ namespace UnityEngine
             return go;
         }
 
+        internal static object New(Type t) => t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
+        static readonly object Skip = new object();
         static void CopyFields(object src, object dst, Dictionary<object, object> map, bool all, int depth = 0)
         {
             for (var t = src.GetType(); t != null && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly && !all) continue;
-                    bool engine = t.Assembly == typeof(Object).Assembly;
-                    if (!(all || engine || f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
-                    if (!engine && typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    f.SetValue(dst, CloneValue(f.GetValue(src), map, depth));
+                    bool engine = all || t.Assembly == typeof(Object).Assembly;
+                    if (f.IsNotSerialized || !engine && (f.IsInitOnly || !f.IsPublic && !f.IsDefined(typeof(SerializeField)))) continue;
+                    var v = CloneValue(f.GetValue(src), map, depth, engine);
+                    if (v != Skip) f.SetValue(dst, v);
                 }
         }
 
-        internal static object New(Type t) => t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
-
-        static object CloneValue(object v, Dictionary<object, object> map, int depth)
+        static object CloneValue(object v, Dictionary<object, object> map, int depth, bool engine)
         {
-            if (v == null || v is string || v.GetType().IsPrimitive || v.GetType().IsEnum) return v;
+            if (v == null || v is string || v.GetType().IsValueType) return v;
             if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
-            if (depth > 8 || v is Delegate) return v;
             var t = v.GetType();
+            if (depth > 8 || v is Delegate) return engine ? v : Skip;
             if (v is Array a)
             {
                 var na = Array.CreateInstance(t.GetElementType(), a.Length);
-                for (int i = 0; i < a.Length; i++) na.SetValue(CloneValue(a.GetValue(i), map, depth + 1), i);
+                for (int i = 0; i < a.Length; i++) { var e = CloneValue(a.GetValue(i), map, depth + 1, engine); na.SetValue(e == Skip ? null : e, i); }
                 return na;
             }
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var nl = (IList)Activator.CreateInstance(t);
-                foreach (var e in (IList)v) nl.Add(CloneValue(e, map, depth + 1));
+                foreach (var e in (IList)v) { var c = CloneValue(e, map, depth + 1, engine); nl.Add(c == Skip ? null : c); }
                 return nl;
             }
-            if (t.IsValueType || t.IsSerializable || t.Assembly == typeof(Object).Assembly)
+            bool own = t.Assembly == typeof(Object).Assembly;
+            if (own || t.IsSerializable && !t.Assembly.GetName().Name.StartsWith("System") && t.Assembly != typeof(object).Assembly)
             {
                 var n = New(t);
-                CopyFields(v, n, map, t.Assembly == typeof(Object).Assembly, depth + 1);
+                CopyFields(v, n, map, own, depth + 1);
                 return n;
             }
-            return v;
+            return engine ? v : Skip;
         }
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(Type t) => (ScriptableObject)Activator.CreateInstance(t, true);
-    }
+    public class ScriptableObject : Object { }
 }

@@ -14,6 +14,12 @@ namespace Evolution.Webservice.Enums
         ErrorNameDuplicate = NameAlreadyInUse,
         ErrorEmailDuplicate = UserAlreadyRegistered,
         ErrorRegistration = Failed,
-        ErrorInvalidZipcode = InvalidZipcode
+        ErrorInvalidZipcode = InvalidZipcode,
+		Successfull = Success,
+		UsernameTaken = NameAlreadyInUse,
+		EmailTaken = UserAlreadyRegistered,
+		WrongZipcode = InvalidZipcode,
+		WrongVersion = NewerVersionRequired,
+		UnknownError = Failed,
     }
 }
