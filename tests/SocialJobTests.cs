@@ -30,6 +30,26 @@ namespace Tests
             return i;
         }
 
+        static FriendListButton Row()
+        {
+            var row = FirstScene.Prefab("FriendCell", typeof(FriendListButton)).GetComponent<FriendListButton>();
+            row.NameLabel = Child<Text>(row.gameObject);
+            row.PrefabInstantiator = Avatar(row.gameObject);
+            row.AddButtonGameObject = Child<Button>(row.gameObject).gameObject;
+            row.RemoveButtonGameObject = Child<Button>(row.gameObject).gameObject;
+            return row;
+        }
+
+        static ModularPopup Popup(string text)
+        {
+            var popup = (ModularPopup)PopupManager.Instance.Current;
+            Assert.Equal(text, popup.Description);
+            return popup;
+        }
+
+        static string Rows(Transform list) => string.Join(",", Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).GetComponent<FriendListButton>())
+            .Select(b => b.NameLabel.text + (b.RemoveButtonGameObject.activeInHierarchy ? "+" : "") + (b.AddButtonGameObject.activeInHierarchy ? "?" : "")));
+
         [Fact]
         public void ChatWithTheOpponentShowsMessagesInOrderAndTheBadgeUntilSeen()
         {
@@ -85,6 +105,56 @@ namespace Tests
             button.SetActive(true);
             Assert.True(RunUntil(() => badge.NewMessagesCount == "0"));
             Assert.False(badge.ShowIcon);
+        }
+
+        [Fact]
+        public void PlayersAreFoundByNameAndAddedListedAndRemovedAsFriendsAfterAConfirm()
+        {
+            RegisterAndLogIn();
+            var rival = Opponent();
+            Opponent("Other");
+            var go = new GameObject("FindFriend", typeof(RectTransform));
+            go.SetActive(false);
+            var find = go.AddComponent<FindFriendViewController>();
+            find.SearchField = Child<InputField>(go);
+            find.ActivityIndicator = Child<Image>(go).gameObject;
+            find.NoFriendsFoundText = Child<Text>(go).gameObject;
+            find.ListTransform = Child<RectTransform>(go);
+            find.FriendCellPrefab = Row().gameObject;
+            go.SetActive(true);
+            void Find(string query, string rows)
+            {
+                find.SearchField.text = query;
+                find.FindFriends();
+                Assert.True(RunUntil(() => !find.ActivityIndicator.activeInHierarchy));
+                EngineLoop.Frame();
+                Assert.Equal(rows, Rows(find.ListTransform));
+            }
+            Find("riv", "Rival?");
+            Find("", "");
+            Find("RIV", "Rival?");
+            var found = find.ListTransform.GetChild(0).GetComponent<FriendListButton>();
+            found.AddFriend();
+            Popup("Do you want to add Rival to your friends?").OnOk();
+            Assert.True(RunUntil(() => Rows(find.ListTransform) == "Rival+"));
+            Assert.Contains("AddFriend {\"FriendId\":" + rival.UserId + "}", Server.Calls);
+            Find("riv", "");
+
+            var list = new GameObject("Friends", typeof(RectTransform));
+            list.SetActive(false);
+            var friends = list.AddComponent<FriendListViewController>();
+            friends.ListTransform = list.transform;
+            friends.FriendCellPrefab = find.FriendCellPrefab;
+            list.SetActive(true);
+            Assert.Equal("Rival+", Rows(list.transform));
+            var row = list.transform.GetChild(0).GetComponent<FriendListButton>();
+            row.RemoveFriend();
+            Popup("Do you want to remove Rival from your friends?").OnNo();
+            row.RemoveFriend();
+            Popup("Do you want to remove Rival from your friends?").OnOk();
+            Assert.True(RunUntil(() => Rows(list.transform) == "Rival?"));
+            Assert.Single(Server.Calls, c => c.StartsWith("RemoveFriend"));
+            Find("riv", "Rival?");
         }
     }
 }
