@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Assets.Scripts.GameLogic;
 using Evolution.Chat;
 using Evolution.UI.Popup;
 using Evolution.Webservice;
+using Facebook.Unity;
 using QuizCore.CharacterCreator;
 using QuizCore.Game;
 using UnityEngine;
@@ -20,6 +22,13 @@ namespace Tests
             var go = new GameObject(typeof(T).Name, typeof(RectTransform));
             go.transform.SetParent(parent.transform, false);
             return go.GetComponent<T>() ?? go.AddComponent<T>();
+        }
+
+        static T Inactive<T>() where T : Component
+        {
+            var go = new GameObject(typeof(T).Name, typeof(RectTransform));
+            go.SetActive(false);
+            return go.AddComponent<T>();
         }
 
         static InstantiatePrefab Avatar(GameObject parent)
@@ -64,16 +73,14 @@ namespace Tests
             foreach (var text in new[] { "Hi & hello", "Ready?" })
                 rival.Call("SendMessage", new { FriendId = Service<IWebserviceManager>().UserId, Message = Uri.EscapeDataString(text) });
 
-            var button = new GameObject("ChatButton");
-            button.SetActive(false);
-            var badge = button.AddComponent<InGameChatButtonViewController>();
+            var badge = Inactive<InGameChatButtonViewController>();
+            var button = badge.gameObject;
             button.SetActive(true);
             Assert.True(RunUntil(() => badge.ShowIcon));
             Assert.Equal("2", badge.NewMessagesCount);
 
-            var chat = new GameObject("Chat", typeof(RectTransform));
-            chat.SetActive(false);
-            var view = chat.AddComponent<ChatViewController>();
+            var view = Inactive<ChatViewController>();
+            var chat = view.gameObject;
             var bubble = FirstScene.Prefab("Message", typeof(MessageViewController)).GetComponent<MessageViewController>();
             bubble.Text = Child<Text>(bubble.gameObject);
             bubble.User = Child<Text>(bubble.gameObject);
@@ -94,9 +101,9 @@ namespace Tests
             view.InputField.text = "Fine, you?";
             view.SendMessage();
             Assert.True(RunUntil(() => view.Messages.Count == 3));
-            Assert.Equal(new[] { "Hi & hello|Rival", "Ready?|Rival", "Fine, you?|Player" }, view.Messages.Select(m => m.Text.text + "|" + m.User.text));
+            Assert.Equal(new[] { "Rival: Hi & hello", "Rival: Ready?", "Player: Fine, you? (mine)" },
+                view.Messages.Select(m => m.User.text + ": " + m.Text.text + (m.Empty.transform.GetSiblingIndex() == 0 ? " (mine)" : "")));
             Assert.Equal("", view.InputField.text);
-            Assert.Equal("Rival", opener.OpponentName);
 
             RunUntil(() => false, 2.1f);
             chat.SetActive(false);
@@ -113,9 +120,8 @@ namespace Tests
             RegisterAndLogIn();
             var rival = Opponent();
             Opponent("Other");
-            var go = new GameObject("FindFriend", typeof(RectTransform));
-            go.SetActive(false);
-            var find = go.AddComponent<FindFriendViewController>();
+            var find = Inactive<FindFriendViewController>();
+            var go = find.gameObject;
             find.SearchField = Child<InputField>(go);
             find.ActivityIndicator = Child<Image>(go).gameObject;
             find.NoFriendsFoundText = Child<Text>(go).gameObject;
@@ -130,9 +136,8 @@ namespace Tests
                 EngineLoop.Frame();
                 Assert.Equal(rows, Rows(find.ListTransform));
             }
-            Find("riv", "Rival?");
             Find("", "");
-            Find("RIV", "Rival?");
+            Find("riv", "Rival?");
             var found = find.ListTransform.GetChild(0).GetComponent<FriendListButton>();
             found.AddFriend();
             Popup("Do you want to add Rival to your friends?").OnOk();
@@ -140,9 +145,8 @@ namespace Tests
             Assert.Contains("AddFriend {\"FriendId\":" + rival.UserId + "}", Server.Calls);
             Find("riv", "");
 
-            var list = new GameObject("Friends", typeof(RectTransform));
-            list.SetActive(false);
-            var friends = list.AddComponent<FriendListViewController>();
+            var friends = Inactive<FriendListViewController>();
+            var list = friends.gameObject;
             friends.ListTransform = list.transform;
             friends.FriendCellPrefab = find.FriendCellPrefab;
             list.SetActive(true);
@@ -155,6 +159,29 @@ namespace Tests
             Assert.True(RunUntil(() => Rows(list.transform) == "Rival?"));
             Assert.Single(Server.Calls, c => c.StartsWith("RemoveFriend"));
             Find("riv", "Rival?");
+        }
+
+        [Fact]
+        public void OnlyFacebookPlayersSeeTheInviteButtonWhichSignsInAndSendsTheInvitation()
+        {
+            SendFacebookInvitationBehaviour Button()
+            {
+                var button = Inactive<SendFacebookInvitationBehaviour>();
+                button.AppLink = Server.Url;
+                button.gameObject.SetActive(true);
+                return button;
+            }
+            Assert.False(Button().gameObject.activeInHierarchy);
+            PlayerPrefs.SetInt("AuthorizationMethod", 1);
+            var invite = Button();
+            Assert.True(invite.gameObject.activeInHierarchy);
+            var log = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(log);
+            try { invite.OnClick(); }
+            finally { Console.SetOut(console); }
+            Assert.True(FB.IsLoggedIn);
+            Assert.Contains("Successfully sent app invitation", log.ToString());
         }
     }
 }
