@@ -86,7 +86,7 @@ namespace Tests
             var image = go.AddComponent<Image>();
             var tween = go.AddComponent<TweenColor>();
             tween.From = Color.white;
-            tween.To = Color.black;
+            tween.To = new Color(0, 0, 0);
             tween.Duration = 0.5f;
             var completions = new List<bool>();
             tween.OnTweenComplete = new TweenCompleted();
@@ -98,7 +98,7 @@ namespace Tests
             Assert.True(image.color.r > 0f && image.color.r < 1f);
             Assert.Empty(completions);
             Assert.True(RunUntil(() => completions.Count > 0));
-            Assert.Equal(Color.black, image.color);
+            Assert.Equal(new Color(0, 0, 0), image.color);
 
             tween.PlayBackwards();
             Assert.True(RunUntil(() => completions.Count > 1));

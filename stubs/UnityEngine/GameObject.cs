@@ -29,6 +29,7 @@ namespace UnityEngine
 
         public Transform transform => (Transform)_components[0];
         public GameObject gameObject => this;
+        public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => !_destroyed && _activeSelf && (transform._parent == null || transform._parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
