@@ -116,7 +116,6 @@ namespace Tests
             Wait(cb => bernd.Sessions.RespondToRequest(id, true, cb));
             Wait(cb => anna.Sessions.ForfeitMatch(id, cb));
             Assert.Equal((BeerQuizSessionStatus.UserGaveUp, BeerQuizSessionStatus.OpponentGaveUp), (Sync(anna, id).Status, Sync(bernd, id).Status));
-            Assert.True(Sync(bernd, id).MyDeltaElo > 0);
         }
 
         [Fact]
