@@ -100,6 +100,17 @@ namespace Tests
             public JObject Sessions() => Call("getallsessions", new { UserId = UserId.ToString(), Language = "en" });
         }
 
+        /// <summary>A new session of the game on the same device: a clean engine and locators, the first scene started again against the same server.</summary>
+        protected void RestartGame()
+        {
+            ClearCompleteSubscribers();
+            EngineLoop.Reset();
+            ServiceContainer.Instance.Clear();
+            WebserviceLocator.Instance.Clear();
+            GameServices.Instance.Clear();
+            StartGame();
+        }
+
         static void ClearCompleteSubscribers()
         {
             typeof(Preloader).GetField("_isComplete", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
