@@ -95,7 +95,7 @@ namespace Tests
             var promo = new PromoCodeService(Manager);
             var valid = Wait<GetPromoCodeResponse>(cb => promo.UseCode("BAYERN", cb));
             Assert.Equal((int)PromoCodeResponse.Success, valid.PromoCodeResponse);
-            Assert.Equal(new[] { "Bayern" }, valid.UnlockedProductIds);
+            Assert.Equal(new[] { "RegionBayern" }, valid.UnlockedProductIds);
             Assert.Equal((int)PromoCodeResponse.PromoCodeAlreadyUsed, Wait<GetPromoCodeResponse>(cb => promo.UseCode("BAYERN", cb)).PromoCodeResponse);
             Assert.Equal((int)PromoCodeResponse.InvalidCode, Wait<GetPromoCodeResponse>(cb => promo.UseCode("NOSUCHCODE", cb)).PromoCodeResponse);
         }
