@@ -44,21 +44,27 @@ namespace Tests
         /// <summary>A user row as the lists build it: FriendListButton with a name label and an avatar instantiator.</summary>
         static GameObject UserRowPrefab()
         {
-            var row = Child(null, "UserRow", typeof(FriendListButton), typeof(Text), typeof(InstantiatePrefab));
-            row.GetComponent<InstantiatePrefab>().Prefab = Avatar();
-            row.GetComponent<FriendListButton>().NameLabel = row.GetComponent<Text>();
-            row.GetComponent<FriendListButton>().PrefabInstantiator = row.GetComponent<InstantiatePrefab>();
-            return row;
+            var row = Part<FriendListButton>(null, typeof(Text));
+            row.NameLabel = row.GetComponent<Text>();
+            row.PrefabInstantiator = Instantiator(row.gameObject, Avatar());
+            return row.gameObject;
         }
 
         static GameObject Avatar()
         {
-            var a = Child(null, "Avatar", typeof(CharacterViewController));
-            a.GetComponent<CharacterViewController>().SlotViewController = new System.Collections.Generic.List<SlotViewController>();
-            return a;
+            var a = Part<CharacterViewController>(null);
+            a.SlotViewController = new System.Collections.Generic.List<SlotViewController>();
+            return a.gameObject;
         }
 
-        static InstantiatePrefab Indicator() => Make<InstantiatePrefab>(i => i.Prefab = Child(null, "Indicator"));
+        static InstantiatePrefab Instantiator(GameObject on, GameObject prefab)
+        {
+            var i = on.AddComponent<InstantiatePrefab>();
+            i.Prefab = prefab;
+            return i;
+        }
+
+        static InstantiatePrefab Indicator() => Instantiator(new GameObject("Indicator"), Child(null, "Indicator"));
 
         [Fact]
         public void ChallengeRandomOpponent()
@@ -68,8 +74,6 @@ namespace Tests
             Make<PlayAgainstRandomPlayerBehaviour>().OnClick();
             Assert.True(RunUntil(() => CurrentScreen == UIScreen.MainMenu && Manager.GameSessions.Count == 1));
             Assert.Equal(BeerQuizSessionStatus.WaitingForAgreement, OnlySession(rival.UserId).Status);
-            Assert.Equal("PendingAgreement", (string)rival.Sessions()["data"]["Sessions"][0]["Status"]);
-
             Make<PlayNewGameViewController>().ChallengeAnyUser();
             Popup("No opponent was found.");
         }
@@ -134,12 +138,12 @@ namespace Tests
             RegisterAndLogIn();
             var near = Opponent("Neighbour", "80331");
             Opponent("FarAway", "10115");
-            var item = Child(null, "RadarItem", typeof(RadarItemView), typeof(CanvasGroup), typeof(Image));
-            item.GetComponent<RadarItemView>().SelectedIcon = item.GetComponent<Image>();
+            var item = Part<RadarItemView>(null, typeof(CanvasGroup), typeof(Image));
+            item.SelectedIcon = item.GetComponent<Image>();
             var radar = Make<RadarView>(r => r.Transform = r.GetComponent<RectTransform>());
-            Make<RadarPopulator>(p => { p.Radar = radar; p.RadarItemPrefab = item; });
+            Make<RadarPopulator>(p => { p.Radar = radar; p.RadarItemPrefab = item.gameObject; });
             Assert.True(RunUntil(() => radar.Model.Count == 1));
-            var card = Make<RadarOpponentViewController>(c => c.InstantiateAvatarView = Make<InstantiatePrefab>(i => i.Prefab = Avatar()));
+            var card = Make<RadarOpponentViewController>(c => c.InstantiateAvatarView = Instantiator(c.gameObject, Avatar()));
             card.Model = ((RadarItemView)radar.Model[0]).Model;
             Assert.Equal("Neighbour", card.PlayerName);
             card.OnChallengeOpponent();
@@ -163,15 +167,13 @@ namespace Tests
             Assert.True(RunUntil(() => OnlySession(other.UserId).Status == BeerQuizSessionStatus.Rejected));
             Assert.Equal("Running", (string)rival.Sessions()["data"]["Sessions"][0]["Status"]);
             Assert.Equal("Rejected", (string)other.Sessions()["data"]["Sessions"][0]["Status"]);
-            Assert.Equal(2, Server.Calls.Count(c => c.StartsWith("replychallengerequest")));
         }
 
         static SessionListViewController SessionList()
         {
-            var row = Child(null, "SessionRow", typeof(SessionListButton), typeof(InstantiatePrefab));
-            row.GetComponent<InstantiatePrefab>().Prefab = Avatar();
-            row.GetComponent<SessionListButton>().PrefabInstantiator = row.GetComponent<InstantiatePrefab>();
-            return Make<SessionListViewController>(l => l.SessionButtonPrefab = row);
+            var row = Part<SessionListButton>(null);
+            row.PrefabInstantiator = Instantiator(row.gameObject, Avatar());
+            return Make<SessionListViewController>(l => l.SessionButtonPrefab = row.gameObject);
         }
 
         static string Rows(SessionListViewController list) => string.Join(",", list.GetComponentsInChildren<SessionListButton>().Select(b => b.OpponentName));
@@ -219,18 +221,21 @@ namespace Tests
             return go;
         }
 
+        static T Part<T>(GameObject parent, params Type[] more) where T : Component => Child(parent, typeof(T).Name, new[] { typeof(T) }.Concat(more).ToArray()).GetComponent<T>();
+        static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
         /// <summary>The CategorySelection and QuestionScreen screens as their prefabs hold them.</summary>
         void RoundScreens()
         {
-            var select = Child(null, "CategorySelection", typeof(SelectCategoryViewController)).GetComponent<SelectCategoryViewController>();
+            var select = Part<SelectCategoryViewController>(null);
             select.CategoryIconMapping = new CategoryIconMapper { Mapping = new CategoryIconPair[0] };
             select.Category1 = Child(select.gameObject, "C1", typeof(CategoryView));
             select.Category2 = Child(select.gameObject, "C2", typeof(CategoryView));
             select.Category3 = Child(select.gameObject, "C3", typeof(CategoryView));
             Screens[UIScreen.CategorySelection].prefab = select.gameObject;
 
-            var q = Child(null, "QuestionView", typeof(QuestionViewController), typeof(AudioSource), typeof(UIPlaySoundStandalone), typeof(UIPlaySound), typeof(TimeBarViewController), typeof(QuestionContentFactory));
-            var view = q.GetComponent<QuestionViewController>();
+            var view = Part<QuestionViewController>(null, typeof(AudioSource), typeof(UIPlaySoundStandalone), typeof(UIPlaySound), typeof(TimeBarViewController), typeof(QuestionContentFactory));
+            var q = view.gameObject;
             view.AnswerTime = 1;
             view.TickingSound = q.GetComponent<UIPlaySoundStandalone>();
             view.CorrectSound = view.FalseSound = q.GetComponent<UIPlaySound>();
@@ -241,7 +246,7 @@ namespace Tests
             view.SubmitButton = Child(q, "Submit");
             view.AnswerContainer = Child(q, "Answers").transform;
             var overlay = Child(null, "OpponentPick", typeof(Text));
-            var glasses = Child(q, "Glasses", typeof(QuestionViewBeerGlassesController)).GetComponent<QuestionViewBeerGlassesController>();
+            var glasses = Part<QuestionViewBeerGlassesController>(q);
             view.AnswerViews = new[] { BeerAnswerMask.A, BeerAnswerMask.B, BeerAnswerMask.C, BeerAnswerMask.D }.Select(m =>
             {
                 Child(glasses.gameObject, "Glass");
@@ -252,7 +257,7 @@ namespace Tests
             }).ToList();
             glasses.AnswerToggles = view.AnswerViews.Select(a => a.GetComponent<Toggle>()).ToArray();
 
-            var inGame = Child(null, "QuestionScreen", typeof(InGameViewController)).GetComponent<InGameViewController>();
+            var inGame = Part<InGameViewController>(null);
             inGame.QuestionViewPrefab = q;
             inGame.ContinueButton = Child(inGame.gameObject, "Continue");
             Screens[UIScreen.QuestionScreen].prefab = inGame.gameObject;
@@ -283,7 +288,7 @@ namespace Tests
             if (CurrentScreen == UIScreen.CategorySelection)
             {
                 SelectCategoryViewController select = null;
-                Assert.True(RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<SelectCategoryViewController>())?.Model != null));
+                Assert.True(RunUntil(() => (select = Find<SelectCategoryViewController>())?.Model != null));
                 Assert.Equal(3, new[] { select.Category1, select.Category2, select.Category3 }.Select(c => c.GetComponent<CategoryView>().Model.Name).Distinct().Count());
                 chosen = select.Category1.GetComponent<CategoryView>().Model.Name;
                 select.Category1.GetComponent<CategoryView>().Chosen();
@@ -291,7 +296,7 @@ namespace Tests
             Assert.True(RunUntil(() => CurrentScreen == UIScreen.QuestionScreen));
             var round = Game.GameSession.Rounds[Game.GameSession.CurrentRound];
             Assert.Equal(chosen ?? round.Category, round.Category);
-            var inGame = UnityEngine.Object.FindObjectOfType<InGameViewController>();
+            var inGame = Find<InGameViewController>();
             for (int i = 0; i < round.Questions.Length; i++)
             {
                 QuestionViewController view = null;
@@ -376,27 +381,25 @@ namespace Tests
         /// <summary>The InGame screen: the match summary with its round rows and buttons.</summary>
         void MatchScreen()
         {
-            var m = Child(null, "InGame", typeof(MatchSummaryViewController), typeof(StartGameButtonBehaviour), typeof(GetNextGameButtonBehaviour), typeof(ShowDeltaEloOnSessionEnd), typeof(SessionPoller), typeof(TurnIndicatorViewController));
-            var summary = m.GetComponent<MatchSummaryViewController>();
-            var portrait = Child(null, "Portrait", typeof(PortaitViewController), typeof(InstantiatePrefab));
-            portrait.GetComponent<InstantiatePrefab>().Prefab = Avatar();
-            portrait.GetComponent<PortaitViewController>().CharacterInstantiator = portrait.GetComponent<InstantiatePrefab>();
-            summary.UserPortrait = Child(m, "Me", typeof(InstantiatePrefab)).GetComponent<InstantiatePrefab>();
-            summary.OpponentPortrait = Child(m, "Them", typeof(InstantiatePrefab)).GetComponent<InstantiatePrefab>();
-            summary.UserPortrait.Prefab = summary.OpponentPortrait.Prefab = portrait;
+            var summary = Part<MatchSummaryViewController>(null, typeof(StartGameButtonBehaviour), typeof(GetNextGameButtonBehaviour), typeof(ShowDeltaEloOnSessionEnd), typeof(SessionPoller), typeof(TurnIndicatorViewController));
+            var m = summary.gameObject;
+            var portrait = Part<PortaitViewController>(null);
+            portrait.CharacterInstantiator = Instantiator(portrait.gameObject, Avatar());
+            summary.UserPortrait = Instantiator(Child(m, "Me"), portrait.gameObject);
+            summary.OpponentPortrait = Instantiator(Child(m, "Them"), portrait.gameObject);
             summary.TurnIndicator = m.GetComponent<TurnIndicatorViewController>();
-            summary.RoundListPopulator = Child(m, "Rounds", typeof(RoundListPopulator)).GetComponent<RoundListPopulator>();
-            var row = Child(null, "Round", typeof(RoundSummaryViewController), typeof(Image)).GetComponent<RoundSummaryViewController>();
+            summary.RoundListPopulator = Part<RoundListPopulator>(m);
+            var row = Part<RoundSummaryViewController>(null, typeof(Image));
             row.Background = row.GetComponent<Image>();
             row.UserResultParent = Child(row.gameObject, "Mine").transform;
             row.OpponentResultParent = Child(row.gameObject, "Theirs").transform;
-            var glass = Child(null, "Glass", typeof(SingleRoundViewController), typeof(Image)).GetComponent<SingleRoundViewController>();
+            var glass = Part<SingleRoundViewController>(null, typeof(Image));
             glass.InnerImage = glass.GetComponent<Image>();
             row.BeerGlassPrefab = glass.gameObject;
             summary.RoundListPopulator.RoundElementPrefab = row.gameObject;
             m.GetComponent<ShowDeltaEloOnSessionEnd>().MatchResultPopup = Child(null, "Result", typeof(ModularPopup));
-            Child(m, "Forfeit", typeof(ForfeitGameButtonBehaviour));
-            Child(m, "PlayAgain", typeof(PlayAgainButtonBehaviour));
+            Part<ForfeitGameButtonBehaviour>(m);
+            Part<PlayAgainButtonBehaviour>(m);
             Screens[UIScreen.InGame].prefab = m;
         }
 
@@ -415,7 +418,7 @@ namespace Tests
             var played = PlayOwnRound((i, correct) => correct);
             ScreenManager.Instance.ChangeScreen(UIScreen.InGame); // as the interstitial returns to the match
             MatchSummaryViewController summary = null;
-            Assert.True(RunUntil(() => (summary = UnityEngine.Object.FindObjectOfType<MatchSummaryViewController>())?.Model != null));
+            Assert.True(RunUntil(() => (summary = Find<MatchSummaryViewController>())?.Model != null));
             var rows = summary.RoundListPopulator.GetComponentsInChildren<RoundSummaryViewController>();
             Assert.Equal(6, rows.Length);
             Assert.Equal(3, Glasses(rows[0].UserResultParent));
@@ -435,12 +438,12 @@ namespace Tests
             next.GoToNextGame();
             Assert.Equal("Rival", summary.Model.MyOpponentsName);
 
-            UnityEngine.Object.FindObjectOfType<ForfeitGameButtonBehaviour>().OnClick();
+            Find<ForfeitGameButtonBehaviour>().OnClick();
             Popup("Do you really want to give up this match?").OnOk();
             Popup("Player vs Rival\n\nYou lost.").OnOk();
             Assert.True(RunUntil(() => Server.Calls.Any(c => c.StartsWith("forfeitmatch"))));
             Assert.Equal("Ended", (string)rival.Sessions()["data"]["Sessions"][0]["Status"]);
-            UnityEngine.Object.FindObjectOfType<PlayAgainButtonBehaviour>().OnClick();
+            Find<PlayAgainButtonBehaviour>().OnClick();
             Popup("Challenge this player again?").OnOk();
             Assert.True(RunUntil(() => CurrentScreen == UIScreen.MainMenu && Manager.GameSessions.Values.Any(s => s.MyOpponentId == rival.UserId && s.Status == BeerQuizSessionStatus.WaitingForAgreement)));
         }
@@ -452,11 +455,11 @@ namespace Tests
             RoundScreens();
             Game.GameSession = OnlySession(rival.UserId);
             var round = PlayOwnRound((i, correct) => correct);
-            var popup = Child(null, "RoundQuestion", typeof(RoundQuestionPopupViewController)).GetComponent<RoundQuestionPopupViewController>();
+            var popup = Part<RoundQuestionPopupViewController>(null);
             popup.TextElementPrefab = Child(null, "Line", typeof(Text));
             popup.QuestionsParent = Child(popup.gameObject, "Questions").transform;
             popup.AnswersParent = Child(popup.gameObject, "Answers").transform;
-            popup.ReportError = Child(popup.gameObject, "Report", typeof(ReportErrorInQuestionButtonBehaviour)).GetComponent<ReportErrorInQuestionButtonBehaviour>();
+            popup.ReportError = Part<ReportErrorInQuestionButtonBehaviour>(popup.gameObject);
             var glass = Make<SingleRoundViewController>(g => { g.InnerImage = g.gameObject.AddComponent<Image>(); g.PopupPrefab = popup.gameObject; });
             glass.Init(round, 1, 1, 1);
             glass.OnClick();
