@@ -410,6 +410,7 @@ namespace Tests
         {
             var rival = AcceptedMatch();
             Manager.ChallengeUser(Opponent("Other").UserId);
+            Manager.ChallengeUser(Opponent("Third").UserId); // two fresh challenges alike but for their ids
             Service<IInventoryManager>().GetInventory(_ => { });
             RoundScreens();
             MatchScreen();
@@ -433,10 +434,11 @@ namespace Tests
             Assert.True(rows[1].OpponentAnswersAreHidden);
 
             var next = summary.GetComponent<GetNextGameButtonBehaviour>();
-            next.GoToNextGame();
-            Assert.Equal("Other", summary.Model.MyOpponentsName);
-            next.GoToNextGame();
-            Assert.Equal("Rival", summary.Model.MyOpponentsName);
+            foreach (var name in new[] { "Other", "Third", "Rival" })
+            {
+                next.GoToNextGame();
+                Assert.Equal(name, summary.Model.MyOpponentsName);
+            }
 
             Find<ForfeitGameButtonBehaviour>().OnClick();
             Popup("Do you really want to give up this match?").OnOk();

@@ -218,12 +218,13 @@ namespace QuizCore.Game
         }
 
         /// <summary>
-        /// Compares state fields that change during play, not just Id as the base Equals does. The
-        /// round loop never returns false, so differing rounds do not make sessions unequal.
+        /// Compares the Id and the state fields that change during play. The round loop never
+        /// returns false, so differing rounds do not make sessions unequal.
         /// Other.Rounds must be at least as long as Rounds.
         /// </summary>
         public bool Equals(BeerQuizSession other)
         {
+            if (this.Id != other.Id) return false;
             if (this.LastResponseTime != other.LastResponseTime) return false; ;
             if (this.CurrentRound != other.CurrentRound) return false; ;
             if (this.UserHasGivenUp != other.UserHasGivenUp) return false; ;
