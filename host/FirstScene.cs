@@ -17,8 +17,9 @@ public static class FirstScene
     /// <summary>A prefab-like object (active itself, under the inactive holder) carrying the given components.</summary>
     public static GameObject Prefab(string name, params Type[] components)
     {
-        var go = new GameObject(name, new[] { typeof(RectTransform) }.Concat(components).ToArray());
+        var go = new GameObject(name, typeof(RectTransform));
         go.transform.SetParent(Prefabs, false);
+        foreach (var c in components) go.AddComponent(c);
         return go;
     }
 

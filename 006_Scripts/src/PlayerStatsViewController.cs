@@ -138,17 +138,17 @@ public class PlayerStatsViewController : MonoBehaviour
         if (_rawData != null) {
 
             // Selects keys that have a digit right before "_MaxCorrect", such as "3_MaxCorrect".
-            var categories = _rawData.FindAll(pair => Regex.IsMatch(pair.Key, "\\d\\_MaxCorrect"));
+            var categories = _rawData.FindAll(pair => Regex.IsMatch(pair.Key, "\\d_MaxCorrect"));
             foreach (var category in categories) {
 
                 // The part before the first underscore is the category id, so "3_MaxCorrect" gives
                 // "3".
-                string stat = Regex.Split(category.Key, "\\_")[0];
+                string stat = Regex.Split(category.Key, "_")[0];
                 string maxAnswers = category.Value;
 
                 // The total-correct key is looked up by the same prefix, so "3" matches
                 // "3_TotalCorrect".
-                KeyValuePair<string, string> answers = _rawData.Find(pair => Regex.IsMatch(pair.Key, string.Format("{0}\\_TotalCorrect", stat)));
+                KeyValuePair<string, string> answers = _rawData.Find(pair => Regex.IsMatch(pair.Key, string.Format("^{0}_TotalCorrect", stat)));
                 stats.Add(new CategoryStats(stat, answers.Value, maxAnswers));
             }
         }

@@ -112,6 +112,13 @@ namespace UnityEngine
             if (v == null || v is string || v.GetType().IsValueType) return v;
             if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
             var t = v.GetType();
+            if (v is Events.UnityEventBase ue)
+            {
+                // Listeners on objects of the cloned tree are persistent calls: they follow the clone.
+                var ne = (Events.UnityEventBase)New(t);
+                foreach (var d in ue.Calls) if (d.Target is Object to && map.TryGetValue(to, out var m)) ne.Calls.Add(Delegate.CreateDelegate(d.GetType(), m, d.Method));
+                return ne;
+            }
             if (depth > 8 || v is Delegate) return engine ? v : Skip;
             if (v is Array a)
             {
