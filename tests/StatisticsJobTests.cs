@@ -16,6 +16,7 @@ using QuizCore.Game;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using UnitySlippyMap.Layers;
 using UnitySlippyMap.Map;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -93,6 +94,14 @@ namespace Tests
 
         private static string[] Texts<T>(Component root, Func<T, object> text) => root.GetComponentsInChildren<T>().Select(x => text(x).ToString()).ToArray();
 
+        /// <summary>Gives c (a populator) a prefab carrying the types; returns the prefab's first component.</summary>
+        private static Component Fab(Component c, params Type[] types)
+        {
+            var prefab = P(types);
+            c.GetType().GetField("Prefab").SetValue(c, prefab);
+            return prefab.GetComponent(types[0]);
+        }
+
         [Fact]
         public void StatisticsAndRankingsShowThePlayedMatches()
         {
@@ -160,6 +169,84 @@ namespace Tests
             Assert.True(RunUntil(() => PopupManager.Instance.Current is OpponentStatsViewController o && o.ResultsStatsView.Model != null));
             var opponent = (OpponentStatsViewController)PopupManager.Instance.Current;
             Assert.Equal(("Rival", true, $"Won: 1 ({0.25f:P0})", "Perfect games: 1"), (opponent.Username, opponent.gameObject.activeSelf, opponent.ResultsStatsView.TotalWon, opponent.ResultsStatsView.TotalPerfectMatches));
+        }
+        [Fact]
+        public void RegionMapIsLockedUntilBoughtThenShowsTheDownloadedMapWithItsStatistics()
+        {
+            RegisterAndLogIn();
+            Match(Me(), Opponent("Rival", "90402"), true, false);
+            var item = new ShopItem { Id = "RegionBayern", TitleKey = "IAPRegionBayernTitle" };
+            SelectRegionStatsBehaviour Region()
+            {
+                var check = Obj<PreliminaryInAppCheck>(typeof(SelectRegionStatsBehaviour));
+                var region = check.GetComponent<SelectRegionStatsBehaviour>();
+                (check.RequiredPacks, region.Item, region.TitleKey, region.Location, region.Preset) = (new[] { item }, item, "Bayern", "Bayern", SlippyMapPreset.Bayern);
+                check.CheckPassed.AddListener(region.OnClick);
+                check.gameObject.SetActive(true);
+                check.OnClick();
+                return region;
+            }
+            var map = P(typeof(MapStatisticsContentLoader), typeof(RegionalMapStatsViewModel), typeof(RegionalStatsPopulator), typeof(RegionalStatsLegendViewController), typeof(CanvasGroup),
+                typeof(SlippyMapMarkersController), typeof(BestPlayersMapPopulator), typeof(BestPlayersLegendPopulator), typeof(BestCategoryPopulator), typeof(CategoryLegendPopulator),
+                typeof(BestCitiesMapPopulator), typeof(BestCitiesLegendPopulator));
+            var loader = map.GetComponent<MapStatisticsContentLoader>();
+            loader.UiContainer = map.GetComponent<SlippyMapMarkersController>().ContentContainer = loader.Legend.ContentContainer = new GameObject("Ui");
+            loader.UiContainer.transform.SetParent(map.transform, false);
+            loader.MapLoader = P(typeof(SlippyTileMapViewController));
+            var download = loader.MapLoader.GetComponent<SlippyTileMapViewController>().DownloadPopup = P(typeof(DownloadInProgressViewController), typeof(InstantiatePrefab));
+            download.GetComponent<InstantiatePrefab>().Prefab = FirstScene.Prefab("Icon");
+            Fab(map.GetComponent<BestPlayersMapPopulator>(), typeof(StatsPositionIconView));
+            Fab(Fab(map.GetComponent<BestPlayersLegendPopulator>(), typeof(BestPlayersLegendViewController)), typeof(BestPlayerStatsEntryView));
+            Fab(map.GetComponent<BestCategoryPopulator>(), typeof(BestCategoryPieChartView), typeof(UIPieChartController));
+            var entry = (BestCategoryLegendEntry)Fab(Fab(map.GetComponent<CategoryLegendPopulator>(), typeof(BestCategoriesLegendView), typeof(ToggleGroup)), typeof(BestCategoryLegendEntry), typeof(Toggle));
+            entry.Toggle.onValueChanged.AddListener(entry.OnValueChanged);
+            Fab(map.GetComponent<BestCitiesMapPopulator>(), typeof(TotalMatchesPieChartController), typeof(UIPieChartController));
+            Fab(Fab(map.GetComponent<BestCitiesLegendPopulator>(), typeof(TopCitiesLegendViewController)), typeof(BestCityLegendEntryView));
+            Screens[UIScreen.SlippyMap].prefab = map;
+
+            Assert.True(Region().IsLocked);
+            var shop = (ModularPopup)PopupManager.Instance.Current;
+            Assert.Equal(("Pack required", UIScreen.Login), (shop.Title, CurrentScreen));
+            shop.OnNo();
+
+            var open = Obj<OpenSlippyMap>();
+            (open.Prefab, open.Config) = (loader.MapLoader, SlippyMapConfig.Bayern);
+            open.gameObject.SetActive(true);
+            open.OnClick();
+            Assert.Equal("Downloading the map...", ((DownloadInProgressViewController)PopupManager.Instance.Current).Model);
+            var file = Path.Combine(DataPath, "Maps", "Germany.mbtiles");
+            Assert.True(RunUntil(() => MapBehaviour.Instance.Layers.Count == 1 && PopupManager.Instance.Current == null));
+            Assert.Equal((true, file, UIScreen.SlippyMap), (File.Exists(file), ((MBTilesLayerBehaviour)MapBehaviour.Instance.Layers[0]).Filepath, CurrentScreen));
+
+            Service<IPlayerPrefs>().Set("IAP", item.Id, "1");
+            Assert.False(Region().IsLocked);
+            var legend = Object.FindObjectOfType<RegionalStatsLegendViewController>();
+            Assert.True(RunUntil(() => legend.Title == "Best players"));
+            string[] Markers<T>(Func<T, object> text) => MapBehaviour.Instance.Markers.Select(m => text(m.GetComponent<T>()).ToString()).ToArray();
+            Assert.Equal(new[] { "1 Player", "2 Rival" }, Markers<StatsPositionIconView>(v => v.Position + " " + v.Name));
+            Assert.Equal(new[] { "1 Player", "2 Rival" }, Texts<BestPlayerStatsEntryView>(legend, e => e.Position + " " + e.Name));
+            legend.GetComponent<RegionalMapStatsViewModel>().Next();
+            Assert.Equal("Categories", legend.Title);
+            Assert.Equal(new[] { $"München {1f:P0}", $"Nürnberg {0f:P0}" }, Markers<BestCategoryPieChartView>(v => v.Location + " " + v.CenterText));
+            legend.GetComponent<RegionalMapStatsViewModel>().Next();
+            legend.GetComponent<RegionalMapStatsViewModel>().Next();
+            Assert.Equal("Best cities", legend.Title);
+            Assert.Equal(new[] { "München 1", "Nürnberg 1" }, Markers<TotalMatchesPieChartController>(c => c.City + " " + c.CenterText));
+            Assert.Equal(new[] { "1 München", "2 Nürnberg" }, Texts<BestCityLegendEntryView>(legend, e => e.Position + " " + e.City));
+
+            var lists = Obj<RegionalStatsViewController>();
+            lists.CategoryStatsViewController = Child<CategoryStatsViewController>(lists.gameObject);
+            lists.CategoryStatsViewController.CellPrefab = P(typeof(CategoryStatsCellView));
+            var top = Enumerable.Range(0, 5).Select(i => Child<TopCitiesPopulator>(lists.gameObject)).ToArray();
+            foreach (var t in top) Fab(t, typeof(TopCityEntryView));
+            (lists.TopCitiesPopulator, lists.MostWonPopulator, lists.MostLostPopulator, lists.MostDrawnPopulator, lists.MostGamesPopulator) = (top[0], top[1], top[2], top[3], top[4]);
+            Fab(lists.TopPlayersPopulator = Child<TopPlayersPopulator>(lists.gameObject), typeof(TopPlayerEntryView));
+            lists.gameObject.SetActive(true);
+            lists.Init(new IAPIdentifier { Id = item.Id });
+            Assert.True(RunUntil(() => lists.TopPlayersPopulator.Model != null));
+            Assert.Equal(new[] { "Bavaria", "1 Player München 1016", "2 Rival Nürnberg 984", "1 München 1", "2 Nürnberg 0", $"{0.5f:P0}" },
+                new[] { lists.Title }.Concat(Texts<TopPlayerEntryView>(lists.TopPlayersPopulator, p => $"{p.Position} {p.Name} {p.City} {p.Elo}"))
+                    .Concat(Texts<TopCityEntryView>(top[1], c => $"{c.Position} {c.Name} {c.Value}")).Append(lists.CategoryStatsViewController.GetComponentInChildren<CategoryStatsCellView>().Percent));
         }
     }
 }

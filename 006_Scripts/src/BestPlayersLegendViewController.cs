@@ -31,7 +31,7 @@ public class BestPlayersLegendViewController : MonoBehaviour, IViewModel<BestPla
             }
             // Contains is checked before the null check. A null MyInfo matches only if the list
             // holds a null entry.
-            if (value.BestPlayers.Contains(value.MyInfo))
+            if (System.Linq.Enumerable.Contains<Evolution.Social.User>(value.BestPlayers, value.MyInfo))
             {
                 ShowOwnRank = false;
                 return;
