@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public class ForgotPasswordViewController : GenericPopup
 {
-    private string _email;
+    private string _email = string.Empty;
     private ILocalization _localization;
     private IUserService _userService;
 
@@ -22,8 +22,7 @@ public class ForgotPasswordViewController : GenericPopup
     }
 
     /// <summary>
-    /// Bound to the input field's change event. _email stays null until the first edit, and that
-    /// null is what validation receives.
+    /// Bound to the input field's change event.
     /// </summary>
     public void OnEmailAddressChanged(string email)
     {

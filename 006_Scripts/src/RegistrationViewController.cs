@@ -228,7 +228,7 @@ public class RegistrationViewController : MonoBehaviour
         Debug.Log(result.ResultDictionary);
 
         object resultId = data["id"];
-        string fbSecret = resultId + "YOUR_FACEBOOK_SECRET_SALT";
+        string fbSecret = resultId + "HASH_SALT_PLACEHOLDER";
 
         byte[] inputBytes = System.Text.Encoding.ASCII.GetBytes(fbSecret);
         inputBytes = new System.Security.Cryptography.MD5CryptoServiceProvider().ComputeHash(inputBytes);

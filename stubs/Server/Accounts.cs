@@ -62,7 +62,7 @@ namespace StubServer
 
         bool VersionOk(string v) => Version.TryParse(v, out var cv) && cv >= Version.Parse(MinClientVersion);
 
-        User FindIdent(string ident, bool fb) => string.IsNullOrEmpty(ident) ? null : Users.Values.FirstOrDefault(u => fb ? u.FbId == ident : Eq(u.Email, ident));
+        User FindIdent(string ident, bool fb) => string.IsNullOrEmpty(ident) ? null : Users.Values.FirstOrDefault(u => fb ? u.FbId == ident : Eq(u.Email, ident) || Eq(u.Name, ident));
 
         Reply Register(Req r)
         {
@@ -70,7 +70,7 @@ namespace StubServer
             string name = S(r.J, "PlayerName")?.Trim(), pwd = S(r.J, "Password") ?? r.Password ?? "";
             string ident = fb ? S(r.J, "Id") ?? r.PlayerId : S(r.J, "Email") ?? r.PlayerId;
             if (!VersionOk(S(r.J, "ClientVersion"))) return Err(112, "NewerVersionRequired");
-            if (string.IsNullOrWhiteSpace(ident) || string.IsNullOrWhiteSpace(name) || !fb && pwd == "") return Err(-1, "Failed");
+            if (fb && string.IsNullOrWhiteSpace(ident) || string.IsNullOrWhiteSpace(name) || !fb && pwd == "") return Err(-1, "Failed");
             var known = FindIdent(ident, fb);
             // A repeated identical request (client retry after a timeout) logs in instead of failing.
             if (known != null) return known.Name == name && (fb || known.Password == pwd) ? LoginReply(known) : Err(102, "PlayerAlreadyRegistered");
@@ -78,7 +78,7 @@ namespace StubServer
             var z = FindZip(S(r.J, "Country"), S(r.J, "Zipcode"));
             if (z == null) return Err(110, "InvalidZipcode");
             var nu = new User { Id = _nextUserId++, Name = name, Password = fb ? null : pwd, Country = z.Country, Zipcode = S(r.J, "Zipcode").Trim(), Language = S(r.J, "DeviceLanguage") };
-            if (fb) nu.FbId = ident; else nu.Email = ident;
+            if (fb) nu.FbId = ident; else if (!string.IsNullOrWhiteSpace(ident)) nu.Email = ident;
             Users[nu.Id] = nu;
             return LoginReply(nu);
         }

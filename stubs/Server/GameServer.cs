@@ -172,7 +172,7 @@ namespace StubServer
             public HashSet<string> Devices = new HashSet<string>(), Promos = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             public Dictionary<string, int> Scores = new Dictionary<string, int>();
             public Dictionary<string, Dictionary<string, string>> Kv = new Dictionary<string, Dictionary<string, string>>();
-            public string Ident => FbId ?? Email;
+            public string Ident => FbId ?? Email ?? Name;
             public Dictionary<string, string> Group(string g) => Kv.TryGetValue(g ?? "", out var d) ? d : Kv[g ?? ""] = new Dictionary<string, string>();
             public string Get(string g, string k) => Kv.TryGetValue(g ?? "", out var d) && d.TryGetValue(k ?? "", out var v) ? v : null;
             public int Int(string g, string k) => int.TryParse(Get(g, k), out var v) ? v : 0;
