@@ -47,7 +47,8 @@ namespace StubServer
             _methods["getallkeyvaluesofuser"] = r => { var u = U(I(r.J, "UserId", -1)); return u == null ? Err(100, "PlayerNotFound") : Ok(new { Pairs = u.Group(S(r.J, "Group")) }); };
 
             _methods["RegisterForNotification"] = r => { if (!string.IsNullOrEmpty(S(r.J, "DeviceId"))) r.Caller.Devices.Add(S(r.J, "Os") + ":" + S(r.J, "DeviceId")); return Ok(); };
-            _methods["UnregisterForNotification"] = r => { r.Caller.Devices.Remove(S(r.J, "Os") + ":" + S(r.J, "DeviceId")); return Ok(); };
+            // Names the device, so it needs no session: the client unregisters after its logout.
+            _methods["UnregisterForNotification"] = r => { foreach (var u in Users.Values) u.Devices.Remove(S(r.J, "Os") + ":" + S(r.J, "DeviceId")); return Ok(); };
 
             _methods["UsePromoCode"] = r =>
             {

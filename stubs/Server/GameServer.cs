@@ -23,6 +23,8 @@ namespace StubServer
         public string MinClientVersion = "1.0";
         /// <summary>Answers this many next requests with an empty body, unhandled (as a failing server does).</summary>
         public int EmptyReplies;
+        /// <summary>Ends every login session, as the server's session timeout does.</summary>
+        public void EndSessions() { lock (_lock) _logins.Clear(); }
         /// <summary>Sends every empty dictionary as [] (as a PHP server does).</summary>
         public bool EmptyDictionariesAsArrays;
         /// <summary>The requests received so far (last 10000), each as "method jsonstring".</summary>
@@ -69,7 +71,7 @@ namespace StubServer
         class Reply { public int Code; public string Status; public object Data; }
         static Reply Ok(object data = null) => new Reply { Code = 0, Status = "OK", Data = data };
         static Reply Err(int code, string status, object data = null) => new Reply { Code = code, Status = status, Data = data };
-        static readonly string[] Open = { "login", "register", "SendNewPaswdLink" };
+        static readonly string[] Open = { "login", "register", "SendNewPaswdLink", "UnregisterForNotification" };
 
         void Serve(HttpListenerContext ctx)
         {
