@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -10,7 +10,6 @@ using Evolution.Interfaces;
 using Evolution.UI.Popup;
 using Evolution.UI.ViewControllers;
 using Evolution.UI.ViewControllers.Ranking;
-using Evolution.Webservice.Enums;
 using Newtonsoft.Json.Linq;
 using QuizCore.Game;
 using UnityEngine;
@@ -19,13 +18,12 @@ using UnityEngine.UI;
 using UnitySlippyMap.Layers;
 using UnitySlippyMap.Map;
 using Xunit;
-using Object = UnityEngine.Object;
 
 namespace Tests
 {
     public class StatisticsJobTests : GameTest
     {
-        /// <summary>The game's player, logged in a second time through the raw protocol to play matches quickly.</summary>
+        /// <summary>The game's player, logged in again through the raw protocol to play matches quickly.</summary>
         private Player Me()
         {
             var p = new Player { Url = Server.Url, Email = "player@example.com" };
@@ -33,7 +31,7 @@ namespace Tests
             return p;
         }
 
-        /// <summary>a challenges b, b accepts; then turns (7 play all six rounds), each player answering all right or all wrong.</summary>
+        /// <summary>a challenges b, b accepts, then turns (7 play the six rounds), each player answering all right or all wrong.</summary>
         private static int Match(Player a, Player b, bool aRight, bool bRight, int turns = 7)
         {
             var id = (int)a.Challenge(b.UserId)["data"]["Id"];
@@ -42,72 +40,64 @@ namespace Tests
             {
                 var (p, o, right) = t % 2 == 0 ? (b, a, bRight) : (a, b, aRight);
                 var v = p.Call("getsessionupdate", new { SessionId = id })["data"];
-                var rounds = (JArray)v["BeerQuizRounds"];
-                var cr = (int)v["CurrentRound"];
-                var posted = new JArray();
-                JObject Play(int i, string cat, JToken qs) => new JObject { ["Index"] = i, ["Category"] = cat, ["Questions"] = qs, ["UserHasPlayed"] = true,
+                var (rounds, cr, posted) = ((JArray)v["BeerQuizRounds"], (int)v["CurrentRound"], new JArray());
+                JObject Play(int i, JToken cat, JToken qs) => new JObject { ["Index"] = i, ["Category"] = cat, ["Questions"] = qs, ["UserHasPlayed"] = true,
                     ["UsersAnswers"] = new JObject(qs.Select(q => new JProperty(q["Id"].ToString(), right ? q["AnswerMask"] : ""))) };
-                if (rounds.Count > cr && !(bool)rounds[cr]["UserHasPlayed"]) posted.Add(Play(cr, (string)rounds[cr]["Category"], rounds[cr]["Questions"]));
-                if (v["PotentialCategories"] is JArray c && c.Count > 0) posted.Add(Play(rounds.Count, (string)c[0]["Name"], v["PotentialQuestions"][(string)c[0]["Name"]]));
+                if (rounds.Count > cr && !(bool)rounds[cr]["UserHasPlayed"]) posted.Add(Play(cr, rounds[cr]["Category"], rounds[cr]["Questions"]));
+                if (v["PotentialCategories"] is JArray c) posted.Add(Play(rounds.Count, c[0]["Name"], v["PotentialQuestions"][(string)c[0]["Name"]]));
                 p.UpdateSession(new { Id = id, CurrentRound = posted.Last["Index"], NextPlayersTurn = o.UserId, Status = "Draw", Rounds = posted });
             }
             return id;
         }
 
-        /// <summary>Sets the unset public fields of go's components as the scene's references would: to the component of that type on go;
-        /// arrays and lists empty, as Unity's serializer leaves them.</summary>
+        /// <summary>Sets the unset public fields of go's components as a scene would: to the component of that type on go; arrays, lists, events empty.</summary>
         private static GameObject Wire(GameObject go)
         {
             foreach (var c in go.GetComponents<Component>())
             foreach (var f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => f.GetValue(c) == null))
-                f.SetValue(c, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0)
-                    : f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) || typeof(UnityEventBase).IsAssignableFrom(f.FieldType) ? Activator.CreateInstance(f.FieldType)
-                    : typeof(Component).IsAssignableFrom(f.FieldType) ? go.GetComponent(f.FieldType) : null);
+            {
+                var t = f.FieldType;
+                f.SetValue(c, t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : typeof(IList).IsAssignableFrom(t) || typeof(UnityEventBase).IsAssignableFrom(t)
+                    ? Activator.CreateInstance(t) : typeof(Component).IsAssignableFrom(t) ? go.GetComponent(t) : null);
+            }
             return go;
         }
 
         private static GameObject P(params Type[] types) => Wire(FirstScene.Prefab(types[0].Name, types));
 
-        /// <summary>A scene object, inactive until its fields are set (activate to wake it).</summary>
-        private static T Obj<T>(params Type[] more) where T : Component
+        /// <summary>A scene object carrying T and more: a child of parent, else inactive until its fields are set.</summary>
+        private static T Obj<T>(GameObject parent = null, params Type[] more) where T : Component
         {
             var go = new GameObject(typeof(T).Name, typeof(RectTransform));
             go.SetActive(false);
-            foreach (var t in new[] { typeof(T) }.Concat(more)) go.AddComponent(t);
+            go.transform.SetParent(parent?.transform, false);
+            foreach (var t in more.Prepend(typeof(T))) go.AddComponent(t);
+            go.SetActive(parent != null);
             return Wire(go).GetComponent<T>();
         }
 
-        private static T Child<T>(GameObject parent, params Type[] more) where T : Component
+        /// <summary>Sets c's first unset GameObject field to a prefab carrying the types; returns the prefab's first component.</summary>
+        private static Component Fab(Component c, params Type[] types)
         {
-            var c = Obj<T>(more);
-            c.transform.SetParent(parent.transform, false);
-            c.gameObject.SetActive(true);
-            return c;
+            var prefab = P(types);
+            c.GetType().GetFields().First(f => f.FieldType == typeof(GameObject) && f.GetValue(c) == null).SetValue(c, prefab);
+            return prefab.GetComponent(types[0]);
         }
 
         private static ResultsStatsViewController Results(GameObject parent)
         {
-            var r = Child<ResultsStatsViewController>(parent, typeof(UIPieChartController));
-            r.ResultLinePrefab = P(typeof(ResultLineView));
+            var r = Obj<ResultsStatsViewController>(parent, typeof(UIPieChartController));
+            Fab(r, typeof(ResultLineView));
             return r;
         }
 
-        private static string[] Texts<T>(Component root, Func<T, object> text) => root.GetComponentsInChildren<T>().Select(x => text(x).ToString()).ToArray();
-
-        /// <summary>Gives c (a populator) a prefab carrying the types; returns the prefab's first component.</summary>
-        private static Component Fab(Component c, params Type[] types)
-        {
-            var prefab = P(types);
-            c.GetType().GetField("Prefab").SetValue(c, prefab);
-            return prefab.GetComponent(types[0]);
-        }
+        private static string Texts<T>(Component root, Func<T, object> text) => string.Join(", ", root.GetComponentsInChildren<T>().Select(text));
 
         [Fact]
         public void StatisticsAndRankingsShowThePlayedMatches()
         {
             RegisterAndLogIn();
-            var me = Me();
-            var rival = Opponent("Rival", "90402");
+            var (me, rival) = (Me(), Opponent("Rival", "90402"));
             Opponent("Carl", "10115");
             Match(me, rival, true, false);
             Match(rival, me, false, true);
@@ -115,61 +105,53 @@ namespace Tests
             var lost = Match(me, rival, true, true, 0);
             me.Call("forfeitmatch", new { SessionId = lost });
 
-            var stats = Obj<PlayerStatsViewController>(typeof(RankViewController));
-            stats.Content = new GameObject("Content");
-            stats.ResultsStatsViewController = Results(stats.gameObject);
-            stats.CategoryStatsViewController = Child<CategoryStatsViewController>(stats.gameObject);
-            stats.CategoryStatsViewController.CellPrefab = P(typeof(CategoryStatsCellView));
-            (stats.StateRankViewController, stats.DistrictRankViewController) = (Child<RankViewController>(stats.gameObject), Child<RankViewController>(stats.gameObject));
+            var stats = Obj<PlayerStatsViewController>(null, typeof(RankViewController));
+            (stats.Content, stats.ResultsStatsViewController) = (new GameObject("Content"), Results(stats.gameObject));
+            (stats.StateRankViewController, stats.DistrictRankViewController) = (Obj<RankViewController>(stats.gameObject), Obj<RankViewController>(stats.gameObject));
+            Fab(stats.CategoryStatsViewController = Obj<CategoryStatsViewController>(stats.gameObject), typeof(CategoryStatsCellView));
             stats.gameObject.SetActive(true);
             Assert.True(RunUntil(() => stats.Content.activeSelf));
-            var r = stats.ResultsStatsViewController;
-            Assert.Equal(new[] { "Finished games: 4", $"Won: 2 ({0.5f:P0})", $"Lost: 1 ({0.25f:P0})", $"Draw: 1 ({0.25f:P0})", "Perfect games: 3" },
-                new[] { r.TotalMatches, r.TotalWon, r.TotalLost, r.TotalDrawn, r.TotalPerfectMatches });
+            var (r, cells) = (stats.ResultsStatsViewController, stats.CategoryStatsViewController.GetComponentsInChildren<CategoryStatsCellView>());
+            Assert.Equal(new[] { "Finished games: 4", $"Won: 2 ({0.5f:P0})", $"Lost: 1 ({0.25f:P0})", $"Draw: 1 ({0.25f:P0})", "Perfect games: 3", $"{1f:P0}", $"{0f:P0}" },
+                new[] { r.TotalMatches, r.TotalWon, r.TotalLost, r.TotalDrawn, r.TotalPerfectMatches, cells[0].Percent, cells[^1].Percent });
             Assert.Equal((1, 3, "Bayern", "München"), (stats.WorldRankViewController.MyRank, stats.WorldRankViewController.MaxRank, stats.StateRankViewController.Location, stats.DistrictRankViewController.Location));
-            var percents = Texts<CategoryStatsCellView>(stats.CategoryStatsViewController, c => c.Percent);
-            Assert.Equal(($"{1f:P0}", $"{0f:P0}"), (percents[0], percents[^1]));
 
-            var row = P(typeof(UserRankElementViewController), typeof(Image));
-            var tabs = new GameObject("Ranking").AddComponent<RankingScreenViewController>();
             var lists = Enumerable.Range(0, 3).Select(i => Obj<RankingListPopulator>()).ToArray();
+            var tabs = new GameObject("Ranking").AddComponent<RankingScreenViewController>();
             (tabs.WorldRankingContent, tabs.StateRankingContent, tabs.CityRankingContent) = (lists[0].gameObject, lists[1].gameObject, lists[2].gameObject);
-            for (var i = 0; i < 3; i++) (lists[i].RankType, lists[i].RankingListElement) = ((RankingType)i, row);
-            var shown = new List<string>();
-            for (var i = 0; i < 3; i++)
+            Assert.Equal(new[] { "Player1, Carl2, Rival3", "Player1, Rival2", "Player1" }, Enumerable.Range(0, 3).Select(i =>
             {
+                lists[i].RankType = (RankingType)i;
+                Fab(lists[i], typeof(UserRankElementViewController), typeof(Image));
                 tabs.OnTabChanged(i);
                 Assert.True(RunUntil(() => lists[i].transform.childCount > 0));
-                shown.Add(string.Join(",", Texts<UserRankElementViewController>(lists[i], u => u.Name + u.Rank)));
-            }
-            Assert.Equal(new[] { "Player1,Carl2,Rival3", "Player1,Rival2", "Player1" }, shown);
+                return Texts<UserRankElementViewController>(lists[i], u => u.Name + u.Rank);
+            }));
             Assert.Equal(new[] { false, false, true }, lists.Select(l => l.gameObject.activeSelf));
 
-            var friend = P(typeof(FriendStatsViewController), typeof(UIPieChartController), typeof(InstantiatePrefab)).GetComponent<FriendStatsViewController>();
-            friend.AvatarView.Prefab = P(typeof(CharacterViewController));
-            (friend.LegendPrefab, friend.PieChartLegend) = (P(typeof(ResultLineView)), new GameObject("Legend").transform);
-            friend.PieChartLegend.SetParent(friend.transform, false);
             var friends = Obj<FriendStatsPopulator>();
-            (friends.FriendStatsElement, friends.Content) = (friend.gameObject, friends.transform);
+            var friend = (FriendStatsViewController)Fab(friends, typeof(FriendStatsViewController), typeof(UIPieChartController), typeof(InstantiatePrefab));
+            (friend.AvatarView.Prefab, friend.PieChartLegend) = (P(typeof(CharacterViewController)), Obj<CanvasGroup>(friend.gameObject).transform);
+            Fab(friend, typeof(ResultLineView));
             friends.gameObject.SetActive(true);
             Assert.True(RunUntil(() => friends.transform.childCount > 0));
             var pvp = Assert.Single(friends.GetComponentsInChildren<FriendStatsViewController>());
-            Assert.Equal(new[] { "Rival", $"Won: 2 ({0.5f:P1})", $"Lost: 1 ({0.25f:P1})", $"Draw: 1 ({0.25f:P1})" }, new[] { pvp.Name }.Concat(Texts<ResultLineView>(pvp, l => l.Text)));
+            Assert.Equal($"Rival: Won: 2 ({0.5f:P1}), Lost: 1 ({0.25f:P1}), Draw: 1 ({0.25f:P1})", pvp.Name + ": " + Texts<ResultLineView>(pvp, l => l.Text));
 
             var sessions = Service<IBeerQuizSessionManager>();
             var synced = false;
             sessions.Synchronize(ok => synced = true);
             Assert.True(RunUntil(() => synced));
             Service<IGameManager<BeerQuizSession>>().GameSession = sessions.GetGameSession(lost);
-            var popup = P(typeof(OpponentStatsViewController));
-            popup.GetComponent<OpponentStatsViewController>().ResultsStatsView = Results(popup);
-            var button = Child<ShowOpponentStatisticsButton>(new GameObject("Match"));
-            button.Prefab = popup;
+            var button = Obj<ShowOpponentStatisticsButton>(new GameObject("Match"));
+            var popup = (OpponentStatsViewController)Fab(button, typeof(OpponentStatsViewController));
+            popup.ResultsStatsView = Results(popup.gameObject);
             button.OnClick();
             Assert.True(RunUntil(() => PopupManager.Instance.Current is OpponentStatsViewController o && o.ResultsStatsView.Model != null));
-            var opponent = (OpponentStatsViewController)PopupManager.Instance.Current;
-            Assert.Equal(("Rival", true, $"Won: 1 ({0.25f:P0})", "Perfect games: 1"), (opponent.Username, opponent.gameObject.activeSelf, opponent.ResultsStatsView.TotalWon, opponent.ResultsStatsView.TotalPerfectMatches));
+            var shown = (OpponentStatsViewController)PopupManager.Instance.Current;
+            Assert.Equal(("Rival", true, $"Won: 1 ({0.25f:P0})", "Perfect games: 1"), (shown.Username, shown.gameObject.activeSelf, shown.ResultsStatsView.TotalWon, shown.ResultsStatsView.TotalPerfectMatches));
         }
+
         [Fact]
         public void RegionMapIsLockedUntilBoughtThenShowsTheDownloadedMapWithItsStatistics()
         {
@@ -178,7 +160,7 @@ namespace Tests
             var item = new ShopItem { Id = "RegionBayern", TitleKey = "IAPRegionBayernTitle" };
             SelectRegionStatsBehaviour Region()
             {
-                var check = Obj<PreliminaryInAppCheck>(typeof(SelectRegionStatsBehaviour));
+                var check = Obj<PreliminaryInAppCheck>(null, typeof(SelectRegionStatsBehaviour));
                 var region = check.GetComponent<SelectRegionStatsBehaviour>();
                 (check.RequiredPacks, region.Item, region.TitleKey, region.Location, region.Preset) = (new[] { item }, item, "Bayern", "Bayern", SlippyMapPreset.Bayern);
                 check.CheckPassed.AddListener(region.OnClick);
@@ -190,11 +172,9 @@ namespace Tests
                 typeof(SlippyMapMarkersController), typeof(BestPlayersMapPopulator), typeof(BestPlayersLegendPopulator), typeof(BestCategoryPopulator), typeof(CategoryLegendPopulator),
                 typeof(BestCitiesMapPopulator), typeof(BestCitiesLegendPopulator));
             var loader = map.GetComponent<MapStatisticsContentLoader>();
-            loader.UiContainer = map.GetComponent<SlippyMapMarkersController>().ContentContainer = loader.Legend.ContentContainer = new GameObject("Ui");
-            loader.UiContainer.transform.SetParent(map.transform, false);
-            loader.MapLoader = P(typeof(SlippyTileMapViewController));
-            var download = loader.MapLoader.GetComponent<SlippyTileMapViewController>().DownloadPopup = P(typeof(DownloadInProgressViewController), typeof(InstantiatePrefab));
-            download.GetComponent<InstantiatePrefab>().Prefab = FirstScene.Prefab("Icon");
+            loader.UiContainer = map.GetComponent<SlippyMapMarkersController>().ContentContainer = loader.Legend.ContentContainer = Obj<CanvasGroup>(map).gameObject;
+            var mapLoader = (SlippyTileMapViewController)Fab(loader, typeof(SlippyTileMapViewController));
+            Fab(Fab(mapLoader, typeof(InstantiatePrefab), typeof(DownloadInProgressViewController)), typeof(ActivityIndicatorViewController));
             Fab(map.GetComponent<BestPlayersMapPopulator>(), typeof(StatsPositionIconView));
             Fab(Fab(map.GetComponent<BestPlayersLegendPopulator>(), typeof(BestPlayersLegendViewController)), typeof(BestPlayerStatsEntryView));
             Fab(map.GetComponent<BestCategoryPopulator>(), typeof(BestCategoryPieChartView), typeof(UIPieChartController));
@@ -210,43 +190,41 @@ namespace Tests
             shop.OnNo();
 
             var open = Obj<OpenSlippyMap>();
-            (open.Prefab, open.Config) = (loader.MapLoader, SlippyMapConfig.Bayern);
+            (open.Prefab, open.Config) = (mapLoader.gameObject, SlippyMapConfig.Bayern);
             open.gameObject.SetActive(true);
             open.OnClick();
             Assert.Equal("Downloading the map...", ((DownloadInProgressViewController)PopupManager.Instance.Current).Model);
-            var file = Path.Combine(DataPath, "Maps", "Germany.mbtiles");
             Assert.True(RunUntil(() => MapBehaviour.Instance.Layers.Count == 1 && PopupManager.Instance.Current == null));
+            var file = Path.Combine(DataPath, "Maps", "Germany.mbtiles");
             Assert.Equal((true, file, UIScreen.SlippyMap), (File.Exists(file), ((MBTilesLayerBehaviour)MapBehaviour.Instance.Layers[0]).Filepath, CurrentScreen));
 
             Service<IPlayerPrefs>().Set("IAP", item.Id, "1");
             Assert.False(Region().IsLocked);
-            var legend = Object.FindObjectOfType<RegionalStatsLegendViewController>();
+            var legend = UnityEngine.Object.FindObjectOfType<RegionalStatsLegendViewController>();
+            var model = legend.GetComponent<RegionalMapStatsViewModel>();
+            string Markers<T>(Func<T, object> text) => string.Join(", ", MapBehaviour.Instance.Markers.Select(m => text(m.GetComponent<T>())));
             Assert.True(RunUntil(() => legend.Title == "Best players"));
-            string[] Markers<T>(Func<T, object> text) => MapBehaviour.Instance.Markers.Select(m => text(m.GetComponent<T>()).ToString()).ToArray();
-            Assert.Equal(new[] { "1 Player", "2 Rival" }, Markers<StatsPositionIconView>(v => v.Position + " " + v.Name));
-            Assert.Equal(new[] { "1 Player", "2 Rival" }, Texts<BestPlayerStatsEntryView>(legend, e => e.Position + " " + e.Name));
-            legend.GetComponent<RegionalMapStatsViewModel>().Next();
-            Assert.Equal("Categories", legend.Title);
-            Assert.Equal(new[] { $"München {1f:P0}", $"Nürnberg {0f:P0}" }, Markers<BestCategoryPieChartView>(v => v.Location + " " + v.CenterText));
-            legend.GetComponent<RegionalMapStatsViewModel>().Next();
-            legend.GetComponent<RegionalMapStatsViewModel>().Next();
-            Assert.Equal("Best cities", legend.Title);
-            Assert.Equal(new[] { "München 1", "Nürnberg 1" }, Markers<TotalMatchesPieChartController>(c => c.City + " " + c.CenterText));
-            Assert.Equal(new[] { "1 München", "2 Nürnberg" }, Texts<BestCityLegendEntryView>(legend, e => e.Position + " " + e.City));
+            Assert.Equal("1 Player, 2 Rival", Markers<StatsPositionIconView>(v => v.Position + " " + v.Name));
+            Assert.Equal("1 Player, 2 Rival", Texts<BestPlayerStatsEntryView>(legend, e => e.Position + " " + e.Name));
+            model.Next();
+            Assert.Equal(("Categories", $"München {1f:P0}, Nürnberg {0f:P0}"), (legend.Title, Markers<BestCategoryPieChartView>(v => v.Location + " " + v.CenterText)));
+            model.Next();
+            model.Next();
+            Assert.Equal(("Best cities", "München 1, Nürnberg 1"), (legend.Title, Markers<TotalMatchesPieChartController>(c => c.City + " " + c.CenterText)));
+            Assert.Equal("1 München, 2 Nürnberg", Texts<BestCityLegendEntryView>(legend, e => e.Position + " " + e.City));
 
             var lists = Obj<RegionalStatsViewController>();
-            lists.CategoryStatsViewController = Child<CategoryStatsViewController>(lists.gameObject);
-            lists.CategoryStatsViewController.CellPrefab = P(typeof(CategoryStatsCellView));
-            var top = Enumerable.Range(0, 5).Select(i => Child<TopCitiesPopulator>(lists.gameObject)).ToArray();
+            Fab(lists.CategoryStatsViewController = Obj<CategoryStatsViewController>(lists.gameObject), typeof(CategoryStatsCellView));
+            var top = Enumerable.Range(0, 5).Select(i => Obj<TopCitiesPopulator>(lists.gameObject)).ToArray();
             foreach (var t in top) Fab(t, typeof(TopCityEntryView));
             (lists.TopCitiesPopulator, lists.MostWonPopulator, lists.MostLostPopulator, lists.MostDrawnPopulator, lists.MostGamesPopulator) = (top[0], top[1], top[2], top[3], top[4]);
-            Fab(lists.TopPlayersPopulator = Child<TopPlayersPopulator>(lists.gameObject), typeof(TopPlayerEntryView));
+            Fab(lists.TopPlayersPopulator = Obj<TopPlayersPopulator>(lists.gameObject), typeof(TopPlayerEntryView));
             lists.gameObject.SetActive(true);
             lists.Init(new IAPIdentifier { Id = item.Id });
             Assert.True(RunUntil(() => lists.TopPlayersPopulator.Model != null));
-            Assert.Equal(new[] { "Bavaria", "1 Player München 1016", "2 Rival Nürnberg 984", "1 München 1", "2 Nürnberg 0", $"{0.5f:P0}" },
-                new[] { lists.Title }.Concat(Texts<TopPlayerEntryView>(lists.TopPlayersPopulator, p => $"{p.Position} {p.Name} {p.City} {p.Elo}"))
-                    .Concat(Texts<TopCityEntryView>(top[1], c => $"{c.Position} {c.Name} {c.Value}")).Append(lists.CategoryStatsViewController.GetComponentInChildren<CategoryStatsCellView>().Percent));
+            Assert.Equal(("Bavaria", "1 Player München 1016, 2 Rival Nürnberg 984", "1 München 1, 2 Nürnberg 0", $"{0.5f:P0}"), (lists.Title,
+                Texts<TopPlayerEntryView>(lists, p => $"{p.Position} {p.Name} {p.City} {p.Elo}"), Texts<TopCityEntryView>(top[1], c => $"{c.Position} {c.Name} {c.Value}"),
+                lists.GetComponentInChildren<CategoryStatsCellView>().Percent));
         }
     }
 }
