@@ -3,10 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Assets.Scripts.Types;
+using Evolution;
+using Evolution.Interfaces;
 using Evolution.UI.Popup;
 using Evolution.Webservice.Interfaces;
 using StubServer;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests
@@ -17,6 +20,50 @@ namespace Tests
         {
             var user = ((IDictionary)typeof(GameServer).GetField("Users", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Server))[userId];
             return (HashSet<string>)user.GetType().GetField("Devices").GetValue(user);
+        }
+
+        [Fact]
+        public void UiSoundsOnClickQueuedSoundsAndMusicPerScreenPlayAtTheStoredVolumes()
+        {
+            Camera.main.gameObject.AddComponent<AudioListener>();
+            var audio = Service<IAudioService>();
+            audio.MasterVolume = 0.8f;
+            audio.EffectsVolume = 0.5f;
+            audio.MusicVolume = 0.25f;
+
+            var button = new GameObject("Button");
+            button.SetActive(false);
+            button.AddComponent<UIPlaySound>().AudioClip = new AudioClip { name = "Click" };
+            button.AddComponent<UiPlaySound>().Sound = SoundType.ButtonSwoosh_01;
+            button.SetActive(true);
+            foreach (var h in button.GetComponents<IPointerClickHandler>()) h.OnPointerClick(new PointerEventData(EventSystem.current));
+            var effects = Camera.main.GetComponent<AudioSource>();
+            Assert.Equal(new[] { "Click", "ButtonSwoosh_01" }, effects.oneShots.Select(c => c.name));
+            Assert.All(effects.oneShotVolumes, v => Assert.Equal(0.4f, v, 4));
+
+            var queue = new GameObject("Cheers", typeof(AudioSource), typeof(UIPlaySoundStandalone), typeof(QueueSound));
+            queue.GetComponent<QueueSound>().Clips = new List<AudioClipData> { new AudioClipData { Name = "Won", Clip = new AudioClip { name = "Fanfare" } } };
+            queue.GetComponent<QueueSound>().PlayClip("Lost");
+            queue.GetComponent<QueueSound>().PlayClip("Won");
+            Assert.Equal("Fanfare", queue.GetComponent<AudioSource>().oneShots.Single().name);
+            Assert.Equal(0.4f, queue.GetComponent<AudioSource>().oneShotVolumes[0], 4);
+
+            var music = Screens[UIScreen.MainMenu].prefab.AddComponent<PlayMusicClip>();
+            music.Clip = new AudioClip { name = "Anthem" };
+            music.Volume = 0.5f;
+            music.PlayInScreens = UIScreen.MainMenu | UIScreen.Shop;
+            Screens[UIScreen.MainMenu].CacheScreenIn = UIScreen.Shop;
+            var player = Service<IMusicPlayer>().AudioSource;
+            var playing = new List<bool>();
+            foreach (var screen in new[] { UIScreen.MainMenu, UIScreen.Shop, UIScreen.Login })
+            {
+                ScreenManager.Instance.ChangeScreen(screen);
+                EngineLoop.Frame();
+                playing.Add(player.isPlaying);
+            }
+            Assert.Equal(new[] { true, true, false }, playing);
+            Assert.Equal("Anthem", player.clip.name);
+            Assert.Equal(0.1f, player.volume, 4);
         }
 
         [Fact]

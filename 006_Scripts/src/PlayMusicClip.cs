@@ -56,7 +56,7 @@ public class PlayMusicClip : MonoBehaviour,
 
         ScreenManager.Instance.current.PropertyChanged += OnScreenChanged;
 
-        if (Trigger != TriggerSoundOn.OnStart)
+        if (Trigger != TriggerSoundOn.OnAwake)
             return;
 
         Play();

@@ -15,8 +15,9 @@ namespace UnityEngine
         public bool mute { get; set; }
         public bool isPlaying { get; private set; }
         public List<AudioClip> oneShots { get; } = new List<AudioClip>();
+        public List<float> oneShotVolumes { get; } = new List<float>();
         public void Play() { isPlaying = clip != null; _paused = false; }
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) => oneShots.Add(clip);
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { oneShots.Add(clip); oneShotVolumes.Add(volume * volumeScale); }
         public void Stop() { isPlaying = false; _paused = false; }
         public void Pause() { _paused = isPlaying; isPlaying = false; }
         public void UnPause() { isPlaying |= _paused; _paused = false; }

@@ -52,9 +52,8 @@ namespace Evolution.Implementations
                 return 1.0f;
             }
             set { 
-                // The live sources get the unclamped value times the other level, so 1.5 with
-                // effects at 0.8 sets 1.2, while only the clamped value is persisted.
-                this.AudioSource.volume = value * this.EffectsVolume;
+                // The music source gets the unclamped value times the music level, while only the
+                // clamped value is persisted.
                 this._musicPlayer.AudioSource.volume = value * this.MusicVolume;
                 // Clamped to 0..1 before storing, so a later read never returns more than 1.
                 PlayerPrefs.SetFloat("MasterVolume", Mathf.Clamp01(value));
@@ -100,8 +99,6 @@ namespace Evolution.Implementations
                 return 1.0f;
             }
             set { 
-                // Master is read back from storage here, so it reflects the clamped saved value.
-                this.AudioSource.volume = this.MasterVolume * value;
                 PlayerPrefs.SetFloat("EffectsVolume", Mathf.Clamp01(value));
                 if (this._localKeyValueStore != null)
                     this._localKeyValueStore.SetValue("SETTINGS", "EffectsVolume", Mathf.Clamp01(value).ToString(), true);
@@ -137,22 +134,18 @@ namespace Evolution.Implementations
         /// </summary>
         public AudioSource PlayMusic (AudioClip clip, float volume, float pitch = 1f)
         {
-            // Master is applied here and again in Play, so the result is volume × music × master²;
-            // with master 0.5 and music 1, a 1.0 request plays at 0.25.
             volume *= this.MusicVolume * this.MasterVolume;
             return this.Play (clip, volume, pitch);
         }
 
         public AudioSource PlayMusic (AudioClip clip, float volume, bool loop, float pitch = 1f)
         {
-            // Master is applied once here, unlike the one-shot overload.
             volume *= this.MusicVolume * this.MasterVolume;
             return this._musicPlayer.Play (clip, volume, loop, pitch);
         }
 
         public AudioSource PlayEffect (AudioClip clip, float volume, float pitch = 1f)
         {
-            // Master is applied here and again in Play, giving volume × effects × master².
             volume *= this.EffectsVolume * this.MasterVolume;
             return this.Play (clip, volume, pitch);
         }
@@ -162,8 +155,6 @@ namespace Evolution.Implementations
 
         private AudioSource Play (AudioClip clip, float volume, float pitch = 1f)
         {
-            // Every caller has already multiplied by master, so this applies it a second time.
-            volume *= this.MasterVolume;
             // Pitch stays set on the shared source and affects later one-shots until changed.
             this.AudioSource.pitch = pitch;
             this.AudioSource.PlayOneShot (clip, volume);
