@@ -5,11 +5,13 @@ using System.Reflection;
 using Assets.Scripts.Types;
 using Evolution;
 using Evolution.Interfaces;
+using Evolution.UI.Components;
 using Evolution.UI.Popup;
 using Evolution.Webservice.Interfaces;
 using StubServer;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -20,6 +22,76 @@ namespace Tests
         {
             var user = ((IDictionary)typeof(GameServer).GetField("Users", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Server))[userId];
             return (HashSet<string>)user.GetType().GetField("Devices").GetValue(user);
+        }
+
+        static Dropdown Dropdown(GameObject go, params string[] keys)
+        {
+            var dropdown = go.AddComponent<Dropdown>();
+            dropdown.captionText = new GameObject("Caption").AddComponent<Text>();
+            dropdown.options = keys.Select(k => new Dropdown.OptionData(k)).ToList();
+            return dropdown;
+        }
+
+        static LanguageSelectionViewController LanguageSelection()
+        {
+            var go = new GameObject("Language");
+            go.SetActive(false);
+            var view = go.AddComponent<LanguageSelectionViewController>();
+            view.Dropdown = Dropdown(go, "German", "English", "French", "Spanish", "Italian");
+            view.Dropdown.onValueChanged.AddListener(view.OnSelectionChanged);
+            go.SetActive(true);
+            return view;
+        }
+
+        [Fact]
+        public void ChosenLanguageAndVolumesApplyAtOnceAndAreKeptForTheNextStart()
+        {
+            var languages = LanguageSelection();
+            Assert.Equal("English", languages.Dropdown.captionText.text);
+            languages.Dropdown.value = 0;
+            Assert.Equal(new[] { "Deutsch", "Englisch" }, languages.Dropdown.options.Take(2).Select(o => o.text));
+            Assert.Equal("Deutsch", languages.Dropdown.captionText.text);
+            Assert.Equal("Gewonnen", Service<ILocalization>().GetText("Won"));
+
+            var volumes = new GameObject("Volumes").AddComponent<ChangeVolumeViewController>();
+            volumes.OnMasterVolumeChanged(0.5f);
+            volumes.OnMusicVolumeChanged(0.4f);
+            volumes.OnEffectsVolumeChanged(0.3f);
+            Assert.Equal(0.2f, Service<IMusicPlayer>().AudioSource.volume, 4);
+
+            RestartGame();
+            Assert.Equal("Gewonnen", Service<ILocalization>().GetText("Won"));
+            Assert.Equal("Deutsch", LanguageSelection().Dropdown.captionText.text);
+            volumes = new GameObject("Volumes").AddComponent<ChangeVolumeViewController>();
+            Assert.Equal(new[] { 0.5f, 0.4f, 0.3f }, new[] { volumes.MasterVolume, volumes.MusicVolume, volumes.EffectsVolume });
+        }
+
+        [Fact]
+        public void LocalizedTextsShowTheLanguageFileAndFollowALanguageChange()
+        {
+            var go = new GameObject("Labels");
+            go.SetActive(false);
+            T Label<T>(string name) where T : Component
+            {
+                var label = new GameObject(name, typeof(Text));
+                label.transform.SetParent(go.transform);
+                return label.AddComponent<T>();
+            }
+            var upper = Label<UITextToUpper>("Result");
+            upper.ExecuteOn = UpdateOn.Update;
+            upper.gameObject.AddComponent<LocalizeText>().Key = "Draw";
+            var question = Label<UILocalizeWithParams>("Question");
+            question.Key = "RemoveFriendDesc";
+            question.Parameters = new[] { "Rival" };
+            var filter = Dropdown(go, "Won", "Lost");
+            go.AddComponent<LocalizeDropdownItems>();
+            filter.value = 1;
+            go.SetActive(true);
+            string[] Shown() { EngineLoop.Frame(); return new[] { upper.GetComponent<Text>().text, question.GetComponent<Text>().text, filter.options[0].text, filter.captionText.text }; }
+
+            Assert.Equal(new[] { "DRAW", "Do you want to remove Rival from your friends?", "Won", "Lost" }, Shown());
+            Service<ILocalization>().LoadLanguage(SystemLanguage.German);
+            Assert.Equal(new[] { "UNENTSCHIEDEN", "Willst du Rival aus deinen Freunden entfernen?", "Gewonnen", "Verloren" }, Shown());
         }
 
         [Fact]
