@@ -95,6 +95,48 @@ namespace Tests
         }
 
         [Fact]
+        public void TutorialShowsOnceStoresTheSeenFlagAndRunsItsExitCommands()
+        {
+            RegisterAndLogIn();
+            var hint = new GameObject("Hint");
+            hint.SetActive(false);
+            var menu = Screens[UIScreen.MainMenu].prefab;
+            var tutorial = menu.AddComponent<InstantiateCustomTutorialPopup>();
+            tutorial.StartOnAwake = true;
+            tutorial.PlayerPrefKey = "MainMenuTutorial";
+            tutorial.Prefab = PopupFactory.Instance.TutorialPrefab;
+            var exit = menu.AddComponent<SetActiveTrigger>();
+            exit.Target = hint;
+            exit.SetActive = true;
+            tutorial.OnExitTriggers = new Command[] { exit };
+
+            ScreenManager.Instance.ChangeScreen(UIScreen.MainMenu);
+            EngineLoop.Frame();
+            var popup = (ModularPopup)PopupManager.Instance.Current;
+            Assert.True(popup.gameObject.activeSelf);
+            Assert.False(hint.activeSelf);
+            popup.OnOk();
+            Assert.True(hint.activeSelf);
+            Assert.Equal("1", PlayerPrefs.GetString("MainMenuTutorial"));
+            Assert.True(RunUntil(() => Server.Calls.Any(c => c.StartsWith("SetKeyValue") && c.Contains("\"Key\":\"MainMenuTutorial\"") && c.Contains("\"Value\":\"1\""))));
+
+            hint.SetActive(false);
+            foreach (var screen in new[] { UIScreen.Shop, UIScreen.MainMenu })
+            {
+                ScreenManager.Instance.ChangeScreen(screen);
+                EngineLoop.Frame();
+            }
+            Assert.Null(PopupManager.Instance.Current);
+            Assert.True(hint.activeSelf);
+
+            var help = new GameObject("Help").AddComponent<OpenTutorialPopup>();
+            help.Prefab = PopupFactory.Instance.TutorialPrefab;
+            help.DescKey = "ShopHelp";
+            help.OnClick();
+            Assert.Equal("ShopHelp", ((GenericTutorialPopupViewController)PopupManager.Instance.Current).DescKey);
+        }
+
+        [Fact]
         public void UiSoundsOnClickQueuedSoundsAndMusicPerScreenPlayAtTheStoredVolumes()
         {
             Camera.main.gameObject.AddComponent<AudioListener>();
