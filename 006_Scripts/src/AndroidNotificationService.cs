@@ -13,7 +13,6 @@ public class AndroidNotificationService : MonoBehaviour, INotificationManager
     private string _googleCloudMessageProjectId;
     private string _packageName;
     private AndroidJavaObject _playerActivityContext;
-    private string _deviceId;
 
     #region INotificationManager implementation
     public event Action OnRegistered;
@@ -25,13 +24,13 @@ public class AndroidNotificationService : MonoBehaviour, INotificationManager
     public void RegisterAndroidDevice(string rID)
     {
         Debug.Log("DeviceToken: " + rID);
-        _deviceId = rID;
         _connector.StoreServiceId(rID, "ANDROID");
     }
 
     public void UnregisterDevice(string rID)
     {
         Debug.Log("Unregister DeviceToken: " + rID);
+        _connector.DeleteDeviceId(rID, "ANDROID");
     }
 
     /// <summary>
@@ -75,9 +74,6 @@ public class AndroidNotificationService : MonoBehaviour, INotificationManager
             _playerActivityContext = actClass.GetStatic<AndroidJavaObject>("currentActivity");
         }
 
-        // The server is told at once, while the session is still open (logout ends it before the
-        // plugin answers).
-        _connector.DeleteDeviceId(_deviceId, "ANDROID");
         var classPlugin = new AndroidJavaClass(_packageName + ".GCMRegistration");
         // Unregistering passes only the activity; no project id is needed.
         classPlugin.CallStatic("UnregisterDevice", _playerActivityContext);
