@@ -43,6 +43,7 @@ public static class FirstScene
         Root("Preloader", typeof(Preloader));
         Root("EventSystem", typeof(EventSystem));
         var canvas = Root("Canvas", typeof(Canvas));
+        Root("Main Camera", typeof(Camera), typeof(AudioListener));
 
         var screens = new Dictionary<UIScreen, UIScreenContainer>();
         foreach (UIScreen s in Enum.GetValues(typeof(UIScreen)))

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Assets.Scripts.GameLogic;
 using Assets.Scripts.Types;
@@ -50,12 +51,7 @@ namespace Tests
             return row.gameObject;
         }
 
-        static GameObject Avatar()
-        {
-            var a = Part<CharacterViewController>(null);
-            a.SlotViewController = new System.Collections.Generic.List<SlotViewController>();
-            return a.gameObject;
-        }
+        static GameObject Avatar() => Part<CharacterViewController>(null).gameObject;
 
         static InstantiatePrefab Instantiator(GameObject on, GameObject prefab)
         {
@@ -212,12 +208,11 @@ namespace Tests
             Assert.Equal("Anna", Rows(feeder.WaitingForAgreement));
         }
 
-        /// <summary>A prefab part: parented (under the inactive prefab holder) before its components come, so none wakes.</summary>
+        /// <summary>A prefab part (FirstScene.Prefab), moved under <paramref name="parent"/> when given.</summary>
         static GameObject Child(GameObject parent, string name, params Type[] components)
         {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent ? parent.transform : FirstScene.Prefabs, false);
-            foreach (var c in components) go.AddComponent(c);
+            var go = FirstScene.Prefab(name, components);
+            if (parent) go.transform.SetParent(parent.transform, false);
             return go;
         }
 
@@ -261,7 +256,6 @@ namespace Tests
             inGame.QuestionViewPrefab = q;
             inGame.ContinueButton = Child(inGame.gameObject, "Continue");
             Screens[UIScreen.QuestionScreen].prefab = inGame.gameObject;
-            Camera.main.gameObject.AddComponent<AudioListener>();
         }
 
         static IGameManager<BeerQuizSession> Game => Service<IGameManager<BeerQuizSession>>();
@@ -280,8 +274,8 @@ namespace Tests
 
         /// <summary>Plays the player's current round from the match: StartGame, the first of the three offered categories
         /// when the round is the player's pick, then each question with the glasses <paramref name="pick"/> gives
-        /// (null: none, the timer runs out), on to the round's end and its sync.</summary>
-        BeerQuizRound PlayOwnRound(Func<int, BeerAnswerMask, BeerAnswerMask?> pick)
+        /// (null: none, the timer runs out), on to the round's end, its sync and the screen <paramref name="end"/>.</summary>
+        BeerQuizRound PlayOwnRound(Func<int, BeerAnswerMask, BeerAnswerMask?> pick, UIScreen end = UIScreen.Interstitial)
         {
             Make<StartGameButtonBehaviour>().StartGame();
             string chosen = null;
@@ -310,7 +304,7 @@ namespace Tests
                 Assert.True(RunUntil(() => inGame.ContinueButton.activeInHierarchy));
                 view.SeenResult();
             }
-            Assert.True(RunUntil(() => CurrentScreen == UIScreen.Interstitial && !Manager.IsSynchronizing));
+            Assert.True(RunUntil(() => CurrentScreen == end && !Manager.IsSynchronizing));
             return round;
         }
 
@@ -376,6 +370,36 @@ namespace Tests
             var seen = rival.Sessions()["data"]["Sessions"][0];
             Assert.Equal("Ended", (string)seen["Status"]);
             Assert.Equal(-16, (int)seen["MyDeltaElo"]);
+        }
+
+        [Fact]
+        public void AfterARoundTheAdIsShownClosedAndBackToTheMatchPremiumPlayersSeeNone()
+        {
+            var rival = AcceptedMatch();
+            RoundScreens();
+            Screens[UIScreen.Interstitial].prefab.AddComponent<InterstitialViewController>().ShowPremiumAdChance = 0;
+            int id = OnlySession(rival.UserId).Id;
+            var log = new StringWriter();
+            var stdout = Console.Out;
+            Console.SetOut(log);
+            try
+            {
+                Game.GameSession = Manager.GetGameSession(id);
+                PlayOwnRound((i, correct) => correct, UIScreen.InGame);
+                Assert.Contains("Interstitial closed", log.ToString());
+                Assert.Null(PopupManager.Instance.Current);
+                RivalTurn(rival, id);
+                var premium = false;
+                Web<IUserAuthorization>().UpgradeToPremium(Me, ok => premium = ok);
+                Manager.RefreshNow();
+                Assert.True(RunUntil(() => premium && !Manager.IsSynchronizing && Manager.GetGameSession(id).IsMyTurn));
+                Game.GameSession = Manager.GetGameSession(id);
+                log.GetStringBuilder().Clear();
+                PlayOwnRound((i, correct) => correct, UIScreen.FriendsPage);
+            }
+            finally { Console.SetOut(stdout); }
+            Assert.DoesNotContain("Interstitial", log.ToString());
+            Assert.Equal(0, Screens[UIScreen.Interstitial].transform.childCount);
         }
 
         /// <summary>The InGame screen: the match summary with its round rows and buttons.</summary>

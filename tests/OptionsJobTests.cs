@@ -139,7 +139,6 @@ namespace Tests
         [Fact]
         public void UiSoundsOnClickQueuedSoundsAndMusicPerScreenPlayAtTheStoredVolumes()
         {
-            Camera.main.gameObject.AddComponent<AudioListener>();
             var audio = Service<IAudioService>();
             audio.MasterVolume = 0.8f;
             audio.EffectsVolume = 0.5f;

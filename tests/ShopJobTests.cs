@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Assets.Scripts.Types;
 using Evolution.IAP;
@@ -51,7 +50,6 @@ namespace Tests
             popup.FriendView.ActivityIndicator.Prefab = indicator;
             var row = FirstScene.Prefab("FriendRow", typeof(FriendListButton), typeof(Text), typeof(InstantiatePrefab));
             row.GetComponent<InstantiatePrefab>().Prefab = FirstScene.Prefab("Avatar", typeof(CharacterViewController));
-            row.GetComponent<InstantiatePrefab>().Prefab.GetComponent<CharacterViewController>().SlotViewController = new List<SlotViewController>();
             row.GetComponent<FriendListButton>().NameLabel = row.GetComponent<Text>();
             row.GetComponent<FriendListButton>().PrefabInstantiator = row.GetComponent<InstantiatePrefab>();
             popup.FriendView.FriendsItemPrefab = row;
@@ -116,7 +114,6 @@ namespace Tests
             var shop = Make<ShopPopulator>(s =>
             {
                 s.ShopPrefab = FirstScene.Prefab("Pack", typeof(IAPViewController));
-                s.NewItems = s.ComingSoonItems = new IAPIdentifier[0];
                 s.StandardItems = new[] { BillingIdentifier.SmallMoneyPack };
                 s.ContentContainer = s.transform;
             });
@@ -195,27 +192,6 @@ namespace Tests
                 Assert.True(RunUntil(() => Shown<ModularPopup>()?.Description == text), text);
                 Shown<ModularPopup>().OnOk();
             }
-        }
-
-        [Fact]
-        public void InterstitialAfterARoundIsShownClosedAndReturnsToTheMatch()
-        {
-            RegisterAndLogIn();
-            var ad = Screens[UIScreen.Interstitial].prefab.AddComponent<InterstitialViewController>();
-            ad.ShowPremiumAdChance = 0;
-            var log = new StringWriter();
-            var stdout = Console.Out;
-            Console.SetOut(log);
-            try
-            {
-                ScreenManager.Instance.ChangeScreen(UIScreen.Interstitial);
-                Assert.True(RunUntil(() => CurrentScreen == UIScreen.InGame));
-            }
-            finally { Console.SetOut(stdout); }
-            Assert.Contains("Interstitial closed", log.ToString());
-            EngineLoop.Frame();
-            Assert.Equal(0, Screens[UIScreen.Interstitial].transform.childCount);
-            Assert.Null(Shown<IPopup>());
         }
     }
 }

@@ -35,7 +35,6 @@ namespace Tests
         {
             var i = Child<InstantiatePrefab>(parent);
             i.Prefab = FirstScene.Prefab("Avatar", typeof(CharacterViewController));
-            i.Prefab.GetComponent<CharacterViewController>().SlotViewController = new List<SlotViewController>();
             return i;
         }
 

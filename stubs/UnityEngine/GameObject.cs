@@ -80,6 +80,7 @@ namespace UnityEngine
                 foreach (var q in r._types)
                     if (!q.IsAbstract && GetComponent(q) == null) AddComponent(q);
             var c = (Component)New(type);
+            EmptyCollections(c);
             c._gameObject = this;
             _components.Add(c);
             if (c is Behaviour b && activeInHierarchy)

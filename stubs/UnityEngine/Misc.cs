@@ -78,7 +78,7 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         internal static Camera _main;
-        public static Camera main => _main ? _main : (_main = new GameObject("Main Camera").AddComponent<Camera>());
+        public static Camera main => _main ? _main : (_main = FindObjectOfType<Camera>() ?? new GameObject("Main Camera").AddComponent<Camera>());
     }
 
     public sealed class Canvas : Behaviour

@@ -69,7 +69,7 @@ namespace UnityEngine
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var root = CreateShell(srcGo, map);
             foreach (var kv in map.ToList())
-                if (kv.Key is Component sc) CopyFields(sc, (Component)kv.Value, map, sc.GetType().Assembly == typeof(Object).Assembly);
+                if (kv.Key is Component sc) { CopyFields(sc, (Component)kv.Value, map, sc.GetType().Assembly == typeof(Object).Assembly); EmptyCollections(kv.Value); }
             root.name = srcGo.name + "(Clone)";
             GameObject.Activate(root, false);
             return original is GameObject ? root : (Object)map[original];
@@ -94,6 +94,17 @@ namespace UnityEngine
         }
 
         internal static object New(Type t) => t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
+        /// <summary>As Unity's serializer: a script's serialized list or array field is never null.</summary>
+        internal static void EmptyCollections(object c)
+        {
+            for (var t = c.GetType(); t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    var ft = f.FieldType;
+                    if (f.GetValue(c) == null && !f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && (ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)))
+                        f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
+                }
+        }
         static readonly object Skip = new object();
         static void CopyFields(object src, object dst, Dictionary<object, object> map, bool all, int depth = 0)
         {
