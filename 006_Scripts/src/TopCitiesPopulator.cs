@@ -1,4 +1,3 @@
-using Evolution.Common;
 using Evolution.Interfaces;
 using UnityEngine;
 
@@ -19,28 +18,11 @@ public class TopCityModel
 /// <summary>
 /// Lists cities with their rank and count, one Prefab (with a TopCityEntryView) per city.
 /// </summary>
-public class TopCitiesPopulator : MonoBehaviour, IViewModel<TopCityModel[]>
+public class TopCitiesPopulator : ModelListPopulator<TopCityModel>
 {
-    public GameObject Prefab;
-    public Transform Content;
-
-    private TopCityModel[] _model;
-
-    public TopCityModel[] Model
+    protected override void Bind(GameObject entry, TopCityModel model)
     {
-        get { return _model; }
-        set
-        {
-            _model = value;
-            var parent = Content != null ? Content : transform;
-            parent.DestroyChildren();
-            foreach (var city in value)
-            {
-                var go = Instantiate(Prefab);
-                go.transform.SetParent(parent, false);
-                go.GetComponent<TopCityEntryView>().Model = city;
-            }
-        }
+        entry.GetComponent<TopCityEntryView>().Model = model;
     }
 }
 

@@ -1,4 +1,3 @@
-using Evolution.Common;
 using Evolution.Interfaces;
 using UnityEngine;
 
@@ -14,28 +13,11 @@ public class TopPlayerModel
 /// <summary>
 /// Lists the best player of each city, one Prefab (with a TopPlayerEntryView) per player.
 /// </summary>
-public class TopPlayersPopulator : MonoBehaviour, IViewModel<TopPlayerModel[]>
+public class TopPlayersPopulator : ModelListPopulator<TopPlayerModel>
 {
-    public GameObject Prefab;
-    public Transform Content;
-
-    private TopPlayerModel[] _model;
-
-    public TopPlayerModel[] Model
+    protected override void Bind(GameObject entry, TopPlayerModel model)
     {
-        get { return _model; }
-        set
-        {
-            _model = value;
-            var parent = Content != null ? Content : transform;
-            parent.DestroyChildren();
-            foreach (var player in value)
-            {
-                var go = Instantiate(Prefab);
-                go.transform.SetParent(parent, false);
-                go.GetComponent<TopPlayerEntryView>().Model = player;
-            }
-        }
+        entry.GetComponent<TopPlayerEntryView>().Model = model;
     }
 }
 
