@@ -25,11 +25,7 @@ namespace Tests
 
         static T Build<T>(Action<T> fields = null) where T : Component
         {
-            var go = new GameObject(typeof(T).Name);
-            go.SetActive(false);
-            var c = go.AddComponent<T>();
-            fields?.Invoke(c);
-            go.SetActive(true);
+            var c = Make(fields);
             EngineLoop.Frame();
             return c;
         }

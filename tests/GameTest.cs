@@ -53,6 +53,17 @@ namespace Tests
             Assert.True(RunUntil(() => complete, splashSeconds + 10), "Preloader did not complete");
         }
 
+        /// <summary>A scene object carrying T: built inactive, its fields set as the scene sets them, then activated.</summary>
+        protected static T Make<T>(Action<T> set = null) where T : Component
+        {
+            var go = new GameObject(typeof(T).Name, typeof(RectTransform));
+            go.SetActive(false);
+            var c = go.AddComponent<T>();
+            set?.Invoke(c);
+            go.SetActive(true);
+            return c;
+        }
+
         protected static T Service<T>() => ServiceContainer.Instance.GetService<T>();
         protected static T Web<T>() => WebserviceLocator.Instance.GetService<T>();
         protected static UIScreen CurrentScreen => ScreenManager.Instance.current.Value;

@@ -21,16 +21,6 @@ namespace Tests
     {
         static IBeerQuizSessionManager Manager => Service<IBeerQuizSessionManager>();
 
-        static T Make<T>(Action<T> set = null) where T : Component
-        {
-            var go = new GameObject(typeof(T).Name, typeof(RectTransform));
-            go.SetActive(false);
-            var c = go.AddComponent<T>();
-            set?.Invoke(c);
-            go.SetActive(true);
-            return c;
-        }
-
         /// <summary>Waits until the shown popup says <paramref name="text"/>; returns it.</summary>
         static ModularPopup Popup(string text)
         {

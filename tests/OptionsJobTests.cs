@@ -34,13 +34,11 @@ namespace Tests
 
         static LanguageSelectionViewController LanguageSelection()
         {
-            var go = new GameObject("Language");
-            go.SetActive(false);
-            var view = go.AddComponent<LanguageSelectionViewController>();
-            view.Dropdown = Dropdown(go, "German", "English", "French", "Spanish", "Italian");
-            view.Dropdown.onValueChanged.AddListener(view.OnSelectionChanged);
-            go.SetActive(true);
-            return view;
+            return Make<LanguageSelectionViewController>(view =>
+            {
+                view.Dropdown = Dropdown(view.gameObject, "German", "English", "French", "Spanish", "Italian");
+                view.Dropdown.onValueChanged.AddListener(view.OnSelectionChanged);
+            });
         }
 
         [Fact]

@@ -16,16 +16,6 @@ namespace Tests
 {
     public class ShopJobTests : GameTest
     {
-        static T Make<T>(Action<T> set = null) where T : Component
-        {
-            var go = new GameObject(typeof(T).Name, typeof(RectTransform));
-            go.SetActive(false);
-            var c = go.AddComponent<T>();
-            set?.Invoke(c);
-            go.SetActive(true);
-            return c;
-        }
-
         static T Shown<T>() where T : class => PopupManager.Instance.Current as T;
         static int Me => Web<IUserAuthorization>().User.UserId;
         int Calls(string method, string part = "") => Server.Calls.Count(c => c.StartsWith(method + " ") && c.Contains(part));

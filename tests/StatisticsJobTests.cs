@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -50,15 +49,14 @@ namespace Tests
             return id;
         }
 
-        /// <summary>Sets the unset public fields of go's components as a scene would: to the component of that type on go; arrays, lists, events empty.</summary>
+        /// <summary>Sets the unset public fields of go's components as a scene would: to the component of that type on go; events empty (the engine fills lists and arrays).</summary>
         private static GameObject Wire(GameObject go)
         {
             foreach (var c in go.GetComponents<Component>())
             foreach (var f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => f.GetValue(c) == null))
             {
                 var t = f.FieldType;
-                f.SetValue(c, t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : typeof(IList).IsAssignableFrom(t) || typeof(UnityEventBase).IsAssignableFrom(t)
-                    ? Activator.CreateInstance(t) : typeof(Component).IsAssignableFrom(t) ? go.GetComponent(t) : null);
+                f.SetValue(c, typeof(UnityEventBase).IsAssignableFrom(t) ? Activator.CreateInstance(t) : typeof(Component).IsAssignableFrom(t) ? go.GetComponent(t) : null);
             }
             return go;
         }
