@@ -175,7 +175,8 @@ namespace Tests
             Manager.ChallengeUser(c.UserId);
             b.Challenge(Me);
             Popup("Ben challenges you").OnOk();
-            int cs = Manager.GameSessions.Values.Single(s => s.MyOpponentId == c.UserId).Id;
+            Assert.True(RunUntil(() => Manager.GameSessions.Values.Any(s => s.MyOpponentId == c.UserId)));
+            int cs = OnlySession(c.UserId).Id;
             c.Reply(cs, false);
 
             Make<UpdateSessionListCommand>().Execute();
