@@ -175,7 +175,7 @@ namespace Tests
             Manager.ChallengeUser(c.UserId);
             b.Challenge(Me);
             Popup("Ben challenges you").OnOk();
-            Assert.True(RunUntil(() => Manager.GameSessions.Values.Any(s => s.MyOpponentId == c.UserId)));
+            Assert.True(RunUntil(() => Manager.GameSessions.Count == 3));
             int cs = OnlySession(c.UserId).Id;
             c.Reply(cs, false);
 
@@ -197,6 +197,13 @@ namespace Tests
             Assert.True(RunUntil(() => Server.Calls.Count(x => x.StartsWith("getallsessions")) > syncs && !Manager.IsSynchronizing));
             Assert.Equal("", Rows(feeder.FinishedSessions));
             Assert.Equal("Anna", Rows(feeder.WaitingForAgreement));
+
+            int an = OnlySession(a.UserId).Id;
+            a.Reply(an, true);
+            RivalTurn(a, an, true); // Anna picks and plays the first round: her points stay hidden until mine
+            Manager.RefreshNow();
+            Assert.True(RunUntil(() => Rows(feeder.RunningSessions) == "Anna"));
+            Assert.Equal("Your turn (0-0)", feeder.RunningSessions.GetComponentInChildren<SessionListButton>().Status);
         }
 
         /// <summary>A prefab part (FirstScene.Prefab), moved under <paramref name="parent"/> when given.</summary>
@@ -322,9 +329,9 @@ namespace Tests
             Assert.Equal(3, seen["BeerQuizRounds"][0]["OpponentsAnswers"].Count());
         }
 
-        /// <summary>The rival's turn as its client posts it: it plays the current round (all answers "D"), then picks
-        /// the next one from its offer and plays it too, and hands the turn over.</summary>
-        static void RivalTurn(Player rival, int session)
+        /// <summary>The rival's turn as its client posts it: it plays the current round (all answers "D", or all right) if there is one,
+        /// then picks the next one from its offer and plays it too, and hands the turn over.</summary>
+        static void RivalTurn(Player rival, int session, bool right = false)
         {
             var s = rival.Call("getsessionupdate", new { SessionId = session, rival.UserId, Language = "en" })["data"];
             int cr = (int)s["CurrentRound"];
@@ -333,12 +340,14 @@ namespace Tests
             {
                 Index = index, Category = category, UserHasPlayed = true,
                 Questions = questions.Select(q => new { Id = (int)q["Id"] }),
-                UsersAnswers = questions.ToDictionary(q => (string)q["Id"], q => "D")
+                UsersAnswers = questions.ToDictionary(q => (string)q["Id"], q => right ? (string)q["AnswerMask"] : "D")
             };
+            var rounds = s["BeerQuizRounds"].Count() > cr
+                ? new[] { Round(cr, (string)s["BeerQuizRounds"][cr]["Category"], s["BeerQuizRounds"][cr]["Questions"]), Round(cr + 1, next, s["PotentialQuestions"][next]) }
+                : new[] { Round(cr, next, s["PotentialQuestions"][next]) };
             rival.Call("updatesessions", new { GameSessions = new[] { new
             {
-                Id = session, CurrentRound = cr + 1, NextPlayersTurn = (int)s["OpponentId"], Status = 4,
-                Rounds = new[] { Round(cr, (string)s["BeerQuizRounds"][cr]["Category"], s["BeerQuizRounds"][cr]["Questions"]), Round(cr + 1, next, s["PotentialQuestions"][next]) }
+                Id = session, CurrentRound = cr + rounds.Length - 1, NextPlayersTurn = (int)s["OpponentId"], Status = 4, Rounds = rounds
             } } });
         }
 
@@ -460,6 +469,13 @@ namespace Tests
             Popup("Player vs Rival\n\nYou lost.").OnOk();
             Assert.True(RunUntil(() => Server.Calls.Any(c => c.StartsWith("forfeitmatch"))));
             Assert.Equal("Ended", (string)rival.Sessions()["data"]["Sessions"][0]["Status"]);
+            Manager.RefreshNow(); // the server's Elo comes with the sync
+            Popup("Player vs Rival\n\nYou lost. Elo: -16").OnOk();
+            Assert.True(RunUntil(() => PopupManager.Instance.Current == null));
+            ScreenManager.Instance.ChangeScreen(UIScreen.MainMenu);
+            EngineLoop.Frame();
+            ScreenManager.Instance.ChangeScreen(UIScreen.InGame); // back into the lost match
+            Popup("Player vs Rival\n\nYou lost. Elo: -16").OnOk();
             Find<PlayAgainButtonBehaviour>().OnClick();
             Popup("Challenge this player again?").OnOk();
             Assert.True(RunUntil(() => CurrentScreen == UIScreen.MainMenu && Manager.GameSessions.Values.Any(s => s.MyOpponentId == rival.UserId && s.Status == BeerQuizSessionStatus.WaitingForAgreement)));
@@ -471,7 +487,11 @@ namespace Tests
             var rival = AcceptedMatch();
             RoundScreens();
             Game.GameSession = OnlySession(rival.UserId);
-            var round = PlayOwnRound((i, correct) => correct);
+            PlayOwnRound((i, correct) => correct);
+            rival.Call("SendMessage", new { FriendId = Me, Message = "hi" }); // the match changes on the server and comes back
+            Manager.RefreshNow();
+            Assert.True(RunUntil(() => Game.GameSession.NewMessagesCount == 1));
+            var round = Game.GameSession.Rounds[0];
             var popup = Part<RoundQuestionPopupViewController>(null);
             popup.TextElementPrefab = Child(null, "Line", typeof(Text));
             popup.QuestionsParent = Child(popup.gameObject, "Questions").transform;

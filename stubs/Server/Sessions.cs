@@ -109,7 +109,7 @@ namespace StubServer
             int o = g.Other(v.Id);
             User ou = U(o), iu = U(g.I);
             var off = CurrentOffer(g, v.Id);
-            object Answers(Rnd rd, int uid) => rd.Ans.TryGetValue(uid, out var a) ? a.Select(kv => new { QuestionId = kv.Key.ToString(), AnswerMask = kv.Value }).ToList() : (object)new object[0];
+            object Answers(Rnd rd, int uid) => rd.Ans.TryGetValue(uid, out var a) ? a.Select(kv => new { QuestionId = kv.Key.ToString(), AnswerMask = kv.Value }).ToList() : null;
             return new
             {
                 SessionId = g.Id, CurrentRound = g.CR, g.Status, IsMyTurn = g.Status == "Running" && g.NPT == v.Id,

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using QuizCore.Game;
 
 namespace Assets.Scripts.GameLogic
@@ -13,6 +14,23 @@ namespace Assets.Scripts.GameLogic
         public GameManager(IBeerQuizSessionManager sessionManager)
         {
             _sessionManager = sessionManager;
+            _sessionManager.SessionsChanged += OnSessionsChanged;
+        }
+
+        /// <summary>
+        /// Takes in the session manager's new copy of the current match, so that every reader sees
+        /// the server's state; not while the user is playing its round, whose answers go to the
+        /// local copy.
+        /// </summary>
+        private void OnSessionsChanged(Dictionary<int, BeerQuizSession> sessions)
+        {
+            BeerQuizSession synced;
+            if (_gameSession == null || !sessions.TryGetValue(_gameSession.Id, out synced) || synced == _gameSession)
+                return;
+            var round = _gameSession.CurrentRound < _gameSession.Rounds.Length ? _gameSession.Rounds[_gameSession.CurrentRound] : null;
+            if (_gameSession.IsMyTurn && round != null && round.UserHasPlayed)
+                return;
+            GameSession = synced;
         }
 
         /// <summary>
