@@ -1,13 +1,16 @@
 using System.Collections.Generic;
 using System.Linq;
+using Evolution.Interfaces;
+using QuizCore;
 
 namespace Evolution.IAP
 {
     /// <summary>
     /// The game's products: the credit packs sold in the store (SKUs from Resources/config) and
     /// the regional packs, one per regional question category, whose Id is "Region" + category.
+    /// An instance is the game's ICategoryMapper.
     /// </summary>
-    public static class BillingIdentifier
+    public class BillingIdentifier : ICategoryMapper
     {
         private const string RegionPrefix = "Region";
 
@@ -46,6 +49,16 @@ namespace Evolution.IAP
         {
             var category = GetCategoryFromIdentifier(identifier);
             return category == null ? new string[0] : new[] { category };
+        }
+
+        string ICategoryMapper.GetCategoryFromIdentifier(IAPIdentifier region)
+        {
+            return GetCategoryFromIdentifier(region);
+        }
+
+        int[] ICategoryMapper.GetCategoriesFromIdentifer(IAPIdentifier identifier)
+        {
+            return GetFederalStatenameToIdentifier(identifier).Select(CategoryIdToString.GetIdFromString).ToArray();
         }
 
         private static IAPIdentifier FromConfig(string id)

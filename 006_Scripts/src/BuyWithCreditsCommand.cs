@@ -7,7 +7,8 @@ using QuizCore.Webservice.Interfaces;
 
 /// <summary>
 /// Buys a plain shop item. The caller checks and books the credits and sets the owned flag; a
-/// gift for another player is booked on the server, which unlocks it for the recipient.
+/// regional pack for oneself, and a gift for another player, are booked on the server, which
+/// unlocks a gift for the recipient.
 /// </summary>
 public class BuyWithCreditsCommand : BuyInGameProductCommand
 {
@@ -17,15 +18,18 @@ public class BuyWithCreditsCommand : BuyInGameProductCommand
 
     public override void Buy(BuyDetails details, Action<PurchaseResult> callback = null)
     {
-        if (details.RecipientId == details.BuyerId)
-        {
-            if (callback != null) callback(PurchaseResult.Success);
-            return;
-        }
-
-        ServiceLocator<WebserviceLocator>.Instance.GetService<IInAppPurchasesService>().BuyProductForFriend(details, ok =>
+        var purchases = ServiceLocator<WebserviceLocator>.Instance.GetService<IInAppPurchasesService>();
+        Action<bool> answer = ok =>
         {
             if (callback != null) callback(ok ? PurchaseResult.Success : PurchaseResult.Fail);
-        });
+        };
+        var pack = new IAPIdentifier { Id = details.ProductId };
+
+        if (details.RecipientId != details.BuyerId)
+            purchases.BuyProductForFriend(details, answer);
+        else if (BillingIdentifier.GetCategoryFromIdentifier(pack) != null)
+            purchases.BuyRegionalPack(details.BuyerId, pack, answer);
+        else if (callback != null)
+            callback(PurchaseResult.Success);
     }
 }

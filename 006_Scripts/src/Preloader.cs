@@ -96,6 +96,7 @@ public class Preloader : MonoSingleton<Preloader>
 
 
         Singleton<ServiceContainer>.Instance.AddService<IConfigurationBuilderProvider>(new SoccerQuizConfigurationBuilderProvider());
+        Singleton<ServiceContainer>.Instance.AddService<ICategoryMapper>(new Evolution.IAP.BillingIdentifier());
         var billingManager = UnityBillingManager.Instance;
         Singleton<ServiceContainer>.Instance.AddService<IBillingService>(billingManager);
 
