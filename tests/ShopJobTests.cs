@@ -78,6 +78,7 @@ namespace Tests
             Shown<BuyProductViewController>().OnUserAction(true);
             Assert.True(RunUntil(() => Calls("SetKeyValue", "RegionBayern") == 1));
             Assert.Equal(("1", "70 credits", true), (PlayerPrefs.GetString("RegionBayern"), credits.CreditsString, views[0].HasBeenPurchased));
+            Assert.Equal(1, Calls("BuyRegionalPack", "{\"Region\":16,\"UserId\":" + Me + "}"));
 
             views[1].OnClick();
             var buy = Shown<BuyProductViewController>();
@@ -88,6 +89,16 @@ namespace Tests
             Assert.Equal(1, Calls("BuyGiftForFriend", "\"RecipientId\":" + friend.UserId));
             Assert.Equal("1", (string)friend.Call("getallkeyvalues", new { Group = "IAP" })["data"]["Pairs"]["RegionBerlin"]);
             Assert.Equal("0", PlayerPrefs.GetString("RegionBerlin", "0"));
+            // The given pack counts as the friend's region on the server: their new matches offer it.
+            var rival = Opponent("Rival");
+            bool Offered(int match)
+            {
+                var id = (int)friend.Challenge(rival.UserId)["data"]["Id"];
+                var offer = friend.Call("getsessionupdate", new { SessionId = id })["data"]["PotentialCategories"];
+                friend.Call("forfeitmatch", new { SessionId = id });
+                return offer.Any(c => (string)c["Name"] == "Berlin");
+            }
+            Assert.True(Enumerable.Range(0, 40).Any(Offered), "Berlin never offered to the friend");
 
             views[1].OnClick();
             Shown<BuyProductViewController>().OnUserAction(true);

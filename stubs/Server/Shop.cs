@@ -35,6 +35,8 @@ namespace StubServer
                 if (!_gifts.Any(x => x.SenderId == from.Id && x.ReceiverId == to.Id && x.Product == p))
                     _gifts.Add(new Gift { SenderId = from.Id, ReceiverId = to.Id, From = from.Name, To = to.Name, Product = p });
                 to.Group("IAP")[p] = "1";
+                // A regional pack ("Region" + category name) counts as the recipient's region.
+                to.Regions.UnionWith(Cats.Where(kv => p == "Region" + kv.Value).Select(kv => kv.Key));
                 return Ok();
             };
             // Gifts the receiver has not yet acknowledged (it stores Gifts/<SenderId>_<Product> when it has).
