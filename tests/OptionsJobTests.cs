@@ -46,7 +46,13 @@ namespace Tests
         {
             var languages = LanguageSelection();
             Assert.Equal("English", languages.Dropdown.captionText.text);
-            languages.Dropdown.value = 0;
+            var keys = Service<ILocalization>().GetKeys("");
+            foreach (var i in new[] { 2, 3, 4, 0 })
+            {
+                languages.Dropdown.value = i;
+                Assert.Equal(i, languages.GetIndexFromSystemLanguage(Service<ILocalization>().Language));
+                Assert.DoesNotContain(keys, k => Service<ILocalization>().GetText(k) == "[" + k + "]");
+            }
             Assert.Equal(new[] { "Deutsch", "Englisch" }, languages.Dropdown.options.Take(2).Select(o => o.text));
             Assert.Equal("Deutsch", languages.Dropdown.captionText.text);
             Assert.Equal("Gewonnen", Service<ILocalization>().GetText("Won"));
