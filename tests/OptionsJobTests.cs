@@ -135,9 +135,10 @@ namespace Tests
 
             var help = new GameObject("Help").AddComponent<OpenTutorialPopup>();
             help.Prefab = PopupFactory.Instance.TutorialPrefab;
-            help.DescKey = "ShopHelp";
+            help.DescKey = "FeatureNotAvailableYet";
             help.OnClick();
-            Assert.Equal("ShopHelp", ((GenericTutorialPopupViewController)PopupManager.Instance.Current).DescKey);
+            EngineLoop.Frame();
+            Assert.Equal("This feature is not available yet.", ((GenericTutorialPopupViewController)PopupManager.Instance.Current).Description);
         }
 
         [Fact]

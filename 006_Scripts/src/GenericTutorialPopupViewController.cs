@@ -1,3 +1,4 @@
+using Evolution;
 using Evolution.UI.Popup;
 using UnityEngine;
 
@@ -10,4 +11,9 @@ public class GenericTutorialPopupViewController : ModularPopup
     /// Holds a key, not display text.
     /// </summary>
     public string DescKey = string.Empty;
+
+    void Start()
+    {
+        Description = ServiceContainer.Instance.GetService<ILocalization>().GetText(DescKey);
+    }
 }
