@@ -124,6 +124,7 @@ namespace Tests
             find.SearchField = Child<InputField>(go);
             find.ActivityIndicator = Child<Image>(go).gameObject;
             find.NoFriendsFoundText = Child<Text>(go).gameObject;
+            find.NoFriendsFoundText.SetActive(false);
             find.ListTransform = Child<RectTransform>(go);
             find.FriendCellPrefab = Row().gameObject;
             go.SetActive(true);
@@ -135,7 +136,8 @@ namespace Tests
                 EngineLoop.Frame();
                 Assert.Equal(rows, Rows(find.ListTransform));
             }
-            Find("", "");
+            Find("nobody", "");
+            Assert.True(find.NoFriendsFoundText.activeSelf);
             Find("riv", "Rival?");
             var found = find.ListTransform.GetChild(0).GetComponent<FriendListButton>();
             found.AddFriend();

@@ -29,7 +29,7 @@ namespace StubServer
             {
                 var s = (S(r.J, "lookupString") ?? "").Trim();
                 var found = s == "" ? new List<User>() : Users.Values.Where(u => u != r.Caller && (u.Name.IndexOf(s, StringComparison.OrdinalIgnoreCase) >= 0 || Eq(u.Email, s))).Take(20).ToList();
-                return Ok(new { Friends = found.Select(u => UJ(u)).ToList() });
+                return found.Count == 0 ? Err(100, "PlayerNotFound") : Ok(new { Friends = found.Select(u => UJ(u)).ToList() });
             };
 
             _methods["SendMessage"] = r =>
