@@ -219,6 +219,9 @@ namespace Tests
             LoseConnection().OnNo();
             Assert.Equal(UIScreen.Login, CurrentScreen);
             Assert.Equal("-1", Service<IWebserviceManager>().SessionId);
+            LogIn(null, "Anna", "pw");
+            Reach(UIScreen.MainMenu);
+            LoseConnection(); // the observer follows the services built on log-out
         }
     }
 }

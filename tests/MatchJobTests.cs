@@ -6,6 +6,7 @@ using Assets.Scripts.Types;
 using Evolution.Common;
 using Evolution.Social;
 using Evolution.UI.Popup;
+using Evolution.Webservice.Enums;
 using Evolution.Webservice.Interfaces;
 using QuizCore.CharacterCreator;
 using QuizCore.Enums;
@@ -153,6 +154,16 @@ namespace Tests
             Assert.True(RunUntil(() => OnlySession(other.UserId).Status == BeerQuizSessionStatus.Rejected));
             Assert.Equal("Running", (string)rival.Sessions()["data"]["Sessions"][0]["Status"]);
             Assert.Equal("Rejected", (string)other.Sessions()["data"]["Sessions"][0]["Status"]);
+
+            Web<IUserAuthorization>().Logout(); // new services; a challenge after the next log-in still shows
+            LoginResponse? login = null;
+            Web<IUserAuthorization>().Login("player@example.com", "secret1", r => login = r);
+            Assert.True(RunUntil(() => login == LoginResponse.Success));
+            var third = Opponent("Third");
+            third.Challenge(Me);
+            Manager.RefreshNow();
+            Popup("Third challenges you. Do you accept?").OnOk();
+            Assert.True(RunUntil(() => OnlySession(third.UserId).Status == BeerQuizSessionStatus.UsersTurn));
         }
 
         static SessionListViewController SessionList()

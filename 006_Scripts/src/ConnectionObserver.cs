@@ -20,11 +20,18 @@ public class ConnectionObserver : MonoBehaviour
         Preloader.IsComplete += OnPreloaderCompleted;
     }
 
+    /// <summary>
+    /// Also runs after a log-out, which builds new services (Preloader.Reinitialize), so the
+    /// observer follows the new connection.
+    /// </summary>
     private void OnPreloaderCompleted()
     {
+        if (_webserviceManager != null)
+            _webserviceManager.Connection.ConnectionLost -= OnConnectionLost;
         _webserviceManager = ServiceContainer.Instance.GetService<IWebserviceManager>();
         _webserviceManager.Connection.ConnectionLost += OnConnectionLost;
         _localization = ServiceContainer.Instance.GetService<ILocalization>();
+        WebserviceLocator.Instance.GetService<IUserAuthorization>().LoggedOut += OnPreloaderCompleted;
     }
 
     private void OnConnectionLost()
@@ -76,9 +83,7 @@ public class ConnectionObserver : MonoBehaviour
 
         Preloader.Instance.Reinitialize();
 
-        _webserviceManager = ServiceContainer.Instance.GetService<IWebserviceManager>();
-        _webserviceManager.Connection.ConnectionLost += OnConnectionLost;
-        _localization = ServiceContainer.Instance.GetService<ILocalization>();
+        OnPreloaderCompleted();
 
         IUserAuthorization userAuthorization = WebserviceLocator.Instance.GetService<IUserAuthorization>();
 

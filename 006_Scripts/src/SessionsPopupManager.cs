@@ -4,6 +4,8 @@ using Evolution.Common;
 using Evolution.EVODebug;
 using Evolution.Interfaces;
 using Evolution.UI.Popup;
+using Evolution.Webservice;
+using Evolution.Webservice.Interfaces;
 using QuizCore.Game;
 using UnityEngine;
 
@@ -38,6 +40,16 @@ public class SessionsPopupManager : MonoBehaviour
         //register to receive updated session list
         _sessionManager.ChallengeReceived += OnNewChallengeReceived;
         _sessionManager.SessionsOver += OnSessionsOver;
+        ServiceLocator<WebserviceLocator>.Instance.GetService<IUserAuthorization>().LoggedOut += OnLoggedOut;
+    }
+
+    /// <summary>
+    /// A log-out builds new services (Preloader.Reinitialize); the popups follow the new session manager.
+    /// </summary>
+    private void OnLoggedOut()
+    {
+        OnDestroy();
+        Awake();
     }
 
     private void OnSessionsOver(List<int> sessions)
