@@ -20,6 +20,7 @@ namespace StubServer
         public string Url => $"http://127.0.0.1:{Port}/ws/";
         /// <summary>The map-tile address; any file name below it is served as a blank file.</summary>
         public string MapUrl => $"http://127.0.0.1:{Port}/ws/Maps/";
+        byte[] _picture; // blank.png, served as every question picture (below Url + "Pictures/")
         public string MinClientVersion = "1.0";
         /// <summary>Answers this many next requests with an empty body, unhandled (as a failing server does).</summary>
         public int EmptyReplies;
@@ -84,6 +85,7 @@ namespace StubServer
                     body = new byte[0];
                     ctx.Response.ContentType = "application/octet-stream";
                 }
+                else if (rq.RawUrl.IndexOf("/Pictures/", StringComparison.OrdinalIgnoreCase) >= 0) body = _picture;
                 else if (EmptyReply()) body = new byte[0];
                 else
                 {
@@ -189,7 +191,7 @@ namespace StubServer
             public int Add(string g, string k, int n) { var v = Int(g, k) + n; Group(g)[k ?? ""] = v.ToString(CultureInfo.InvariantCulture); return v; }
         }
         class Zip { public string Country, Code, City, State; public double Lat, Lon; }
-        class Q { public int Id, Cat, Mask; public string Text, A, B, C, D; }
+        class Q { public int Id, Cat, Mask; public string Text, A, B, C, D, Picture; }
 
         readonly Dictionary<int, User> Users = new Dictionary<int, User>();
         readonly Dictionary<string, int> _logins = new Dictionary<string, int>();
@@ -211,7 +213,8 @@ namespace StubServer
             Groups = new Dictionary<string, string[]>(geo["Groups"].ToObject<Dictionary<string, string[]>>(), StringComparer.OrdinalIgnoreCase);
             Zips = geo["Zipcodes"].Select(z => new Zip { Country = (string)z[0], Code = Norm((string)z[1]), City = (string)z[2], State = (string)z[3], Lat = (double)z[4], Lon = (double)z[5] }).ToList();
             Bank = JArray.Parse(File.ReadAllText(Path.Combine(dir, "questions.json"))).Select(q => new Q
-            { Id = (int)q[0], Cat = (int)q[1], Text = (string)q[2], A = (string)q[3], B = (string)q[4], C = (string)q[5], D = (string)q[6], Mask = Mask((string)q[7]) }).ToList();
+            { Id = (int)q[0], Cat = (int)q[1], Text = (string)q[2], A = (string)q[3], B = (string)q[4], C = (string)q[5], D = (string)q[6], Mask = Mask((string)q[7]), Picture = (string)q.ElementAtOrDefault(8) }).ToList();
+            _picture = File.ReadAllBytes(Path.Combine(dir, "blank.png"));
             Promos = new Dictionary<string, string[]>(JObject.Parse(File.ReadAllText(promoFile)).ToObject<Dictionary<string, string[]>>(), StringComparer.OrdinalIgnoreCase);
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for the game's server (not available): challenges and six-round matches (category offers, questions, turns, scoring, Elo, STATISTICS).
+// Stand-in for the game's server (not available): challenges, the live-match look-up and six-round matches (category and mini-game offers, questions, turns, scoring, Elo, STATISTICS).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +8,7 @@ namespace StubServer
 {
     public partial class GameServer
     {
-        class Rnd { public int Index, Cat; public List<Q> Qs; public Dictionary<int, Dictionary<int, string>> Ans = new Dictionary<int, Dictionary<int, string>>(); public HashSet<int> Played = new HashSet<int>(); }
+        class Rnd { public int Index, Cat; public List<Q> Qs; public Dictionary<int, Dictionary<int, string>> Ans = new Dictionary<int, Dictionary<int, string>>(); public HashSet<int> Played = new HashSet<int>(); public Dictionary<int, int> Pts = new Dictionary<int, int>(); }
         class Offer { public int Round; public List<int> Cats; public Dictionary<int, List<Q>> Qs; }
         class Game
         {
@@ -28,6 +28,9 @@ namespace StubServer
         readonly List<int> _reportedQuestions = new List<int>();
         int _nextGameId = 1;
         const int QuestionsPerRound = 3, TimeoutSeconds = 14 * 24 * 3600;
+        /// <summary>The mini games a round may be (MiniGameLibrary's keys), under ids below the categories' ids.</summary>
+        static readonly Dictionary<int, string> MiniGames = new Dictionary<int, string> { { -1, "CatchBottles" }, { -2, "Balance" } };
+        static string Name(int c) => c < 0 ? MiniGames[c] : Cats[c];
         static readonly string[] ClientStatus = { "Unknown", "Timeout", "Rejected", "WaitingForAgreement", "WaitingForOpponentsTurn", "UsersTurn", "UserGaveUp", "OpponentGaveUp", "Won", "Lost", "Draw" };
 
         void RegisterSessions()
@@ -65,6 +68,11 @@ namespace StubServer
                 return Ok();
             };
             _methods["reportError"] = r => { _reportedQuestions.Add(I(r.J, "QuestionId")); return Ok(); };
+            _methods["StartInstantMatch"] = r =>
+            {
+                var op = Shuffle(Users.Values.Where(u => u != r.Caller && _logins.ContainsValue(u.Id) && !Busy(r.Caller, u.Id))).FirstOrDefault();
+                return op == null ? Err(-1, "Failed") : Ok(new { OpponentId = op.Id });
+            };
             _methods["getUsersInRadius"] = r =>
             {
                 var me = r.Caller;
@@ -81,16 +89,17 @@ namespace StubServer
 
         void Expire() { foreach (var g in _games.Values.Where(g => g.Active && Now - g.Lrt > TimeoutSeconds)) { g.Status = "TimedOut"; g.Lrt = Now; } }
 
+        bool Busy(User me, int o) => _games.Values.Any(g => g.Active && (g.I == me.Id && g.J == o || g.J == me.Id && g.I == o));
+
         Reply Challenge(Req r, bool any)
         {
             var me = r.Caller;
-            bool Busy(int o) => _games.Values.Any(g => g.Active && (g.I == me.Id && g.J == o || g.J == me.Id && g.I == o));
             User op;
-            if (any) op = Shuffle(Users.Values.Where(u => u != me && !Busy(u.Id))).FirstOrDefault();
+            if (any) op = Shuffle(Users.Values.Where(u => u != me && !Busy(me, u.Id))).FirstOrDefault();
             else
             {
                 op = U(I(r.J, "OpponentId", -1));
-                if (op != null && op != me && Busy(op.Id)) return Err(6000, "SessionAlreadyRunning");
+                if (op != null && op != me && Busy(me, op.Id)) return Err(6000, "SessionAlreadyRunning");
             }
             if (op == null || op == me) return Err(6001, "OpponentNotFound");
             var g = new Game { Id = _nextGameId++, I = me.Id, J = op.Id, NPT = op.Id, Filter = S(r.J, "Filter"), Lrt = Now };
@@ -99,9 +108,9 @@ namespace StubServer
         }
 
         // ---- the match as seen by one player ----
-        static int Points(Rnd rd, int uid) => rd.Ans.TryGetValue(uid, out var a) ? rd.Qs.Sum(q => a.TryGetValue(q.Id, out var m) && (Mask(m) & ~q.Mask) == 0 ? Bits(Mask(m) & q.Mask) : 0) : 0;
+        static int Points(Rnd rd, int uid) => rd.Cat < 0 ? rd.Pts.GetValueOrDefault(uid) : rd.Ans.TryGetValue(uid, out var a) ? rd.Qs.Sum(q => a.TryGetValue(q.Id, out var m) && (Mask(m) & ~q.Mask) == 0 ? Bits(Mask(m) & q.Mask) : 0) : 0;
         int Total(Game g, int uid) => g.Rounds.Sum(rd => Points(rd, uid));
-        static object QJ(Q q, int index) => new { q.Id, q.Text, AnswerA = q.A, AnswerB = q.B, AnswerC = q.C, AnswerD = q.D, AnswerMask = MaskString(q.Mask), Index = index, DataPath = (string)null, Source = (string)null, Url = (string)null };
+        object QJ(Q q, int index) => new { q.Id, q.Text, AnswerA = q.A, AnswerB = q.B, AnswerC = q.C, AnswerD = q.D, AnswerMask = MaskString(q.Mask), Index = index, DataPath = q.Picture == null ? null : Url + "Pictures/" + q.Picture, Source = (string)null, Url = (string)null };
         static string MaskString(int m) => string.Join("|", "ABCD".Where((c, i) => (m >> i & 1) == 1));
 
         object View(Game g, User v)
@@ -120,14 +129,14 @@ namespace StubServer
                 MyDeltaElo = g.Delta.TryGetValue(v.Id, out var de) ? de : 0, NewMessagesCount = NewMsgs(v, o),
                 BeerQuizRounds = g.Rounds.Select(rd => new
                 {
-                    rd.Index, Category = Cats[rd.Cat], IsMiniGame = false, IsOver = rd.Played.Contains(v.Id) && rd.Played.Contains(o), MiniGameType = "",
+                    rd.Index, Category = Name(rd.Cat), IsMiniGame = rd.Cat < 0, IsOver = rd.Played.Contains(v.Id) && rd.Played.Contains(o), MiniGameType = "",
                     UserHasPlayed = rd.Played.Contains(v.Id), OpponentHasPlayed = rd.Played.Contains(o),
                     UserPoints = Points(rd, v.Id), OpponentPoints = Points(rd, o),
                     UsersAnswers = Answers(rd, v.Id), OpponentsAnswers = Answers(rd, o),
                     Questions = rd.Qs.Select(QJ).ToList()
                 }).ToList(),
-                PotentialCategories = off?.Cats.Select(c => new { Name = Cats[c], Type = 0 }).ToList(),
-                PotentialQuestions = off?.Cats.ToDictionary(c => Cats[c], c => off.Qs[c].Select(QJ).ToList())
+                PotentialCategories = off?.Cats.Select(c => new { Name = Name(c), Type = c < 0 ? 1 : 0 }).ToList(),
+                PotentialQuestions = off?.Cats.ToDictionary(Name, c => off.Qs[c].Select(QJ).ToList())
             };
         }
 
@@ -144,7 +153,8 @@ namespace StubServer
             var used = new HashSet<int>(g.Rounds.SelectMany(rd => rd.Qs).Select(q => q.Id));
             // Categories whose questions this match has not used yet come first.
             IEnumerable<int> Fresh(IEnumerable<int> cs) => Shuffle(cs).OrderBy(c => g.Rounds.Count(rd => rd.Cat == c));
-            var cats = Fresh(wanted).Concat(Fresh(owned)).Concat(Fresh(have)).Distinct().Take(3).ToList();
+            // Two question categories and a mini game.
+            var cats = Fresh(wanted).Concat(Fresh(owned)).Concat(Fresh(have)).Distinct().Take(2).Append(Shuffle(MiniGames.Keys)[0]).ToList();
             o = new Offer { Round = t, Cats = cats, Qs = cats.ToDictionary(c => c, c => Shuffle(Bank.Where(q => q.Cat == c)).OrderBy(q => used.Contains(q.Id)).Take(QuestionsPerRound).ToList()) };
             return g.Offers[v] = o;
         }
@@ -167,11 +177,11 @@ namespace StubServer
                     int i = I(rt, "Index", -1);
                     if (i == g.Rounds.Count && i == g.CR && g.NPT == v.Id && g.Picker(i) == v.Id)
                     {
-                        var cat = Cats.FirstOrDefault(kv => kv.Value == S(rt, "Category")).Key;
+                        var cat = Cats.Concat(MiniGames).FirstOrDefault(kv => kv.Value == S(rt, "Category")).Key;
                         var ids = (T(rt, "Questions") as JArray ?? new JArray()).OfType<JObject>().Select(q => I(q, "Id")).ToList();
                         var qs = ids.Select(id => Bank.FirstOrDefault(q => q.Id == id && q.Cat == cat)).Where(q => q != null).ToList();
                         if (qs.Count == 0 && g.Offers.TryGetValue(v.Id, out var off) && off.Qs.TryGetValue(cat, out var oq)) qs = oq;
-                        if (qs.Count == 0) continue;
+                        if (qs.Count == 0 && cat >= 0) continue;
                         g.Rounds.Add(new Rnd { Index = i, Cat = cat, Qs = qs });
                         g.Offers.Remove(v.Id);
                         step = true;
@@ -179,6 +189,8 @@ namespace StubServer
                     if (i < 0 || i >= g.Rounds.Count) continue;
                     var rd = g.Rounds[i];
                     if (B(rt, "UserHasPlayed") && rd.Played.Add(v.Id)) step = true;
+                    // A mini game's points are v's to post until v's turn moves past the round.
+                    if (rd.Cat < 0 && i == g.CR && g.NPT == v.Id && rd.Pts.GetValueOrDefault(v.Id, -1) != I(rt, "UsersPoints")) { rd.Pts[v.Id] = I(rt, "UsersPoints"); step = true; }
                     if (!(T(rt, "UsersAnswers") is JObject ua)) continue;
                     if (!rd.Ans.TryGetValue(v.Id, out var mine)) rd.Ans[v.Id] = mine = new Dictionary<int, string>();
                     foreach (var a in ua.Properties())
