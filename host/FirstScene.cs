@@ -87,7 +87,9 @@ public static class FirstScene
         }
         Root("SoundLibrary", typeof(SoundLibrary)).GetComponent<SoundLibrary>().Sounds =
             Enum.GetValues(typeof(SoundType)).Cast<SoundType>().Select(t => new SoundInfo { Type = t, Clip = new AudioClip { name = t.ToString() } }).ToList();
-        Root("MiniGameLibrary", typeof(MiniGameLibrary));
+        var miniGames = Root("MiniGameLibrary", typeof(MiniGameLibrary)).GetComponent<MiniGameLibrary>();
+        miniGames.BalanceMiniGame = Prefab("Balance", typeof(BalanceMiniGameController));
+        miniGames.CatchBottlesMiniGame = Prefab("CatchBottles", typeof(CatchBottlesMiniGameController));
 
         // Leaving the splash: when Preloader completes, the session popups start (they need the services) and Login shows.
         var onComplete = Root("OnPreloaderComplete", typeof(CommandExecutor), typeof(SetActiveTrigger), typeof(ChangeScreenTrigger));

@@ -120,6 +120,9 @@ public class InGameViewController : MonoBehaviour, IViewModel<BeerQuizRound>, IV
         // Mini game points are expected to already be on Model.UsersPoints, since no points are
         // added here.
         HandleRoundOver();
+        // As after a round's last question: a match that is not over changes screen now.
+        if (!_manager.GameSession.IsOver)
+            MonoSingleton<ScreenManager>.Instance.ChangeScreen(ServiceLocator<WebserviceLocator>.Instance.GetService<IUserAuthorization>().User.HasPremiumAccount ? UIScreen.FriendsPage : UIScreen.Interstitial);
 
         // Clean up
         _miniGameController.GameOver -= OnMiniGameOver;

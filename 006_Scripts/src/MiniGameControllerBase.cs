@@ -7,13 +7,10 @@ using UnityEngine;
 
 /// <summary>
 /// Base of a mini game; the game calls OnGameStarted, SetScore and OnGameOver. A round game's
-/// score is put on the round (capped at the nine points of a round's three glasses) before
-/// GameOver is raised.
+/// score is put on the round before GameOver is raised.
 /// </summary>
 public abstract class MiniGameControllerBase : MonoBehaviour
 {
-    public const int MaxRoundPoints = 9;
-
     public event Action GameStarted;
     public event Action GameOver;
 
@@ -42,7 +39,7 @@ public abstract class MiniGameControllerBase : MonoBehaviour
         if (IsRoundGame)
         {
             var session = ServiceLocator<ServiceContainer>.Instance.GetService<IGameManager<BeerQuizSession>>().GameSession;
-            session.Rounds[session.CurrentRound].UsersPoints = Mathf.Min(Score, MaxRoundPoints);
+            session.Rounds[session.CurrentRound].UsersPoints = Score;
         }
         var handler = GameOver;
         if (handler != null) handler();

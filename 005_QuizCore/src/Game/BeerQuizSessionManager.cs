@@ -581,12 +581,12 @@ namespace QuizCore.Game
 			{
 				foreach (var r in s.Rounds)
 				{
-					if (r == null)
+					if (r == null || r.IsMiniGame)
 						continue;
 					foreach (var q in r.Questions)
 					{
 						// Questions are listed once even when several sessions or rounds share
-						// them; null rounds are not yet played.
+						// them; null rounds are not yet played, mini-game rounds have none.
 						if (q.RequiresData && !q.Data.IsReady && !downloads.Contains(q))
 							downloads.Add(q);
 					}
@@ -630,7 +630,7 @@ namespace QuizCore.Game
 				// Go trough all questions from all played rounds
 				foreach (var round in session.Rounds)
 				{
-					if (round == null)
+					if (round == null || round.IsMiniGame)
 						continue;
 					foreach (var q in round.Questions)
 					{
