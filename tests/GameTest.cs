@@ -105,7 +105,7 @@ namespace Tests
                 return reply;
             }
 
-            public JObject Challenge(int opponentId) => Call("challengeuser", new { ChallengerId = UserId.ToString(), OpponentId = opponentId.ToString(), Filter = (string)null });
+            public JObject Challenge(int opponentId, string filter = null) => Call("challengeuser", new { ChallengerId = UserId.ToString(), OpponentId = opponentId.ToString(), Filter = filter });
             public JObject Reply(int sessionId, bool accept) => Call("replychallengerequest", new { UserId, SessionId = sessionId, Reply = accept, Language = "en" });
             public JObject UpdateSession(object session) => Call("updatesession", new { GameSession = session });
             public JObject Sessions() => Call("getallsessions", new { UserId = UserId.ToString(), Language = "en" });

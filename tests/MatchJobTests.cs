@@ -1,11 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Assets.Scripts.GameLogic;
 using Assets.Scripts.Types;
 using Evolution.Common;
+using Evolution.Multiplayer;
 using Evolution.Social;
 using Evolution.UI.Popup;
+using Evolution.Webservice;
 using Evolution.Webservice.Interfaces;
 using QuizCore.CharacterCreator;
 using QuizCore.Enums;
@@ -155,6 +158,31 @@ namespace Tests
             Assert.Equal("Rejected", (string)other.Sessions()["data"]["Sessions"][0]["Status"]);
         }
 
+        [Fact]
+        public void LiveMatchFindsAnotherLoggedInPlayerAndItsPopupAnswersOnce()
+        {
+            RegisterAndLogIn();
+            var live = new GameSessionService<IStateConverter>(Service<IWebserviceManager>());
+            int? Live()
+            {
+                GameSessionService<IStateConverter>.FindLiveMatchResponse found = null;
+                var done = false;
+                live.FindLiveMatch(r => (found, done) = (r, true));
+                Assert.True(RunUntil(() => done));
+                return found?.OpponentId;
+            }
+            Assert.Null(Live()); // nobody else is there
+            var rival = Opponent();
+            Assert.Equal(rival.UserId, Live());
+            var answers = new List<PopupElements>();
+            var popup = (LiveMatchPoup)PopupFactory.Instance.CreateLiveMatchPopup(answers.Add);
+            PopupRequest.Send(PopupPriority.Normal, popup);
+            Assert.Same(popup, PopupManager.Instance.Current);
+            popup.OnOk();
+            popup.OnNo();
+            Assert.Equal(new[] { PopupElements.Yes }, answers);
+        }
+
         static SessionListViewController SessionList()
         {
             var row = Part<SessionListButton>(null);
@@ -228,6 +256,7 @@ namespace Tests
             view.TimeBar = q.GetComponent<TimeBarViewController>();
             view.ContentFactory = q.GetComponent<QuestionContentFactory>();
             view.ContentFactory.TextQuestionViewPrefab = Child(null, "Text", typeof(QuestionContentView));
+            view.ContentFactory.ImageQuestionViewPrefab = Child(null, "Picture", typeof(QuestionImageContentView));
             view.ContentContainer = Child(q, "Content").transform;
             view.SubmitButton = Child(q, "Submit");
             view.AnswerContainer = Child(q, "Answers").transform;
@@ -251,22 +280,23 @@ namespace Tests
 
         static IGameManager<BeerQuizSession> Game => Service<IGameManager<BeerQuizSession>>();
 
-        /// <summary>A match the rival started and the player accepted: the player picks round 0.</summary>
-        Player AcceptedMatch()
+        /// <summary>A match the rival started (with a category filter, if given) and the player accepted: the player picks round 0.</summary>
+        Player AcceptedMatch(string filter = null)
         {
             RegisterAndLogIn();
             var rival = Opponent();
-            rival.Challenge(Me);
+            rival.Challenge(Me, filter);
             Manager.RefreshNow();
             Popup("Rival challenges you").OnOk();
             Assert.True(RunUntil(() => OnlySession(rival.UserId).Status == BeerQuizSessionStatus.UsersTurn));
             return rival;
         }
 
-        /// <summary>Plays the player's current round from the match: StartGame, the first of the three offered categories
-        /// when the round is the player's pick, then each question with the glasses <paramref name="pick"/> gives
-        /// (null: none, the timer runs out), on to the round's end, its sync and the screen <paramref name="end"/>.</summary>
-        BeerQuizRound PlayOwnRound(Func<int, BeerAnswerMask, BeerAnswerMask?> pick, UIScreen end = UIScreen.Interstitial)
+        /// <summary>Plays the player's current round from the match: StartGame, the offered category <paramref name="category"/>
+        /// (the third is a mini game) when the round is the player's pick, then the mini game to its end or each question
+        /// with the glasses <paramref name="pick"/> gives (null: none, the timer runs out), on to the round's end, its sync
+        /// and the screen <paramref name="end"/>.</summary>
+        BeerQuizRound PlayOwnRound(Func<int, BeerAnswerMask, BeerAnswerMask?> pick, UIScreen end = UIScreen.Interstitial, int category = 0)
         {
             Make<StartGameButtonBehaviour>().StartGame();
             string chosen = null;
@@ -275,14 +305,24 @@ namespace Tests
                 SelectCategoryViewController select = null;
                 Assert.True(RunUntil(() => (select = Find<SelectCategoryViewController>())?.Model != null));
                 Assert.Equal(3, new[] { select.Category1, select.Category2, select.Category3 }.Select(c => c.GetComponent<CategoryView>().Model.Name).Distinct().Count());
-                chosen = select.Category1.GetComponent<CategoryView>().Model.Name;
-                select.Category1.GetComponent<CategoryView>().Chosen();
+                var view = new[] { select.Category1, select.Category2, select.Category3 }[category].GetComponent<CategoryView>();
+                chosen = view.Model.Name;
+                view.Chosen();
             }
-            Assert.True(RunUntil(() => CurrentScreen == UIScreen.QuestionScreen));
+            Assert.True(RunUntil(() => CurrentScreen == UIScreen.QuestionScreen || CurrentScreen == UIScreen.InMinigame));
             var round = Game.GameSession.Rounds[Game.GameSession.CurrentRound];
             Assert.Equal(chosen ?? round.Category, round.Category);
+            if (round.IsMiniGame)
+            {
+                Assert.True(RunUntil(() => CurrentScreen == UIScreen.InMinigame));
+                var game = UnityEngine.Object.FindObjectsOfType<MiniGameControllerBase>().Last();
+                Assert.Equal(round.Category, game.Game);
+                game.SendMessage("StartGame"); // the mini game's start button
+                Assert.True(RunUntil(() => !game.HasStarted, 20));
+                Assert.Equal(game.Score, round.UsersPoints);
+            }
             var inGame = Find<InGameViewController>();
-            for (int i = 0; i < round.Questions.Length; i++)
+            for (int i = 0; !round.IsMiniGame && i < round.Questions.Length; i++)
             {
                 QuestionViewController view = null;
                 Assert.True(RunUntil(() => (view = UnityEngine.Object.FindObjectsOfType<QuestionViewController>().FirstOrDefault(v => v.Model?.Id == round.Questions[i].Id)) != null));
@@ -304,13 +344,15 @@ namespace Tests
         [Fact]
         public void PlayRound()
         {
-            var rival = AcceptedMatch();
+            var rival = AcceptedMatch("Kurioses"); // its question 502 has a picture
             RoundScreens();
             Game.GameSession = OnlySession(rival.UserId);
             // All right answers, then all four glasses (a wrong pick scores 0), then none until the timer runs out;
             // a sync comes in mid-round (as on app focus).
+            Sprite picture = null;
             var round = PlayOwnRound((i, correct) =>
             {
+                picture = picture ?? UnityEngine.Object.FindObjectsOfType<QuestionImageContentView>().SingleOrDefault(v => v.Model.Id == 502)?.Image;
                 if (i == 1) Manager.RefreshNow();
                 return i == 0 ? correct : i == 1 ? AllFour : (BeerAnswerMask?)null;
             });
@@ -320,18 +362,20 @@ namespace Tests
             Assert.True((bool)seen["IsMyTurn"]);
             Assert.Equal(expected, (int)seen["BeerQuizRounds"][0]["OpponentPoints"]);
             Assert.Equal(3, seen["BeerQuizRounds"][0]["OpponentsAnswers"].Count());
+            Assert.Equal(1, picture.texture.width); // the stand-in's blank.png, downloaded and shown
         }
 
-        /// <summary>The rival's turn as its client posts it: it plays the current round (all answers "D"), then picks
-        /// the next one from its offer and plays it too, and hands the turn over.</summary>
-        static void RivalTurn(Player rival, int session)
+        /// <summary>The rival's turn as its client posts it: it plays the current round (all answers "D", a mini game for
+        /// 1 point), then picks the next one from its offer (the mini game when <paramref name="mini"/>) and plays it too,
+        /// and hands the turn over.</summary>
+        static void RivalTurn(Player rival, int session, bool mini = false)
         {
             var s = rival.Call("getsessionupdate", new { SessionId = session, rival.UserId, Language = "en" })["data"];
             int cr = (int)s["CurrentRound"];
-            var next = (string)s["PotentialCategories"][0]["Name"];
+            var next = (string)s["PotentialCategories"][mini ? 2 : 0]["Name"];
             object Round(int index, string category, JToken questions) => new
             {
-                Index = index, Category = category, UserHasPlayed = true,
+                Index = index, Category = category, UserHasPlayed = true, UsersPoints = 1,
                 Questions = questions.Select(q => new { Id = (int)q["Id"] }),
                 UsersAnswers = questions.ToDictionary(q => (string)q["Id"], q => "D")
             };
@@ -348,19 +392,28 @@ namespace Tests
             var rival = AcceptedMatch();
             RoundScreens();
             int id = OnlySession(rival.UserId).Id;
+            var scores = new int[6];
             for (int r = 0; r < 6; r++)
             {
                 Manager.RefreshNow();
                 Assert.True(RunUntil(() => !Manager.IsSynchronizing && Manager.GetGameSession(id).IsMyTurn));
                 Game.GameSession = Manager.GetGameSession(id);
-                PlayOwnRound((i, correct) => correct);
-                if (r % 2 == 0 && r < 5) RivalTurn(rival, id);
+                // Round 0 is the player's pick of the mini game, round 1 the rival's.
+                scores[r] = PlayOwnRound((i, correct) => correct, category: r == 0 ? 2 : 0).UsersPoints;
+                if (r % 2 == 0 && r < 5) RivalTurn(rival, id, r == 0);
             }
             Popup("Player vs Rival\n\nYou won! Elo: +16");
-            Assert.Equal(BeerQuizSessionStatus.Won, Manager.GetGameSession(id).Status);
+            var mine = Manager.GetGameSession(id);
+            Assert.Equal(BeerQuizSessionStatus.Won, mine.Status);
             var seen = rival.Sessions()["data"]["Sessions"][0];
             Assert.Equal("Ended", (string)seen["Status"]);
             Assert.Equal(-16, (int)seen["MyDeltaElo"]);
+            for (int r = 0; r < 2; r++)
+            {
+                Assert.True(mine.Rounds[r].IsMiniGame && (bool)seen["BeerQuizRounds"][r]["IsMiniGame"]);
+                Assert.Equal((scores[r], 1), (mine.Rounds[r].UsersPoints, mine.Rounds[r].OpponentsPoints));
+                Assert.Equal((1, scores[r]), ((int)seen["BeerQuizRounds"][r]["UserPoints"], (int)seen["BeerQuizRounds"][r]["OpponentPoints"]));
+            }
         }
 
         [Fact]
