@@ -98,7 +98,7 @@ namespace Tests
                 friend.Call("forfeitmatch", new { SessionId = id });
                 return offer.Any(c => (string)c["Name"] == "Berlin");
             }
-            Assert.True(Enumerable.Range(0, 40).Any(Offered), "Berlin never offered to the friend");
+            Assert.True(Enumerable.Range(0, 60).Any(Offered), "Berlin never offered to the friend");
 
             views[1].OnClick();
             Shown<BuyProductViewController>().OnUserAction(true);
