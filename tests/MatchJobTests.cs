@@ -498,6 +498,7 @@ namespace Tests
         {
             var rival = AcceptedMatch();
             Manager.ChallengeUser(Opponent("Other").UserId);
+            Assert.True(RunUntil(() => Manager.GameSessions.Count == 2)); // the sessions' order is the challenges' order
             Manager.ChallengeUser(Opponent("Third").UserId); // two fresh challenges alike but for their ids
             Service<IInventoryManager>().GetInventory(_ => { });
             RoundScreens();

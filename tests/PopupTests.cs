@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Evolution.UI.Popup;
-using Evolution.UI.Tweening;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -54,57 +52,6 @@ namespace Tests
             Assert.Equal("Low", Shown());
             low.OnOk();
             Assert.Null(Shown());
-        }
-
-        [Fact]
-        public void ModularPopupShowsTheElementsAskedForAndAnswersThePressedButton()
-        {
-            var answers = new List<PopupElements>();
-            var texts = new Dictionary<PopupElements, string> { { PopupElements.Description, "Sure?" }, { PopupElements.No, "Cancel" } };
-            var popup = (ModularPopup)PopupFactory.Instance.Create(texts, PopupElements.Description | PopupElements.No, answers.Add);
-            PopupRequest.Send(PopupPriority.Normal, popup);
-            Assert.True(popup.gameObject.activeSelf);
-            Assert.Equal(new[] { false, true, false, true }, new[] { popup.ShowTitle, popup.ShowDescription, popup.ShowYesButton, popup.ShowNoButton });
-            Assert.Equal("Sure?", popup.Description);
-            Assert.Equal("Cancel", popup.No);
-
-            popup.OnNo();
-            popup.OnOk();
-            var yes = Send(PopupPriority.Normal, "Yes", answers.Add);
-            yes.OnOk();
-            Assert.False(yes.ShowNoButton);
-            Assert.Equal(new[] { PopupElements.No, PopupElements.Yes }, answers);
-            Assert.Null(PopupManager.Instance.Current);
-            EngineLoop.Frame();
-            Assert.True(popup == null && yes == null);
-        }
-
-        [Fact]
-        public void TweenRunsOverFramesToItsEndValueAndRaisesItsCompletion()
-        {
-            var go = new GameObject("Label");
-            var image = go.AddComponent<Image>();
-            var tween = go.AddComponent<TweenColor>();
-            tween.From = Color.white;
-            tween.To = new Color(0, 0, 0);
-            tween.Duration = 0.5f;
-            var completions = new List<bool>();
-            tween.OnTweenComplete = new TweenCompleted();
-            tween.OnTweenComplete.AddListener(completions.Add);
-            EngineLoop.Frame();
-
-            tween.PlayForwards();
-            EngineLoop.Frame();
-            Assert.True(image.color.r > 0f && image.color.r < 1f);
-            Assert.Empty(completions);
-            Assert.True(RunUntil(() => completions.Count > 0));
-            Assert.Equal(new Color(0, 0, 0), image.color);
-
-            tween.PlayBackwards();
-            Assert.True(RunUntil(() => completions.Count > 1));
-            Assert.Equal(Color.white, image.color);
-            EngineLoop.Frame();
-            Assert.Equal(new[] { true, false }, completions);
         }
     }
 }

@@ -38,11 +38,10 @@ namespace Tests
         protected static void Wait(Action<Action> call) => Wait<bool>(cb => call(() => cb(true)));
 
         /// <summary>Registers (and so logs in) a player with email name@example.com and password "pw".</summary>
-        protected static UserAuthorization Register(WebserviceManager manager, string name, string zipcode = "80331")
+        protected static void Register(WebserviceManager manager, string name)
         {
             var auth = new UserAuthorization(manager);
-            Assert.Equal(RegistrationResponse.Success, Wait<RegistrationResponse>(cb => auth.RegisterUser(name, "pw", name + "@example.com", "DEU", zipcode, cb)));
-            return auth;
+            Assert.Equal(RegistrationResponse.Success, Wait<RegistrationResponse>(cb => auth.RegisterUser(name, "pw", name + "@example.com", "DEU", "80331", cb)));
         }
 
         public override void Dispose()

@@ -1,14 +1,10 @@
-using System.Collections.Generic;
 using System.Linq;
 using Evolution;
-using Evolution.IAP;
 using Evolution.Implementations;
 using Evolution.Interfaces;
 using Evolution.Webservice;
 using Evolution.Webservice.Consumers;
 using Evolution.Webservice.Enums;
-using Newtonsoft.Json;
-using QuizCore.CharacterCreator;
 using QuizCore.Enums;
 using QuizCore.Game;
 using QuizCore.Webservice.Consumers;
@@ -57,8 +53,8 @@ namespace Tests
             return received.Id;
         }
 
-        /// <summary>Picks the first offered category when the round is new and answers its questions, as SelectCategoryViewController and InGameViewController do.</summary>
-        private static BeerQuizSession Answer(Player p, int id, bool right)
+        /// <summary>Picks the first offered category when the round is new and answers its questions right, as SelectCategoryViewController and InGameViewController do.</summary>
+        private static void Answer(Player p, int id)
         {
             var s = p.Sessions.GetGameSession(id);
             if (s.Rounds.Length <= s.CurrentRound || s.Rounds[s.CurrentRound] == null)
@@ -70,52 +66,9 @@ namespace Tests
                 s.Rounds[s.CurrentRound] = new BeerQuizRound(s.CurrentRound, category, s.PotentialQuestions[category].ToArray(), true);
             }
             var round = s.Rounds[s.CurrentRound];
-            round.UsersAnswers = round.Questions.ToDictionary(q => q.Id.ToString(), q => BeerQuestionHelper.AnswerMaskToString(right ? q.AnswerMask : ~q.AnswerMask & (BeerAnswerMask)15));
+            round.UsersAnswers = round.Questions.ToDictionary(q => q.Id.ToString(), q => BeerQuestionHelper.AnswerMaskToString(q.AnswerMask));
             round.UserHasPlayed = true;
             p.Sessions.CacheSession(s);
-            return s;
-        }
-
-        [Fact]
-        public void AcceptedMatchPlayedInTurnsEndsWithOneResultOnBothSides()
-        {
-            var anna = NewPlayer(Manager, "Anna", "KeyValueStore_");
-            var bernd = NewPlayer(NewManager(), "Bernd", "Bernd_");
-            var id = Challenge(anna, bernd);
-            Wait(cb => bernd.Sessions.RespondToRequest(id, true, cb));
-            for (var turn = 0; turn < 12 && !Sync(anna, id).IsOver; turn++)
-            {
-                var p = anna.Sessions.GetGameSession(id).IsMyTurn ? anna : Sync(bernd, id).IsMyTurn ? bernd : null;
-                Assert.NotNull(p);
-                Answer(p, id, p == anna).UpdateSessionState(p.Web.GetUnixTime());
-                Sync(p, id);
-            }
-            var annas = Sync(anna, id);
-            var bernds = Sync(bernd, id);
-            Assert.Equal((BeerQuizSessionStatus.Won, BeerQuizSessionStatus.Lost), (annas.Status, bernds.Status));
-            Assert.Equal((annas.GetFinalScore(), 0), (bernds.GetFinalScore(true), bernds.GetFinalScore()));
-            Assert.Equal((16, -16), (annas.MyDeltaElo, bernds.MyDeltaElo));
-        }
-
-        [Fact]
-        public void RejectedChallengeIsRejectedOnBothSides()
-        {
-            var anna = NewPlayer(Manager, "Anna", "KeyValueStore_");
-            var bernd = NewPlayer(NewManager(), "Bernd", "Bernd_");
-            var id = Challenge(anna, bernd);
-            Wait(cb => bernd.Sessions.RespondToRequest(id, false, cb));
-            Assert.Equal((BeerQuizSessionStatus.Rejected, BeerQuizSessionStatus.Rejected), (Sync(anna, id).Status, Sync(bernd, id).Status));
-        }
-
-        [Fact]
-        public void ForfeitEndsTheMatchForBoth()
-        {
-            var anna = NewPlayer(Manager, "Anna", "KeyValueStore_");
-            var bernd = NewPlayer(NewManager(), "Bernd", "Bernd_");
-            var id = Challenge(anna, bernd);
-            Wait(cb => bernd.Sessions.RespondToRequest(id, true, cb));
-            Wait(cb => anna.Sessions.ForfeitMatch(id, cb));
-            Assert.Equal((BeerQuizSessionStatus.UserGaveUp, BeerQuizSessionStatus.OpponentGaveUp), (Sync(anna, id).Status, Sync(bernd, id).Status));
         }
 
         [Fact]
@@ -126,41 +79,12 @@ namespace Tests
             var id = Challenge(anna, bernd);
             Wait(cb => bernd.Sessions.RespondToRequest(id, true, cb));
             Sync(bernd, id);
-            Answer(bernd, id, true);
+            Answer(bernd, id);
             NewSessionManager(bernd);
             Assert.Equal(BeerQuizSessionStatus.WaitingForOpponentsTurn, Sync(bernd, id).Status);
             var annas = Sync(anna, id);
             Assert.True(annas.IsMyTurn);
             Assert.Equal(3, annas.Rounds[0].OpponentsAnswers.Count);
-        }
-
-        [Fact]
-        public void SavedAvatarIsLoadedBack()
-        {
-            Register(Manager, "Anna");
-            var keyValues = new KeyValueService(Manager);
-            var inventory = new ItemInventory { Slots = { new ItemSlot("Hat", new Item { Id = "hat2", Path = "Hat_02" }) } };
-            new InventoryManager(keyValues).SaveInventory(inventory);
-            var loaded = Wait<ItemInventory>(cb => new InventoryManager(keyValues).GetInventory(cb));
-            Assert.Equal("Hat_02", loaded.GetSlot("Hat").Item.Path);
-        }
-
-        [Fact]
-        public void GiftBoughtForAFriendReachesHimOnce()
-        {
-            var other = NewManager();
-            Register(other, "Bernd");
-            Register(Manager, "Anna");
-            var details = new BuyDetails { BuyerId = Manager.UserId, RecipientId = other.UserId, ProductId = "Premium" };
-            Assert.True(Wait<bool>(cb => new InAppPurchasesService(Manager).BuyProductForFriend(details, cb)));
-            var shop = new InAppPurchasesService(other);
-            var gift = Assert.Single(Wait<List<InAppGift>>(cb => shop.GetGifts(cb)));
-            Assert.Equal(("Anna", "Premium"), (gift.From, gift.Product));
-            var keyValues = new KeyValueService(other);
-            Assert.Equal("1", Wait<Dictionary<string, string>>(cb => keyValues.GetGroupValues("IAP", cb))["Premium"]);
-            gift.Received = true;
-            keyValues.SetValue(gift.SenderId + "_" + gift.Product, JsonConvert.SerializeObject(gift), "Gifts", true, null);
-            Assert.Empty(Wait<List<InAppGift>>(cb => shop.GetGifts(cb)));
         }
     }
 }

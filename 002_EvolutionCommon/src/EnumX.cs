@@ -17,7 +17,7 @@ namespace Evolution.Common
             return (Convert.ToInt64(value) & f) == f;
         }
 
-        public static IEnumerable<T> GetFlags<T>(T value)
+        public static IEnumerable<T> GetFlags<T>(this T value)
         {
             foreach (T flag in Enum.GetValues(typeof(T)))
                 if (Convert.ToInt64(flag) != 0 && HasFlag(value, flag))

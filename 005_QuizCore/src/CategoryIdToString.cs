@@ -33,13 +33,13 @@ namespace QuizCore
         }
 
         /// <summary>
-        /// The localization service is fetched once, lazily, on first use, so ServiceContainer must
+        /// The localization service is fetched once, lazily, on first use, so GameServices must
         /// have it registered before the first call.
         /// </summary>
         public static string GetLocalizedName(int id)
         {
             if (_localization == null)
-                _localization = ServiceContainer.Instance.GetService<ILocalization>();
+                _localization = GameServices.Instance.GetService<ILocalization>();
             return _localization.GetText(GetKey(id));
         }
 

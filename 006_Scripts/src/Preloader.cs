@@ -71,6 +71,7 @@ public class Preloader : MonoSingleton<Preloader>
         var userAuth = Singleton<WebserviceLocator>.Instance.AddService<IUserAuthorization>(new UserAuthorization(webserviceManager));
 
         Singleton<GameServices>.Instance.AddService<IWebserviceManager>(webserviceManager);
+        Singleton<GameServices>.Instance.AddService<ILocalization>(localization);
         var keyValueStoreService = Singleton<WebserviceLocator>.Instance.AddService<IKeyValueService>(new KeyValueService(webserviceManager));
         var playerPrefs = Singleton<ServiceContainer>.Instance.AddService<IPlayerPrefs>(new SFPlayerPrefs(keyValueStoreService));
 

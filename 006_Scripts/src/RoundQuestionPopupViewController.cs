@@ -25,9 +25,17 @@ public class RoundQuestionPopupViewController : GenericPopup , IViewModel<BeerQu
         [HideInInspector]
         public string CorrectAnswers;
 
+        private Action _closed;
+
         public BeerQuizRound Model { get; private set; }
 
         private ILocalization _localization;
+
+        public event Action Closed
+        {
+            add { _closed += value; }
+            remove { _closed -= value; }
+        }
 
         public void Init(BeerQuizRound round, int questionIndex)
         {

@@ -26,8 +26,6 @@ namespace StubServer
         public int EmptyReplies;
         /// <summary>Ends every login session, as the server's session timeout does.</summary>
         public void EndSessions() { lock (_lock) _logins.Clear(); }
-        /// <summary>Sends every empty dictionary as [] (as a PHP server does).</summary>
-        public bool EmptyDictionariesAsArrays;
         /// <summary>The requests received so far (last 10000), each as "method jsonstring".</summary>
         public string[] Calls { get { lock (_lock) return _calls.ToArray(); } }
         readonly List<string> _calls = new List<string>();
@@ -94,8 +92,7 @@ namespace StubServer
                     Reply rep;
                     lock (_lock) rep = Handle(r);
                     var env = new JObject { ["code"] = rep.Code, ["servertime"] = Now, ["status"] = rep.Status, ["data"] = rep.Data == null ? JValue.CreateNull() : JToken.FromObject(rep.Data) };
-                    var text = env.ToString(Formatting.None);
-                    body = Encoding.UTF8.GetBytes(EmptyDictionariesAsArrays ? text.Replace("{}", "[]") : text);
+                    body = Encoding.UTF8.GetBytes(env.ToString(Formatting.None));
                     ctx.Response.ContentType = "application/json; charset=utf-8";
                 }
                 ctx.Response.StatusCode = 200;

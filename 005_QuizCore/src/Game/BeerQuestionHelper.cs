@@ -80,14 +80,14 @@ namespace QuizCore.Game
         /// </summary>
         public static int GetMaxCorrectAnswers(BeerAnswerMask correctAnswerMask)
         {
-            var parts = new List<BeerAnswerMask>(EnumX.GetFlags(correctAnswerMask));
+            var parts = new List<BeerAnswerMask>(correctAnswerMask.GetFlags());
             return parts.Count;
         }
 
         public static int GetNumberOfCorrectAnswers(BeerAnswerMask correctAnswerMask, BeerAnswerMask givenAnswers)
         {
             var numberOfCorrectAnswers = 0;
-            foreach (var answer in EnumX.GetFlags(givenAnswers))
+            foreach (var answer in givenAnswers.GetFlags())
             {
                 if (correctAnswerMask.HasFlag(answer))
                     numberOfCorrectAnswers++;
