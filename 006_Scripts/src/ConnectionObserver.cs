@@ -20,18 +20,23 @@ public class ConnectionObserver : MonoBehaviour
         Preloader.IsComplete += OnPreloaderCompleted;
     }
 
-    /// <summary>
-    /// Also runs after a log-out, which builds new services (Preloader.Reinitialize), so the
-    /// observer follows the new connection.
-    /// </summary>
     private void OnPreloaderCompleted()
     {
-        if (_webserviceManager != null)
-            _webserviceManager.Connection.ConnectionLost -= OnConnectionLost;
         _webserviceManager = ServiceContainer.Instance.GetService<IWebserviceManager>();
         _webserviceManager.Connection.ConnectionLost += OnConnectionLost;
         _localization = ServiceContainer.Instance.GetService<ILocalization>();
-        WebserviceLocator.Instance.GetService<IUserAuthorization>().LoggedOut += OnPreloaderCompleted;
+    }
+
+    /// <summary>
+    /// A log-out builds new services (Preloader.Reinitialize): the observer follows the new connection.
+    /// </summary>
+    private void Update()
+    {
+        if (_webserviceManager != null && _webserviceManager != ServiceContainer.Instance.GetService<IWebserviceManager>())
+        {
+            _webserviceManager.Connection.ConnectionLost -= OnConnectionLost;
+            OnPreloaderCompleted();
+        }
     }
 
     private void OnConnectionLost()
@@ -83,7 +88,9 @@ public class ConnectionObserver : MonoBehaviour
 
         Preloader.Instance.Reinitialize();
 
-        OnPreloaderCompleted();
+        _webserviceManager = ServiceContainer.Instance.GetService<IWebserviceManager>();
+        _webserviceManager.Connection.ConnectionLost += OnConnectionLost;
+        _localization = ServiceContainer.Instance.GetService<ILocalization>();
 
         IUserAuthorization userAuthorization = WebserviceLocator.Instance.GetService<IUserAuthorization>();
 

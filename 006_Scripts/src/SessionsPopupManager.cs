@@ -4,8 +4,6 @@ using Evolution.Common;
 using Evolution.EVODebug;
 using Evolution.Interfaces;
 using Evolution.UI.Popup;
-using Evolution.Webservice;
-using Evolution.Webservice.Interfaces;
 using QuizCore.Game;
 using UnityEngine;
 
@@ -40,16 +38,19 @@ public class SessionsPopupManager : MonoBehaviour
         //register to receive updated session list
         _sessionManager.ChallengeReceived += OnNewChallengeReceived;
         _sessionManager.SessionsOver += OnSessionsOver;
-        ServiceLocator<WebserviceLocator>.Instance.GetService<IUserAuthorization>().LoggedOut += OnLoggedOut;
     }
 
     /// <summary>
-    /// A log-out builds new services (Preloader.Reinitialize); the popups follow the new session manager.
+    /// A log-out or a reconnect builds new services (Preloader.Reinitialize): the popups follow the
+    /// new session manager.
     /// </summary>
-    private void OnLoggedOut()
+    private void Update()
     {
-        OnDestroy();
-        Awake();
+        if (_sessionManager != null && _sessionManager != ServiceLocator<ServiceContainer>.Instance.GetService<IBeerQuizSessionManager>())
+        {
+            OnDestroy();
+            Awake();
+        }
     }
 
     private void OnSessionsOver(List<int> sessions)
