@@ -165,6 +165,14 @@ namespace Tests
             queue.GetComponent<QueueSound>().PlayClip("Won");
             Assert.Equal("Fanfare", queue.GetComponent<AudioSource>().oneShots.Single().name);
             Assert.Equal(0.4f, queue.GetComponent<AudioSource>().oneShotVolumes[0], 4);
+            foreach (var (trigger, clip) in new[] { (TriggerSoundOn.OnDisable, "Closed"), (TriggerSoundOn.OnDestroy, "Gone") })
+            {
+                var closing = new GameObject(clip, typeof(AudioSource), typeof(UIPlaySoundStandalone)).GetComponent<UIPlaySoundStandalone>();
+                (closing.TriggerOn, closing.Clip) = (trigger, new AudioClip { name = clip });
+                UnityEngine.Object.Destroy(closing.gameObject); // OnDisable, then OnDestroy
+                EngineLoop.Frame();
+            }
+            Assert.Equal(new[] { "Closed", "Gone" }, effects.oneShots.Skip(2).Select(c => c.name)); // heard: the closing object's own source goes with it
 
             var music = Screens[UIScreen.MainMenu].prefab.AddComponent<PlayMusicClip>();
             music.Clip = new AudioClip { name = "Anthem" };

@@ -55,6 +55,7 @@ public class UIPlaySoundStandalone : MonoBehaviour, IPointerClickHandler, IPoint
         var volume = _audioService.MasterVolume*_audioService.EffectsVolume*Volume;
         _audioSource.clip = Clip;
         _audioSource.loop = Loop;
+        _audioSource.pitch = Pitch;
         // PlayOneShot ignores the loop flag and the assigned clip. Stop and Pause still act on the
         // source.
         _audioSource.PlayOneShot(Clip, volume);
@@ -79,7 +80,9 @@ public class UIPlaySoundStandalone : MonoBehaviour, IPointerClickHandler, IPoint
     {
         if (TriggerOn != TriggerSoundOn.OnDisable)
             return;
-        Play();
+        // The own source is disabled with the object and would refuse the one-shot, so the shared
+        // effects source plays it.
+        _audioService.PlayEffect(Clip, Volume, Pitch);
     }
 
     void OnEnable()
@@ -101,6 +104,7 @@ public class UIPlaySoundStandalone : MonoBehaviour, IPointerClickHandler, IPoint
     {
         if (TriggerOn != TriggerSoundOn.OnDestroy)
             return;
-        Play();
+        // The own source is destroyed with the object and would cut the sound off.
+        _audioService.PlayEffect(Clip, Volume, Pitch);
     }
 }
