@@ -206,6 +206,11 @@ namespace Tests
             Assert.Equal("1 Player, 2 Rival", Texts<BestPlayerStatsEntryView>(legend, e => e.Position + " " + e.Name));
             model.Next();
             Assert.Equal(("Categories", $"München {1f:P0}, Nürnberg {0f:P0}"), (legend.Title, Markers<BestCategoryPieChartView>(v => v.Location + " " + v.CenterText)));
+            var cats = legend.GetComponentInChildren<BestCategoriesLegendView>();
+            var names = Texts<BestCategoryLegendEntry>(cats, e => e.CategoryName);
+            cats.Model = cats.Model; // a new model replaces the entries
+            EngineLoop.Frame();
+            Assert.Equal(names, Texts<BestCategoryLegendEntry>(cats, e => e.CategoryName));
             model.Next();
             model.Next();
             Assert.Equal(("Best cities", "München 1, Nürnberg 1"), (legend.Title, Markers<TotalMatchesPieChartController>(c => c.City + " " + c.CenterText)));

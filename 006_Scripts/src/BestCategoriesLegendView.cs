@@ -27,13 +27,18 @@ public class BestCategoriesLegendView : MonoBehaviour, IViewModel<Dictionary<int
         set
         {
             _model = value; 
-            // A null or empty model keeps the entries that already exist. A non-empty model adds
-            // more entries without clearing the old ones, so a repeated key makes _toggles.Add
-            // throw.
+            // A null or empty model keeps the entries that already exist. A non-empty model replaces
+            // them.
             if (value == null || value.Count == 0)
             {
                 return;
             }
+            foreach (var item in _items)
+            {
+                Destroy(item);
+            }
+            _items.Clear();
+            _toggles.Clear();
             foreach (var pair in value)
             {
                 var cat = pair.Key;
