@@ -192,6 +192,26 @@ namespace Tests
             popup.OnOk();
             popup.OnNo();
             Assert.Equal(new[] { PopupElements.Yes }, answers);
+
+            var faded = (LiveMatchPoup)PopupFactory.Instance.CreateLiveMatchPopup(answers.Add);
+            faded.gameObject.AddComponent<UITransitionController>(); // fades in, closes through its animator
+            PopupRequest.Send(PopupPriority.Normal, faded);
+            faded.OnNo();
+            Assert.True(RunUntil(() => faded == null)); // destroyed once closed
+            Assert.Equal(new[] { PopupElements.Yes, PopupElements.No }, answers);
+
+            var panel = new GameObject("Panel", typeof(UITransitionController)).GetComponent<UITransitionController>();
+            var opened = false;
+            panel.GetComponent<Animator>().Play("Closed"); // where a closed panel's animator rests
+            panel.OpenPanel(() => opened = true, Evolution.UI.Transition.AnimationController);
+            EngineLoop.Frame();
+            Assert.False(opened);
+            panel.GetComponent<Animator>().Play("Open");
+            Assert.True(RunUntil(() => opened));
+            panel.ClosePanel(false, null, Evolution.UI.Transition.FadeRev);
+            EngineLoop.Frame();
+            Assert.True(panel.GetComponent<CanvasGroup>().alpha > .5f); // fading out from 1
+            Assert.True(RunUntil(() => !panel.gameObject.activeSelf)); // then hidden
         }
 
         static SessionListViewController SessionList()

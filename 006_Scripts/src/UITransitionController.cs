@@ -129,7 +129,7 @@ public class UITransitionController : MonoBehaviour, ITransition
     }
 
     /// <summary>
-    /// Waits until the current state has played through (normalizedTime past .999) and no
+    /// Waits until the Open state has played through (normalizedTime past .999) and no
     /// transition is under way, then reports. normalizedTime keeps growing on a looping state, so
     /// the loop ends on either kind of state.
     /// </summary>
@@ -141,7 +141,8 @@ public class UITransitionController : MonoBehaviour, ITransition
         {
             if (!Anim.IsInTransition(0))
             {
-                openStateReached = Anim.GetCurrentAnimatorStateInfo(0).normalizedTime > .999f;
+                var state = Anim.GetCurrentAnimatorStateInfo(0);
+                openStateReached = state.IsName(OpenStateName) && state.normalizedTime > .999f;
             }
             yield return null;
         }
@@ -177,7 +178,14 @@ public class UITransitionController : MonoBehaviour, ITransition
         // Rebind resets the Animator to its default state before the object is deactivated, so the
         // next open starts from the beginning.
         Anim.Rebind();
-        gameObject.SetActive(false);
+        if (destroy)
+        {
+            Destroy(gameObject);
+        }
+        else
+        {
+            gameObject.SetActive(false);
+        }
         if (onClosed != null)
         {
             onClosed();
@@ -248,9 +256,23 @@ public class UITransitionController : MonoBehaviour, ITransition
             case Transition.Fade:
                 Debug.LogError("Dont use in animatinos to close panels");
                 break;
-            // FadeRev only fades alpha to 0; the panel stays active and is not destroyed.
+            // FadeRev fades alpha to 0, then hides or destroys the panel after onClosed.
             case Transition.FadeRev:
-                StartCoroutine(FadeOut(3f, onClosed));
+                StartCoroutine(FadeOut(3f, () =>
+                {
+                    if (onClosed != null)
+                    {
+                        onClosed();
+                    }
+                    if (destroy)
+                    {
+                        Destroy(gameObject);
+                    }
+                    else
+                    {
+                        gameObject.SetActive(false);
+                    }
+                }));
                 break;
             default:
                 throw new ArgumentOutOfRangeException("transition", transition, null);
@@ -269,8 +291,7 @@ public class UITransitionController : MonoBehaviour, ITransition
         var curve = AnimationCurve.EaseInOut(0, 1f, duration, 0);
         while (Time.time - starTime < duration)
         {
-            // The curve is evaluated at duration minus elapsed time.
-            CanvasGroup.alpha = curve.Evaluate(duration -(Time.time - starTime));
+            CanvasGroup.alpha = curve.Evaluate(Time.time - starTime);
             yield return null;
         }
         CanvasGroup.alpha = 0f;
