@@ -18,13 +18,15 @@ public class AndroidNotificationService : MonoBehaviour, INotificationManager
     public event Action OnRegistered;
 
     /// <summary>
-    /// Receives the device id from native code and stores it with the connector under the "ANDROID"
-    /// platform tag.
+    /// Receives the device id from native code, stores it with the connector under the "ANDROID"
+    /// platform tag and tells the subscribers.
     /// </summary>
     public void RegisterAndroidDevice(string rID)
     {
         Debug.Log("DeviceToken: " + rID);
         _connector.StoreServiceId(rID, "ANDROID");
+        if (OnRegistered != null)
+            OnRegistered();
     }
 
     public void UnregisterDevice(string rID)
