@@ -40,8 +40,9 @@ public class EmptyFinishedSessionsListButton : MonoBehaviour, IClickable
         var keyValueService = ServiceLocator<WebserviceLocator>.Instance.GetService<IKeyValueService>();
         var webserviceManager = ServiceLocator<ServiceContainer>.Instance.GetService<Evolution.Webservice.IWebserviceManager>();
         var sessionManager = ServiceLocator<ServiceContainer>.Instance.GetService<IBeerQuizSessionManager>();
-        // Created but not sent through PopupRequest here; it is only killed after removal.
+        // Shown while the save and removal run; killed after removal.
         var loadingPopup = MonoSingleton<PopupFactory>.Instance.CreateLoadingPopup(_localization.GetText("PleaseWait"));
+        PopupRequest.Send(PopupPriority.HIGH, loadingPopup);
 
 
         // The clear time is stored under "EmptiedSessionList" first; sessions are removed only in
