@@ -38,7 +38,7 @@ public class FriendListViewController : MonoBehaviour, IViewModel<List<User>>
         _friendManager = ServiceContainer.Instance.GetService<IFriendManager>();
         // Rows are created from the callback. The Model setter appends without clearing, so
         // setting it again duplicates rows.
-        _friendManager.GetFriends(users => Model = users.ToList());
+        _friendManager?.GetFriends(users => Model = users.ToList());
         if (_friendManager == null)
         {
             GaltaRio.Logger.Error("Unable to get the Friend manager. Did you forget to initialize it?");
