@@ -90,9 +90,8 @@ public class RadarItemView : MonoBehaviour, IRadarItem, IViewModel<RadarOpponent
         {
             // "Suck into the middle" animation
             SpiralAngle += Time.deltaTime * 5;
-            // The angle grows every frame and is added to the radius, so the radius step gets
-            // larger each frame.
-            _radius += SpiralAngle + SpiralDistance * _angle;
+            // The angle grows every frame and is taken from the radius, which stops at the centre.
+            _radius = Mathf.Max(0f, _radius - (SpiralAngle + SpiralDistance * _angle));
 
             _targetPosition = MathExt.PolarToCartesian(_radius, Mathf.Deg2Rad * _angle);
         }
