@@ -94,7 +94,7 @@ namespace Tests
             LogIn(login, "rival@example.com", "secret1");
             Reach(UIScreen.MainMenu);
             Assert.Equal("rival@example.com", PlayerPrefs.GetString("Email"));
-            Assert.Equal("secret1", PlayerPrefs.GetString("Password"));
+            Assert.False(PlayerPrefs.HasKey("Password"));
         }
 
         [Fact]
@@ -148,9 +148,11 @@ namespace Tests
         }
 
         [Fact]
-        public void ChangingThePasswordNeedsTheOldOneAndStoresTheNewOne()
+        public void ChangingThePasswordNeedsTheOldOneAndKeepsTheNewOneForAReconnect()
         {
-            RegisterAndLogIn();
+            Opponent("Rival");
+            LogIn(null, "rival@example.com", "secret1");
+            Reach(UIScreen.MainMenu);
             var c = Build<ChangePasswordViewController>();
             c.OnOldPasswordChanged("wrong");
             c.OnPasswordChanged("new1");
@@ -160,8 +162,10 @@ namespace Tests
             c.OnOldPasswordChanged("secret1");
             c.OnSubmit();
             Shown("PassSuccessfullyChanged").OnOk();
-            Assert.Equal("new1", PlayerPrefs.GetString("Password"));
-            var again = new Player { Url = Server.Url, Email = "player@example.com" };
+            Assert.False(PlayerPrefs.HasKey("Password"));
+            LoseConnection().OnOk();
+            Assert.True(RunUntil(() => Service<IWebserviceManager>().SessionId != "-1"), "no log-in after the reconnect");
+            var again = new Player { Url = Server.Url, Email = "rival@example.com" };
             Assert.Equal(0, (int)again.Call("login", new { PlayerId = again.Email, Password = "new1", ClientVersion = "1.0", AuthMethod = 0 })["code"]);
         }
 
@@ -221,7 +225,9 @@ namespace Tests
             Assert.Equal("-1", Service<IWebserviceManager>().SessionId);
             LogIn(null, "Anna", "pw");
             Reach(UIScreen.MainMenu);
-            LoseConnection(); // the observer follows the services built on log-out
+            LoseConnection().OnOk(); // the observer follows the services built on log-out
+            Reach(UIScreen.LoadingPlayerData);
+            Reach(UIScreen.MainMenu);
         }
     }
 }

@@ -107,7 +107,7 @@ public class ChangePasswordViewController : MonoBehaviour
 			var popup = MonoSingleton<PopupFactory>.Instance.Create(data, PopupElements.DESCRIPTION | PopupElements.OK, response => MonoSingleton<ScreenManager>.Instance.GoBack());
 			PopupRequest.Send(PopupPriority.ALERT, popup);
 
-			PlayerPrefs.SetString("Password", Password);
+			ConnectionObserver.Password = Password;
 		}
         else
         {

@@ -15,6 +15,11 @@ public class ConnectionObserver : MonoBehaviour
     private IPopup                 _popup;
     private IWebserviceManager     _webserviceManager;
 
+    /// <summary>
+    /// The password of the last log-in, kept in memory only, for logging in again after a connection loss.
+    /// </summary>
+    public static string Password;
+
     private void Awake()
     {
         Preloader.IsComplete += OnPreloaderCompleted;
@@ -82,7 +87,7 @@ public class ConnectionObserver : MonoBehaviour
     private void OnTryReconnect()
     {
         string playername = PlayerPrefs.GetString("Email");
-        string password = PlayerPrefs.GetString("Password");
+        string password = Password;
 
         _webserviceManager.Connection.ConnectionLost -= OnConnectionLost;
 
@@ -102,7 +107,7 @@ public class ConnectionObserver : MonoBehaviour
                     ScreenManager.Instance.Clear();
                     ScreenManager.Instance.ChangeScreen(UIScreen.LoadingPlayerData, true);
                     PlayerPrefs.SetString("Email", playername);
-                    PlayerPrefs.SetString("Password", password);
+                    Password = password;
                     break;
                 case LoginResponse.WrongPassword:
                     Dictionary<PopupElements, string> content1 = new Dictionary<PopupElements, string>

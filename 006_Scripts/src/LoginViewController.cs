@@ -100,7 +100,7 @@ public class LoginViewController : MonoBehaviour
 		{
 			case LoginResponse.Successfull:
 				PlayerPrefs.SetString("Email", Email);
-				PlayerPrefs.SetString("Password", Password);
+				ConnectionObserver.Password = Password;
 				PlayerPrefs.Save();
 
 				ScreenManager.Instance.ChangeScreen(UIScreen.LoadingPlayerData);

@@ -254,7 +254,7 @@ public class RegistrationViewController : MonoBehaviour
                 Debug.Log("Successfully registered");
 
                 PlayerPrefs.SetString("Email", UserName);
-                PlayerPrefs.SetString("Password", Password);
+                ConnectionObserver.Password = Password;
                 PlayerPrefs.Save();
 
                 MonoSingleton<ScreenManager>.Instance.ChangeScreen(UIScreen.LoadingPlayerData, false);
