@@ -11,6 +11,7 @@ using QuizCore.CharacterCreator;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Lib = Evolution.UI.ViewControllers;
 
 namespace Tests
 {
@@ -97,6 +98,43 @@ namespace Tests
             Assert.False(PlayerPrefs.HasKey("Password"));
         }
 
+        sealed class Cmd : Lib.ICommand
+        {
+            public Action<object> Do = _ => { };
+            public void Invoke(object args = null) => Do(args);
+        }
+
+        [Fact]
+        public void LibraryRegistrationAndLogInStoreNoPasswordAndAnEmailLogInAfterAFacebookOneShowsItsFailure()
+        {
+            int noPlayer = 0;
+            ServiceContainer.Instance.AddService<Lib.ICommand>(new Cmd(), "SuccessfullyLoggedInCommand");
+            ServiceContainer.Instance.AddService<Lib.ICommand>(new Cmd { Do = a => ((Lib.LoginViewController.LoginWithFacebookCommandArgs)a).OnLoginResponseRecieved("hash", LoginResponse.Success) }, "OnLoginWithFacebookClickedCommand");
+            ServiceContainer.Instance.AddService<Lib.ICommand>(new Cmd { Do = _ => noPlayer++ }, "FacebookLoginSuccessButNoPlayerFoundCommand");
+            var r = Build<Lib.RegistrationViewController>();
+            r.OnUsernameChanged("Anna");
+            r.OnPasswordChanged("pw");
+            r.OnPasswordVerificationChanged("pw");
+            r.OnZipcodeChanged("80331");
+            r.OnSubmit();
+            Assert.True(RunUntil(() => PlayerPrefs.GetString("Email") == "Anna"));
+            Assert.False(PlayerPrefs.HasKey("Password"));
+
+            var login = Build<Lib.LoginViewController>(c => { c.EmailInput = Child<InputField>(c); c.PasswordInput = Child<InputField>(c); });
+            login.LoginWithFacebookClicked();
+            login.EmailInput.text = "nobody@example.com";
+            login.PasswordInput.text = "pw";
+            EngineLoop.Frame();
+            login.OnSubmit();
+            Shown("LoginFailed").OnOk();
+            Assert.Equal(0, noPlayer);
+            login.EmailInput.text = "Anna";
+            EngineLoop.Frame();
+            login.OnSubmit();
+            Assert.True(RunUntil(() => PlayerPrefs.GetString("Email") == "Anna"));
+            Assert.False(PlayerPrefs.HasKey("Password"));
+        }
+
         [Fact]
         public void FacebookLogInOfAnUnknownIdGoesToFacebookRegistrationAndOnceRegisteredLogsIn()
         {
@@ -109,6 +147,9 @@ namespace Tests
             Reach(UIScreen.LoadingPlayerData);
             Reach(UIScreen.MainMenu);
             Assert.Equal((int)AuthentificationMethod.Facebook, PlayerPrefs.GetInt("AuthorizationMethod"));
+            LogIn(login, "nobody@example.com", "pw");
+            Shown("LoginFailed").OnOk();
+            Assert.Equal(UIScreen.MainMenu, CurrentScreen);
         }
 
         [Fact]

@@ -43,6 +43,7 @@ public class LoginViewController : MonoBehaviour
 	
 	public void OnSubmit()
 	{
+		_tryingFacebookLogin = false;
 		var validationCode = AccountCreator.GetValidationCode(Email, Password);
 
 		if ((validationCode & Validation.InvalidUsername) == Validation.InvalidUsername)

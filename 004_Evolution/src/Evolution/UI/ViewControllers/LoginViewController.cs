@@ -47,6 +47,7 @@ namespace Evolution.UI.ViewControllers
 
         public void OnSubmit() {
 
+            _tryingFacebookLogin = false;
             Validation validationCode = AccountCreator.GetValidationCode(Email, Password);
             if((validationCode & Validation.InvalidUsername) == Validation.InvalidUsername) {
                 var errors = new Dictionary<PopupElements, string>();
@@ -93,7 +94,6 @@ namespace Evolution.UI.ViewControllers
             switch(loginResponse) {
                 case LoginResponse.Success:
                     PlayerPrefs.SetString("Email", Email);
-                    PlayerPrefs.SetString("Password", Password);
                     PlayerPrefs.Save();
                     
                     SuccessfullyLoggedInCommand.Invoke(null);

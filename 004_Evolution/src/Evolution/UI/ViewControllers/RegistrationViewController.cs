@@ -142,7 +142,7 @@ namespace Evolution.UI.ViewControllers
                     Popup.IPopup popup = Popup.PopupFactory.Instance.CreateLoadingPopup(_localization.GetText("PleaseWait"));
                     Popup.PopupRequest.Send(Popup.PopupPriority.Normal, popup);
                     userAuthorization.RegisterUser(UserName, Password, Email,
-                        Application.systemLanguage.ToString(), CountryCode, (registrationResponse)=>
+                        Country, CountryCode, (registrationResponse)=>
                         {
                             PlayerPrefs.SetInt("AuthorizationMethod", (int)AuthentificationMethod.Standard);
                             popup.Kill();
@@ -199,7 +199,6 @@ namespace Evolution.UI.ViewControllers
                 case RegistrationResponse.Success:
                     Debug.Log("Successfully registered");
                     PlayerPrefs.SetString("Email", UserName);
-                    PlayerPrefs.SetString("Password", Password);
                     PlayerPrefs.Save();
                     if (_onSuccessfullyRegisteredCommand != null)
                         _onSuccessfullyRegisteredCommand.Invoke();
