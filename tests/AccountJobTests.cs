@@ -136,6 +136,15 @@ namespace Tests
         }
 
         [Fact]
+        public void APasswordHashVerifiesItsPassword()
+        {
+            var creator = typeof(LoginViewController).Assembly.GetType("Assets.Scripts.Misc.AccountCreator");
+            var hash = creator.GetMethod("CreateHash").Invoke(null, new object[] { "pw" });
+            Assert.True((bool)creator.GetMethod("IsCorrectPassword").Invoke(null, new[] { "pw", hash }));
+            Assert.False((bool)creator.GetMethod("IsCorrectPassword").Invoke(null, new[] { "px", hash }));
+        }
+
+        [Fact]
         public void FacebookLogInOfAnUnknownIdGoesToFacebookRegistrationAndOnceRegisteredLogsIn()
         {
             var login = Build<LoginViewController>(c => { c.EmailInput = Child<InputField>(c); c.PasswordInput = Child<InputField>(c); });

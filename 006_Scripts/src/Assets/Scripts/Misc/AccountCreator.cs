@@ -87,7 +87,7 @@ namespace Assets.Scripts.Misc
 
             // Hash the password and encode the parameters
             byte[] hash = PBKDF2(password, salt, Iterations, HashByteSize);
-            return 1058 + Convert.ToBase64String(salt) + Delimiter + Convert.ToBase64String(hash);
+            return Iterations.ToString() + Delimiter + Convert.ToBase64String(salt) + Delimiter + Convert.ToBase64String(hash);
         }
 
         /// <summary>
