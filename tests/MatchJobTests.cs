@@ -201,6 +201,17 @@ namespace Tests
             return Make<SessionListViewController>(l => l.SessionButtonPrefab = row.gameObject);
         }
 
+        /// <summary>A library session manager that only counts Synchronize calls and answers them at once.</summary>
+        public class Syncs : System.Reflection.DispatchProxy
+        {
+            public int Count;
+            protected override object Invoke(System.Reflection.MethodInfo method, object[] args)
+            {
+                if (method.Name == "Synchronize") { Count++; ((Action<bool>)args[0])(true); }
+                return null;
+            }
+        }
+
         static string Rows(SessionListViewController list) => string.Join(",", list.GetComponentsInChildren<SessionListButton>().Select(b => b.OpponentName));
 
         [Fact]
@@ -210,6 +221,8 @@ namespace Tests
             Player a = Opponent("Anna"), b = Opponent("Ben"), c = Opponent("Cleo");
             var feeder = Make<SessionListFeeder>(f => { f.WaitingForAgreement = SessionList(); f.RunningSessions = SessionList(); f.FinishedSessions = SessionList(); });
             Make<SessionPollingActivator>();
+            var library = Evolution.ServiceContainer.Instance.AddService(System.Reflection.DispatchProxy.Create<IGameSessionManager<IStateConverter>, Syncs>());
+            Make<Evolution.UI.SessionPollingActivator<IStateConverter>>();
             Manager.ChallengeUser(a.UserId);
             Manager.ChallengeUser(c.UserId);
             b.Challenge(Me);
@@ -226,6 +239,7 @@ namespace Tests
             b.Call("forfeitmatch", new { SessionId = OnlySession(b.UserId).Id, b.UserId });
             RunUntil(() => false, 1.1f); // the clearing below must come later than the last finish
             EngineLoop.SendToAll("OnApplicationFocus", true);
+            Assert.Equal(2, ((Syncs)library).Count);
             Assert.True(RunUntil(() => Rows(feeder.FinishedSessions).Split(',').Length == 2 && Rows(feeder.RunningSessions) == ""));
 
             Make<EmptyFinishedSessionsListButton>().OnClick();

@@ -6,10 +6,10 @@ using Evolution.Webservice;
 namespace Evolution.UI
 {
     /// <summary>
-    /// Shows a loading popup while sessions sync, once at construction and again whenever focus
+    /// Shows a loading popup while sessions sync, once at start and again whenever focus
     /// returns, unless the connection was lost.
     /// </summary>
-    public class SessionPollingActivator<T> where T : IStateConverter
+    public class SessionPollingActivator<T> : UnityEngine.MonoBehaviour where T : IStateConverter
     {
         private bool _connectionLost;
         private bool _isSynchronizing;
@@ -18,7 +18,7 @@ namespace Evolution.UI
 
         private IWebserviceManager _webserviceManager;
 
-        public SessionPollingActivator()
+        private void Start()
         {
             _sessionManager = ServiceLocator<ServiceContainer>.Instance.GetService<IGameSessionManager<T>>();
             _localization = ServiceLocator<ServiceContainer>.Instance.GetService<ILocalization>();
