@@ -53,13 +53,13 @@ public class LoadingPopupView : MonoBehaviour, IViewModel<string>, IPopup
         try
         {
             _closed?.Invoke();
-            if (gameObject != null)
-                Destroy(gameObject);
         }
         catch (Exception e)
         {
             Debug.Log("Caught Exception: " + e);
         }
+        if (gameObject != null)
+            Destroy(gameObject);
 
         if (onKilled != null)
         {

@@ -86,15 +86,15 @@ namespace Evolution.UI.ViewControllers.Friends
             _friendManager.FindFriends(SearchField.text, users =>
             {
                 
-                // A null result keeps the previous cells. An empty list clears them without
-                // showing the text.
+                // A null result keeps the previous cells. An empty list clears them and shows
+                // the text.
                 if (users == null)
                 {
                     NoFriendsFoundText.SetActive(true);
                 }
                 else
                 {
-                    NoFriendsFoundText.SetActive(false);
+                    NoFriendsFoundText.SetActive(users.Length == 0);
                     // ToList stores a new list, not the caller's instance.
                     Model = users.ToList();
                 }
