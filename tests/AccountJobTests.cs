@@ -11,6 +11,7 @@ using QuizCore.CharacterCreator;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Lib = Evolution.UI.ViewControllers;
 
 namespace Tests
 {
@@ -94,7 +95,53 @@ namespace Tests
             LogIn(login, "rival@example.com", "secret1");
             Reach(UIScreen.MainMenu);
             Assert.Equal("rival@example.com", PlayerPrefs.GetString("Email"));
-            Assert.Equal("secret1", PlayerPrefs.GetString("Password"));
+            Assert.False(PlayerPrefs.HasKey("Password"));
+        }
+
+        sealed class Cmd : Lib.ICommand
+        {
+            public Action<object> Do = _ => { };
+            public void Invoke(object args = null) => Do(args);
+        }
+
+        [Fact]
+        public void LibraryRegistrationAndLogInStoreNoPasswordAndAnEmailLogInAfterAFacebookOneShowsItsFailure()
+        {
+            int noPlayer = 0;
+            ServiceContainer.Instance.AddService<Lib.ICommand>(new Cmd(), "SuccessfullyLoggedInCommand");
+            ServiceContainer.Instance.AddService<Lib.ICommand>(new Cmd { Do = a => ((Lib.LoginViewController.LoginWithFacebookCommandArgs)a).OnLoginResponseRecieved("hash", LoginResponse.Success) }, "OnLoginWithFacebookClickedCommand");
+            ServiceContainer.Instance.AddService<Lib.ICommand>(new Cmd { Do = _ => noPlayer++ }, "FacebookLoginSuccessButNoPlayerFoundCommand");
+            var r = Build<Lib.RegistrationViewController>();
+            r.OnUsernameChanged("Anna");
+            r.OnPasswordChanged("pw");
+            r.OnPasswordVerificationChanged("pw");
+            r.OnZipcodeChanged("80331");
+            r.OnSubmit();
+            Assert.True(RunUntil(() => PlayerPrefs.GetString("Email") == "Anna"));
+            Assert.False(PlayerPrefs.HasKey("Password"));
+
+            var login = Build<Lib.LoginViewController>(c => { c.EmailInput = Child<InputField>(c); c.PasswordInput = Child<InputField>(c); });
+            login.LoginWithFacebookClicked();
+            login.EmailInput.text = "nobody@example.com";
+            login.PasswordInput.text = "pw";
+            EngineLoop.Frame();
+            login.OnSubmit();
+            Shown("LoginFailed").OnOk();
+            Assert.Equal(0, noPlayer);
+            login.EmailInput.text = "Anna";
+            EngineLoop.Frame();
+            login.OnSubmit();
+            Assert.True(RunUntil(() => PlayerPrefs.GetString("Email") == "Anna"));
+            Assert.False(PlayerPrefs.HasKey("Password"));
+        }
+
+        [Fact]
+        public void APasswordHashVerifiesItsPassword()
+        {
+            var creator = typeof(LoginViewController).Assembly.GetType("Assets.Scripts.Misc.AccountCreator");
+            var hash = creator.GetMethod("CreateHash").Invoke(null, new object[] { "pw" });
+            Assert.True((bool)creator.GetMethod("IsCorrectPassword").Invoke(null, new[] { "pw", hash }));
+            Assert.False((bool)creator.GetMethod("IsCorrectPassword").Invoke(null, new[] { "px", hash }));
         }
 
         [Fact]
@@ -109,6 +156,9 @@ namespace Tests
             Reach(UIScreen.LoadingPlayerData);
             Reach(UIScreen.MainMenu);
             Assert.Equal((int)AuthentificationMethod.Facebook, PlayerPrefs.GetInt("AuthorizationMethod"));
+            LogIn(login, "nobody@example.com", "pw");
+            Shown("LoginFailed").OnOk();
+            Assert.Equal(UIScreen.MainMenu, CurrentScreen);
         }
 
         [Fact]
@@ -148,9 +198,11 @@ namespace Tests
         }
 
         [Fact]
-        public void ChangingThePasswordNeedsTheOldOneAndStoresTheNewOne()
+        public void ChangingThePasswordNeedsTheOldOneAndKeepsTheNewOneForAReconnect()
         {
-            RegisterAndLogIn();
+            Opponent("Rival");
+            LogIn(null, "rival@example.com", "secret1");
+            Reach(UIScreen.MainMenu);
             var c = Build<ChangePasswordViewController>();
             c.OnOldPasswordChanged("wrong");
             c.OnPasswordChanged("new1");
@@ -160,8 +212,10 @@ namespace Tests
             c.OnOldPasswordChanged("secret1");
             c.OnSubmit();
             Shown("PassSuccessfullyChanged").OnOk();
-            Assert.Equal("new1", PlayerPrefs.GetString("Password"));
-            var again = new Player { Url = Server.Url, Email = "player@example.com" };
+            Assert.False(PlayerPrefs.HasKey("Password"));
+            LoseConnection().OnOk();
+            Assert.True(RunUntil(() => Service<IWebserviceManager>().SessionId != "-1"), "no log-in after the reconnect");
+            var again = new Player { Url = Server.Url, Email = "rival@example.com" };
             Assert.Equal(0, (int)again.Call("login", new { PlayerId = again.Email, Password = "new1", ClientVersion = "1.0", AuthMethod = 0 })["code"]);
         }
 
@@ -221,7 +275,9 @@ namespace Tests
             Assert.Equal("-1", Service<IWebserviceManager>().SessionId);
             LogIn(null, "Anna", "pw");
             Reach(UIScreen.MainMenu);
-            LoseConnection(); // the observer follows the services built on log-out
+            LoseConnection().OnOk(); // the observer follows the services built on log-out
+            Reach(UIScreen.LoadingPlayerData);
+            Reach(UIScreen.MainMenu);
         }
     }
 }

@@ -43,6 +43,7 @@ public class LoginViewController : MonoBehaviour
 	
 	public void OnSubmit()
 	{
+		_tryingFacebookLogin = false;
 		var validationCode = AccountCreator.GetValidationCode(Email, Password);
 
 		if ((validationCode & Validation.InvalidUsername) == Validation.InvalidUsername)
@@ -100,7 +101,7 @@ public class LoginViewController : MonoBehaviour
 		{
 			case LoginResponse.Successfull:
 				PlayerPrefs.SetString("Email", Email);
-				PlayerPrefs.SetString("Password", Password);
+				ConnectionObserver.Password = Password;
 				PlayerPrefs.Save();
 
 				ScreenManager.Instance.ChangeScreen(UIScreen.LoadingPlayerData);
