@@ -22,5 +22,23 @@ namespace Tests
             RunUntil(() => false, 1.5f);
             Assert.Equal((1, 1, sent + 1), (answers, lost, Server.Calls.Length));
         }
+
+        [Fact]
+        public void ATimedOutRequestIsAnsweredOnceAndAReplyThatIsNotJsonIsSentAgain()
+        {
+            Register(Manager, "Anna");
+            var connection = Manager.Connection;
+            connection.Timeout = 0;
+            connection.TryingToReconnect += () => connection.Timeout = 3;
+            var answers = 0;
+            var sent = Server.Calls.Length;
+            new KeyValueService(Manager).GetValue("Coins", "PLAYERPREFS", _ => answers++);
+            RunUntil(() => answers > 1, 2f);
+            Assert.Equal((1, 0, sent + 2), (answers, connection.openConnections, Server.Calls.Length));
+
+            var page = new Evolution.Web.EvoHttpRequest { Url = Server.Url + "Pictures/blank.png", Attempts = 30, HaltOnError = false };
+            connection.Get(page);
+            Assert.True(RunUntil(() => page.Attempts > 30, 2f), "not sent again");
+        }
     }
 }

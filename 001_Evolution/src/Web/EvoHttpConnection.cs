@@ -115,7 +115,7 @@ namespace Evolution.Web
                 yield return new WaitForSeconds(TimeOutUpdateTime);
             }
 
-            // Marking TimedOut before requeuing tells Consume to drop the late reply.
+            // Counting the attempt before requeuing tells Consume to drop the late reply.
             if (request.State == EvoHttpRequest.RequestState.Processing)
             {
                 //request was not completed after timeout and has to be handled as a timeout event
@@ -160,13 +160,14 @@ namespace Evolution.Web
 
             openConnections++;
             request.State = EvoHttpRequest.RequestState.Processing;
+            int attempts = request.Attempts;
 
             StartCoroutine(TimeoutRequest(request, www));
             yield return www;
 
-            Debug.Log(www.text);
+            // A timeout has already counted the connection down and requeued the request.
+            if (request.Attempts != attempts) yield break;
 
-            // Still runs after a timeout, which has already counted the connection down once.
             openConnections--;
 
             //request was completed, but possibly ran into a timeout state;
@@ -175,13 +176,15 @@ namespace Evolution.Web
                 request.State = EvoHttpRequest.RequestState.Returned;
 
                 bool isEmpty;
+                StatusCode errorCode = StatusCode.OK;
 
                 try
                 {
-                    // Reading text can throw on a failed request; that is treated like an empty
-                    // reply.
+                    // Reading text can throw on a failed request, and a reply that is not JSON
+                    // throws in GetErrorCode; both are treated like an empty reply.
+                    Debug.Log(www.text);
                     isEmpty = string.IsNullOrEmpty(www.text.Trim());
-
+                    if (!isEmpty) errorCode = GetErrorCode(www.text);
                 }
                 catch (Exception e)
                 {
@@ -207,10 +210,7 @@ namespace Evolution.Web
                 {
                     if (VerboseOutput) GaltaRio.Logger.Debug("Finished Consume Webservice: " + request + www.text);
 
-                    // A reply that is not JSON throws here; null "null" counts as a session
-                    // expiry.
-                    StatusCode errorCode = GetErrorCode(www.text);
-
+                    // A "null" reply counts as a session expiry.
                     if (errorCode == StatusCode.PlayerNotLoggedInOrTimeout)
                     {
                         Debug.LogWarning("Hallo Karl. Deine Session ist abgelaufen... ");
