@@ -91,8 +91,12 @@ namespace Tests
             Assert.DoesNotContain(Server.Calls, c => c.StartsWith("login"));
             LogIn(login, "rival@example.com", "wrong");
             Shown("LoginFailed").OnOk();
-            LogIn(login, "rival@example.com", "secret1");
-            Reach(UIScreen.MainMenu);
+            var log = new System.IO.StringWriter();
+            var console = Console.Out;
+            Console.SetOut(log);
+            try { LogIn(login, "rival@example.com", "secret1"); Reach(UIScreen.MainMenu); }
+            finally { Console.SetOut(console); }
+            Assert.DoesNotContain("secret1", log.ToString());
             Assert.Equal("rival@example.com", PlayerPrefs.GetString("Email"));
             Assert.Equal("secret1", PlayerPrefs.GetString("Password"));
         }

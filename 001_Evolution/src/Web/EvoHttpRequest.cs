@@ -39,12 +39,12 @@ namespace Evolution.Web
         public Dictionary<string, string> Payload;
 
         /// <summary>
-        /// The payload text includes the password field of login requests.
+        /// The payload text names the fields only, since login requests carry the password.
         /// </summary>
         public override string ToString()
         {
             var stringPayload =
-                Payload.Select(x => x.Key + "-" + x.Value + "\n").Aggregate("", (current, s) => current + s);
+                Payload.Select(x => x.Key + "\n").Aggregate("", (current, s) => current + s);
 
             return string.Format("CallBackAction: {0}, Attempts: {1}, HaltOnError: {2}, Url: {3}, Payload: {4}", CallBackAction, Attempts, HaltOnError, Url, stringPayload);
         }
