@@ -44,9 +44,11 @@ namespace Tests
             var store = new LocalKeyValueStore("config", new JsonDotNetSerializer());
             store.SetValue("SETTINGS", "MusicVolume", "0.5");
             store.SetValue("SETTINGS", "MusicVolume", "0.7", false);
+            store.SetValue("OPTIONS", "city", "München");
 
             var again = new LocalKeyValueStore("config", new JsonDotNetSerializer());
             Assert.Equal("0.5", again.GetValue("SETTINGS", "MusicVolume"));
+            Assert.Equal("München", again.GetValue("OPTIONS", "city"));
             Assert.Null(again.GetValue("SETTINGS", "Other"));
         }
 

@@ -122,7 +122,7 @@ namespace Evolution.Implementations
 
             using (var stream = new FileStream(path, FileMode.Create))
             {
-                var info = System.Text.Encoding.ASCII.GetBytes(text);
+                var info = System.Text.Encoding.UTF8.GetBytes(text);
                 stream.Write(info, 0, info.Length);
                 stream.Close();
             }
