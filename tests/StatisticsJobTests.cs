@@ -151,6 +151,19 @@ namespace Tests
         }
 
         [Fact]
+        public void AMapDownloadThatFailsOrCannotBeWrittenEndsLoadingAndReportsTheFailure()
+        {
+            var failed = 0;
+            var map = new Evolution.Implementations.CachedGenericFile(Path.Combine(DataPath, "Maps"), "Germany.mbtiles");
+            map.DownloadFailed += () => failed++;
+            Evolution.Common.Task.Create(map.DownloadAndCache(new StubServer.GameServer().MapUrl + map.Filename));
+            Assert.True(RunUntil(() => failed == 1 && !map.IsLoading), "network error");
+            Directory.CreateDirectory(map.FullPath);
+            Evolution.Common.Task.Create(map.DownloadAndCache(Server.MapUrl + map.Filename));
+            Assert.True(RunUntil(() => failed == 2 && !map.IsLoading), "write error");
+        }
+
+        [Fact]
         public void RegionMapIsLockedUntilBoughtThenShowsTheDownloadedMapWithItsStatistics()
         {
             RegisterAndLogIn();

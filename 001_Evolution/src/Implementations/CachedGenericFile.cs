@@ -24,7 +24,7 @@ namespace Evolution.Implementations {
 
         /// <summary>
         /// Exactly one of these fires per download: Loaded, DownloadFailed, or
-        /// InsufficientDiskSpace when the disk is full; another write error raises none.
+        /// InsufficientDiskSpace when the disk is full.
         /// </summary>
         private event Action _loaded;
         private event Action _insufficientDiskSpace;
@@ -126,8 +126,8 @@ namespace Evolution.Implementations {
                 if (www.error != null)
                 {
                     Debug.LogError("Failed to get file from " + url + "\nError: " + www.error);
+                    IsLoading = false;
                     if(_downloadFailed != null) _downloadFailed();
-                    // On a network error IsLoading stays true.
                     yield break;
                 }
 
@@ -144,11 +144,14 @@ namespace Evolution.Implementations {
                 catch (Exception e)
                 {
                     failedToCache = true;
-                    // Only disk-full errors are reported; other write failures are swallowed and
-                    // no event fires.
+                    // A full disk is reported as such; other write failures as a failed download.
                     if (FileHelper.IsDiskFull(e))
                     {
                         if (_insufficientDiskSpace != null) _insufficientDiskSpace();
+                    }
+                    else
+                    {
+                        if (_downloadFailed != null) _downloadFailed();
                     }
                      
                 }
