@@ -53,6 +53,14 @@ namespace Tests
         }
 
         [Fact]
+        public void PasswordHashesTakeManyIterationsWhileOlderHashesStillCheck()
+        {
+            Assert.StartsWith("1300000:", Evolution.Web.AccountCreator.CreateHash("pw"));
+            const string older = "1000:EJOSNwxPEnjPKShekFbJQYmqJUyeBHFi:IQ8Z0HaNoXt5n0imFVGC3q8AJ5fWZVgz";
+            Assert.Equal((true, false), (Evolution.Web.AccountCreator.IsCorrectPassword("pw", older), Evolution.Web.AccountCreator.IsCorrectPassword("pw2", older)));
+        }
+
+        [Fact]
         public void PlayerPrefRepositoriesStoreLoadAndDelete()
         {
             var repository = new PlayerPrefRepository<string>("Test_");

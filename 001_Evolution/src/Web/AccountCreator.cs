@@ -12,7 +12,7 @@ namespace Evolution.Web
         // These constants may be changed without breaking existing hashes.
         private const Int32 SaltByteSize = 24;
         private const Int32 HashByteSize = 24;
-        private const Int32 Iterations = 1000;
+        private const Int32 Iterations = 1300000;
         private const Char   Delimiter = ':';
 
         // These constants define the encoding and may not be changed.
@@ -98,7 +98,7 @@ namespace Evolution.Web
         }
 
         /// <summary>
-        /// Example result: "1000:" plus two Base64 strings of 32 characters each, from 24 bytes of
+        /// Example result: "1300000:" plus two Base64 strings of 32 characters each, from 24 bytes of
         /// salt and 24 bytes of hash.
         /// </summary>
         public static String CreateHash(String password)
