@@ -300,9 +300,9 @@ namespace Evolution.Webservice.Consumers {
             _manager.Post("UpgradeAccount", json, json1 =>
             {
 				var response = JsonConvert.DeserializeObject<WSResponse>(json1);
-                // Success is judged by the status string, not the numeric code. Any other status
-                // reports false.
-                if (response.status == "OK")
+                // Success is judged by the status string, not the numeric code. Any other status,
+                // or no response, reports false.
+                if (response != null && response.status == "OK")
                 {
                     var user = JsonConvert.DeserializeObject<User>(JsonConvert.SerializeObject(response.data));
                     if (User.Equals(user))
@@ -328,7 +328,7 @@ namespace Evolution.Webservice.Consumers {
 			_manager.Post("GetUserData", request, json =>
 			{
 				var response = JsonConvert.DeserializeObject<WSResponse>(json);
-				if (response.status == "OK")
+				if (response != null && response.status == "OK")
 				{
 					var user = JsonConvert.DeserializeObject<User>(JsonConvert.SerializeObject(response.data));
 					User.Elo = user.Elo;
