@@ -44,10 +44,20 @@ namespace Tests
             var store = new LocalKeyValueStore("config", new JsonDotNetSerializer());
             store.SetValue("SETTINGS", "MusicVolume", "0.5");
             store.SetValue("SETTINGS", "MusicVolume", "0.7", false);
+            store.SetValue("OPTIONS", "city", "München");
 
             var again = new LocalKeyValueStore("config", new JsonDotNetSerializer());
             Assert.Equal("0.5", again.GetValue("SETTINGS", "MusicVolume"));
+            Assert.Equal("München", again.GetValue("OPTIONS", "city"));
             Assert.Null(again.GetValue("SETTINGS", "Other"));
+        }
+
+        [Fact]
+        public void PasswordHashesTakeManyIterationsWhileOlderHashesStillCheck()
+        {
+            Assert.StartsWith("1300000:", Evolution.Web.AccountCreator.CreateHash("pw"));
+            const string older = "1000:EJOSNwxPEnjPKShekFbJQYmqJUyeBHFi:IQ8Z0HaNoXt5n0imFVGC3q8AJ5fWZVgz";
+            Assert.Equal((true, false), (Evolution.Web.AccountCreator.IsCorrectPassword("pw", older), Evolution.Web.AccountCreator.IsCorrectPassword("pw2", older)));
         }
 
         [Fact]
