@@ -104,13 +104,24 @@ namespace Tests
                 view.Messages.Select(m => m.User.text + ": " + m.Text.text + (m.Empty.transform.GetSiblingIndex() == 0 ? " (mine)" : "")));
             Assert.Equal("", view.InputField.text);
 
+            for (var i = 0; i < 4; i++) { view.OnDisable(); view.OnEnable(); }
+            int Polls() => Server.Calls.Count(c => c.StartsWith("GetChat"));
+            var polls = Polls();
             RunUntil(() => false, 2.1f);
+            Assert.InRange(Polls() - polls, 1, 5);
             chat.SetActive(false);
             Assert.True(RunUntil(() => Server.Calls.Count(c => c.StartsWith("SetKeyValue") && c.Contains("\"Chat_" + rival.UserId + "\"")) == 2));
             button.SetActive(false);
             button.SetActive(true);
             Assert.True(RunUntil(() => badge.NewMessagesCount == "0"));
             Assert.False(badge.ShowIcon);
+
+            view.Clear();
+            view.Init(rival.UserId, Web<IChatService>(), false);
+            Assert.True(RunUntil(() => view.Messages.Count == 3));
+            polls = Polls();
+            RunUntil(() => false, 1.1f);
+            Assert.Equal(polls, Polls());
         }
 
         [Fact]

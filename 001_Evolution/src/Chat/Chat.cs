@@ -17,6 +17,8 @@ namespace Evolution.Chat
         private readonly IChatService _chatService;
         private readonly int _friendId;
         private bool _poll;
+        // True while a poll chain waits or has a request out, so StartPolling lets it go on.
+        private bool _chainAlive;
 
         public event Action<ChatMessage> OnMessageAdded;
 
@@ -30,6 +32,7 @@ namespace Evolution.Chat
         public Chat(int friendId, IChatService chatService)
         {
             _poll = true;
+            _chainAlive = true;
             _friendId = friendId;
             _chatService = chatService;
             // The first fetch passes no timestamp, so the service's default of 0 asks for the full
@@ -44,10 +47,13 @@ namespace Evolution.Chat
         public void StartPolling()
         {
             // Guards against a second poll chain: each callback schedules the next check, so two
-            // StartPolling calls would double the request rate.
+            // chains would double the request rate. A chain still waiting or pending goes on.
             if (_poll)
                 return;
             _poll = true;
+            if (_chainAlive)
+                return;
+            _chainAlive = true;
             Evolution.Common.Task.Create(CheckForMessage(), true);
         }
 
@@ -61,11 +67,6 @@ namespace Evolution.Chat
 
         private void CallBack(List<ChatMessage> chatMessages)
         {
-            // A response arriving after StopPolling is dropped and does not reschedule, which ends
-            // the poll chain.
-            if (_poll == false)
-                return;
-
             if (chatMessages != null)
             {
                 // Sorting by Timestamp keeps the last stored message the newest, which the next
@@ -80,6 +81,14 @@ namespace Evolution.Chat
                         _messages.Add(chatMessage);
                     }
                 }
+            }
+
+            // A response arriving after StopPolling is still delivered but does not reschedule,
+            // which ends the poll chain.
+            if (_poll == false)
+            {
+                _chainAlive = false;
+                return;
             }
            
             // Reschedules even on a null (failed) response, so errors do not stop polling.
@@ -97,6 +106,8 @@ namespace Evolution.Chat
                 // list starts again from 0.
                 _chatService.GetMessages(_friendId, CallBack, _messages.Count>0?_messages.Last().Timestamp:0);
             }
+            else
+                _chainAlive = false;
             yield break;
         }
 
