@@ -258,9 +258,8 @@ namespace Evolution.Multiplayer
 		                            var gamesession = new GameSession<T>(response);
 		                            // The entry is replaced only when the fresh session is not
 		                            // Equal to the stored one. The caller always gets the fresh
-		                            // object.
-		                            if (!this.GetGameSession(sessionId).Equals(gamesession)) {
-		                                //We know it exists at this point, because it was sunchronized or checked above
+		                            // object. A session the sync dropped stays dropped.
+		                            if (this._gameSessions.ContainsKey(sessionId) && !this.GetGameSession(sessionId).Equals(gamesession)) {
 		                                this._gameSessions[sessionId] = gamesession;
 		                            }
 		                            if (callback != null) {
