@@ -110,6 +110,12 @@ namespace Tests
         [Fact]
         public void RealMoneyPurchasesAreDeclinedUnlessTheStorePays()
         {
+            // The identifier table skips an item lacking the version's SKU and reads a config with no Version.
+            var config = new System.Xml.XmlDocument();
+            config.LoadXml("<Config><IAPIdentifier name=\"Pack\"><Store>sku</Store></IAPIdentifier><IAPIdentifier name=\"Bare\"/></Config>");
+            Assert.Equal("Pack=sku", string.Join(",", IAPIdentifierDataMapper.GetIdentifiers("Store", config).Select(i => i.Id + "=" + i.Sku)));
+            var version = typeof(IAPIdentifierDataMapper).GetMethod("GetVersionFromConfig", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { config });
+            Assert.Empty(IAPIdentifierDataMapper.GetIdentifiers((string)version, config));
             RegisterAndLogIn();
             var credits = Make<QuizCreditsViewController>();
             var shop = Make<ShopPopulator>(s =>

@@ -61,13 +61,15 @@ namespace Evolution.IAP
             while (iterator.MoveNext())
             {
                 // The version string is used as a child element name, so the SKU for each item
-                // sits under an element named after the config's Version.
-                var sku = iterator.Current.SelectSingleNode(Version);
+                // sits under an element named after the config's Version (a name, not an XPath).
+                var skus = iterator.Current.SelectChildren(Version, "");
+                var sku = skus.MoveNext() ? skus.Current : null;
                     if (sku == null)
+                    {
                         Debug.LogWarning("No IAP-Identifier was found for Item in Version: "+Version);
+                        continue;
+                    }
                 IAPIdentifier identifier = new IAPIdentifier();
-                // Reading Value here throws when no child matches, since the warning above does
-                // not skip the item.
                 identifier.Sku = sku.Value;
                 identifier.Id = iterator.Current.GetAttribute("name", "");
                 returnValue.Add(identifier);
@@ -93,7 +95,7 @@ namespace Evolution.IAP
             doc.MoveToRoot();
              // Takes the first Version element anywhere in the document.
              XPathNavigator node = doc.SelectSingleNode("//Version");
-            var returnValue = node.Value;
+            var returnValue = node?.Value;
             return returnValue ?? "No Valid Version";
         }
 
