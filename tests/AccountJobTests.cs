@@ -145,6 +145,12 @@ namespace Tests
             Assert.Equal("42", PlayerPrefs.GetString("InGameMoney"));
             Assert.Equal("1", PlayerPrefs.GetString("premium"));
             Assert.Equal("Hat_07", Assert.Single(Service<IInventoryManager>().Inventory.Slots).Item.Id);
+
+            me.Call("SetKeyValue", new { Group = "PLAYERPREFS", Key = "InGameMoney", Value = "43", Override = true });
+            string seen = null;
+            Service<IPlayerPrefs>().GetAll("PLAYERPREFS", () => seen = PlayerPrefs.GetString("InGameMoney"));
+            Assert.True(RunUntil(() => seen != null));
+            Assert.Equal("43", seen);
         }
 
         [Fact]

@@ -65,11 +65,12 @@ namespace Evolution.Implementations
 
         private void OnPlayerPrefsReceived(string group, Dictionary<string, string> dictionary, System.Action callback)
         {
-            // The callback runs before the received values are applied, so reads inside it still
-            // see the old local values.
-            callback?.Invoke();
+            // The callback runs after the received values are applied and their events raised.
             if (dictionary == null)
+            {
+                callback?.Invoke();
                 return;
+            }
             foreach (var item in dictionary)
             {  
                 var oldValue = PlayerPrefs.GetString(item.Key, null);
@@ -79,6 +80,7 @@ namespace Evolution.Implementations
                     this._playerPrefChanged?.Invoke(new PlayerPrefsChangedEventArgs(group, item.Key, oldValue, item.Value));
             }
             PlayerPrefs.Save();
+            callback?.Invoke();
         }
 
         public string Get(string key, string defaultValue = "") {
