@@ -4,8 +4,10 @@ using System.IO;
 using System.Linq;
 using Assets.Scripts.GameLogic;
 using Evolution.Chat;
+using Evolution.Social;
 using Evolution.UI.Popup;
 using Evolution.Webservice;
+using Evolution.Webservice.Interfaces;
 using Facebook.Unity;
 using QuizCore.CharacterCreator;
 using QuizCore.Game;
@@ -129,7 +131,7 @@ namespace Tests
         {
             RegisterAndLogIn();
             var rival = Opponent();
-            Opponent("Other");
+            var other = Opponent("Other");
             var find = Inactive<FindFriendViewController>();
             var go = find.gameObject;
             find.SearchField = Child<InputField>(go);
@@ -171,6 +173,13 @@ namespace Tests
             Assert.True(RunUntil(() => Rows(list.transform) == "Rival?"));
             Assert.Single(Server.Calls, c => c.StartsWith("RemoveFriend"));
             Find("riv", "Rival?");
+
+            // A manager that never fetched the list (as after a new log-in) lists the stored friends too after an add.
+            var manager = new FriendManager(Web<ISocialService>());
+            User[] listed = null;
+            Web<ISocialService>().AddFriend(new User { UserId = rival.UserId }, () => manager.AddFriend(new User { UserId = other.UserId }, () => manager.GetFriends(f => listed = f)));
+            Assert.True(RunUntil(() => listed != null));
+            Assert.Equal(new[] { "Other", "Rival" }, listed.Select(u => u.Name).OrderBy(n => n));
         }
 
         [Fact]

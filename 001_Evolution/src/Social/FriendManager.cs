@@ -76,13 +76,10 @@ namespace Evolution.Social
         {
             this._service.AddFriend(user, () =>
             {
-                // Adding before any fetch creates a cache holding only this user, and later
-                // GetFriends returns that partial list.
-                if (this._friends == null)
-                {
-                    this._friends = new List<User>();
-                }
-                this._friends.Add(user);
+                // Adding before any fetch leaves the cache unset, so the next GetFriends fetches
+                // the full list.
+                if (this._friends != null)
+                    this._friends.Add(user);
                 callback?.Invoke();
             });
         }
