@@ -180,6 +180,9 @@ namespace Tests
             Web<ISocialService>().AddFriend(new User { UserId = rival.UserId }, () => manager.AddFriend(new User { UserId = other.UserId }, () => manager.GetFriends(f => listed = f)));
             Assert.True(RunUntil(() => listed != null));
             Assert.Equal(new[] { "Other", "Rival" }, listed.Select(u => u.Name).OrderBy(n => n));
+            var removed = false;
+            new FriendManager(new Evolution.Webservice.Consumers.SocialDummyService(null)).RemoveFriend(new User { UserId = 1 }, () => removed = true);
+            Assert.True(removed);
         }
 
         [Fact]

@@ -39,6 +39,7 @@ namespace Evolution.Webservice.Consumers
         public void RemoveFriend(User user, Action callBack)
         {
             _users.Remove(user);
+            callBack();
         }
 
         public void FindFriend(string seekString, Action<User[]> callBack)
