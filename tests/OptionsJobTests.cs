@@ -182,6 +182,12 @@ namespace Tests
             Assert.Equal(new[] { true, true, false }, playing);
             Assert.Equal("Anthem", player.clip.name);
             Assert.Equal(0.1f, player.volume, 4);
+
+            GameObject.Destroy(Camera.main.gameObject);
+            EngineLoop.Frame();
+            var camera = new GameObject("Main Camera", typeof(Camera), typeof(AudioListener));
+            audio.PlayEffect(new AudioClip { name = "Swoosh" }, 1f);
+            Assert.Equal("Swoosh", camera.GetComponent<AudioSource>()?.oneShots.Single().name);
         }
 
         [Fact]

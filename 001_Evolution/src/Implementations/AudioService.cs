@@ -108,9 +108,9 @@ namespace Evolution.Implementations
         private AudioListener AudioListener {
             get
             {
-                // Cached after the first lookup; needs Camera.main with an AudioListener,
-                // otherwise this throws on first use.
-                return this._audioListener ?? (this._audioListener = Camera.main.GetComponent<AudioListener> ());
+                // Cached until destroyed (e.g. with its camera on a scene change); needs Camera.main
+                // with an AudioListener, otherwise this throws on lookup.
+                return this._audioListener != null ? this._audioListener : (this._audioListener = Camera.main.GetComponent<AudioListener> ());
             }
         }
 
