@@ -249,7 +249,7 @@ namespace Evolution
                 case SystemLanguage.Slovenian:
                     return "si";
                 case SystemLanguage.Swedish:
-                    return "ch";
+                    return "se";
                 case SystemLanguage.Thai:
                     return "th";
                 case SystemLanguage.Turkish:
@@ -341,7 +341,7 @@ namespace Evolution
                 case SystemLanguage.Thai:
                     return "THA";
                 case SystemLanguage.Turkish:
-                    return "tr";
+                    return "TUR";
                 case SystemLanguage.Ukrainian:
                     return "UKR";
                 case SystemLanguage.Vietnamese:
