@@ -26,7 +26,7 @@ namespace Evolution.Chat
         {
             // Sent messages are stored but reported to the caller only through later GetMessages
             // calls; onMessageSend is never invoked.
-            DummyChat.Add(new ChatMessage { Message = message, Timestamp = GetUnixTimeStamp(), Username = "Bob", IsMine = true });
+            DummyChat.Add(new ChatMessage { Message = message, Timestamp = GetUnixTimeStamp(), Username = "Alice", IsMine = true });
         }
 
         private static int timestamp = 5;
