@@ -37,8 +37,8 @@ namespace Evolution
             if (_audioService == null)
             {
                 Debug.LogError("Could not find audio service! Removing component!");
-                // Without the service, Play would throw a null reference on every trigger, so the
-                // component removes itself.
+                // Without the service the component removes itself; the removal waits for the
+                // frame end, so Play does nothing until then.
                 Destroy(this);
                 return;
             }
@@ -70,7 +70,8 @@ namespace Evolution
         {
             // Keeps the returned source so Stop, Pause and Resume can act on the last clip played.
             // Those calls do nothing if nothing has played yet.
-            _audio = _audioService.PlayEffect(AudioClip, Volume, Pitch);
+            if (_audioService != null)
+                _audio = _audioService.PlayEffect(AudioClip, Volume, Pitch);
         }
 
         public void Stop()

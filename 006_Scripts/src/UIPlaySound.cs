@@ -57,7 +57,8 @@ public class UIPlaySound : MonoBehaviour, IPointerClickHandler, IPointerDownHand
 	public void Play () 
 	{
         // Keeps the returned source so Stop, Pause and Resume act on the most recent sound only.
-        _audio = _audioService.PlayEffect(AudioClip, Volume, Pitch);
+        if (_audioService != null)
+            _audio = _audioService.PlayEffect(AudioClip, Volume, Pitch);
 	}
 
     public void Stop()
