@@ -86,5 +86,19 @@ namespace Tests
             Assert.True(annas.IsMyTurn);
             Assert.Equal(3, annas.Rounds[0].OpponentsAnswers.Count);
         }
+
+        [Fact]
+        public void UpdateOfACachedSessionThatTheSyncDropsStillAnswers()
+        {
+            var anna = NewPlayer(Manager, "Anna", "KeyValueStore_");
+            var bernd = NewPlayer(NewManager(), "Bernd", "Bernd_");
+            var id = Challenge(anna, bernd);
+            Wait(cb => bernd.Sessions.RespondToRequest(id, false, cb));
+            var rejected = Sync(anna, id);
+            Wait<string>(cb => new KeyValueService(anna.Web).SetValue("EmptiedSessionList", (anna.Web.GetNormalizedTime() + 60).ToString(), "PLAYERPREFS", true, cb));
+            anna.Sessions.CacheSession(rejected);
+            Assert.Equal(BeerQuizSessionStatus.Rejected, Wait<BeerQuizSession>(cb => anna.Sessions.GetSessionUpdate(id, "en", cb)).Status);
+            Assert.Null(anna.Sessions.GetGameSession(id));
+        }
     }
 }

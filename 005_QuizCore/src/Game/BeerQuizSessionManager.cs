@@ -231,7 +231,7 @@ namespace QuizCore.Game
 								var gamesession = new BeerQuizSession(response);
 								// The stored session is replaced only when the server copy
 								// differs, so an equal copy keeps the existing object.
-								if (!GetGameSession(sessionId).Equals(gamesession))
+								if (GetGameSession(sessionId) != null && !GetGameSession(sessionId).Equals(gamesession))
 								{
 									_gameSessions[sessionId] = gamesession;
 								}
