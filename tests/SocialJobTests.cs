@@ -4,8 +4,10 @@ using System.IO;
 using System.Linq;
 using Assets.Scripts.GameLogic;
 using Evolution.Chat;
+using Evolution.Social;
 using Evolution.UI.Popup;
 using Evolution.Webservice;
+using Evolution.Webservice.Interfaces;
 using Facebook.Unity;
 using QuizCore.CharacterCreator;
 using QuizCore.Game;
@@ -104,13 +106,24 @@ namespace Tests
                 view.Messages.Select(m => m.User.text + ": " + m.Text.text + (m.Empty.transform.GetSiblingIndex() == 0 ? " (mine)" : "")));
             Assert.Equal("", view.InputField.text);
 
+            for (var i = 0; i < 4; i++) { view.OnDisable(); view.OnEnable(); }
+            int Polls() => Server.Calls.Count(c => c.StartsWith("GetChat"));
+            var polls = Polls();
             RunUntil(() => false, 2.1f);
+            Assert.InRange(Polls() - polls, 1, 5);
             chat.SetActive(false);
             Assert.True(RunUntil(() => Server.Calls.Count(c => c.StartsWith("SetKeyValue") && c.Contains("\"Chat_" + rival.UserId + "\"")) == 2));
             button.SetActive(false);
             button.SetActive(true);
             Assert.True(RunUntil(() => badge.NewMessagesCount == "0"));
             Assert.False(badge.ShowIcon);
+
+            view.Clear();
+            view.Init(rival.UserId, Web<IChatService>(), false);
+            Assert.True(RunUntil(() => view.Messages.Count == 3));
+            polls = Polls();
+            RunUntil(() => false, 1.1f);
+            Assert.Equal(polls, Polls());
         }
 
         [Fact]
@@ -118,7 +131,7 @@ namespace Tests
         {
             RegisterAndLogIn();
             var rival = Opponent();
-            Opponent("Other");
+            var other = Opponent("Other");
             var find = Inactive<FindFriendViewController>();
             var go = find.gameObject;
             find.SearchField = Child<InputField>(go);
@@ -160,6 +173,16 @@ namespace Tests
             Assert.True(RunUntil(() => Rows(list.transform) == "Rival?"));
             Assert.Single(Server.Calls, c => c.StartsWith("RemoveFriend"));
             Find("riv", "Rival?");
+
+            // A manager that never fetched the list (as after a new log-in) lists the stored friends too after an add.
+            var manager = new FriendManager(Web<ISocialService>());
+            User[] listed = null;
+            Web<ISocialService>().AddFriend(new User { UserId = rival.UserId }, () => manager.AddFriend(new User { UserId = other.UserId }, () => manager.GetFriends(f => listed = f)));
+            Assert.True(RunUntil(() => listed != null));
+            Assert.Equal(new[] { "Other", "Rival" }, listed.Select(u => u.Name).OrderBy(n => n));
+            var removed = false;
+            new FriendManager(new Evolution.Webservice.Consumers.SocialDummyService(null)).RemoveFriend(new User { UserId = 1 }, () => removed = true);
+            Assert.True(removed);
         }
 
         [Fact]
