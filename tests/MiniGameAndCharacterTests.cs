@@ -97,7 +97,9 @@ namespace Tests
             LoadInventory();
             AddHats();
             var screen = FirstScene.Prefab("CreateAvatar");
-            foreach (var t in new[] { typeof(ScrollRect), typeof(HorizontalScrollSnap), typeof(SlotPickerViewController), typeof(BackButtonViewController) }) screen.AddComponent(t);
+            foreach (var t in new[] { typeof(ScrollRect), typeof(HorizontalScrollSnap), typeof(SlotPickerViewController), typeof(BackButtonViewController), typeof(ScrollSnapController) }) screen.AddComponent(t);
+            var ends = screen.GetComponent<ScrollSnapController>();
+            (ends.First, ends.Last, ends.ScrollSnap) = (new GameObject("First").AddComponent<Button>(), new GameObject("Last").AddComponent<Button>(), screen.GetComponent<HorizontalScrollSnap>());
             Character<PlayerCharacterViewController>().transform.SetParent(screen.transform, false);
             screen.GetComponent<ScrollRect>().content = FirstScene.Prefab("Content").GetComponent<RectTransform>();
             screen.GetComponent<ScrollRect>().content.SetParent(screen.transform, false);
@@ -112,9 +114,18 @@ namespace Tests
             picker.SetSlot("Hat");
             var snap = picker.GetComponent<HorizontalScrollSnap>();
             Assert.True(RunUntil(() => picker.GetComponent<ScrollRect>().content.GetComponentsInChildren<ItemView>().Length == 3));
+            ends = picker.GetComponent<ScrollSnapController>();
+            Assert.True(RunUntil(() => snap.ItemCount == 3));
+            ends.JumpToLast();
+            Assert.True(RunUntil(() => snap.Target == 2));
+            ends.JumpToFirst();
+            Assert.True(RunUntil(() => snap.Target == 0));
+            Assert.Equal((false, true), (ends.First.interactable, ends.Last.interactable));
             snap.Next();
             Assert.True(RunUntil(() => snap.Target == 1));
             Assert.Equal("Hat_02", ShownHat(picker.gameObject));
+            picker.GetComponent<ScrollRect>().horizontalNormalizedPosition = 0.4f;
+            Assert.True(RunUntil(() => picker.GetComponent<ScrollRect>().horizontalNormalizedPosition == 0.5f, 2));
             snap.Next();
             Assert.True(RunUntil(() => snap.Target == 2));
             Assert.True(picker.IsLocked);
@@ -138,7 +149,14 @@ namespace Tests
             Web<IUserAuthorization>().Login("player@example.com", "secret1", r => login = r);
             Assert.True(RunUntil(() => login == LoginResponse.Success));
             AddHats();
-            LoadInventory();
+            var late = Make<SlotPickerViewController>(p =>
+            {
+                p.gameObject.AddComponent<ScrollRect>().content = new GameObject("Content", typeof(RectTransform)).GetComponent<RectTransform>();
+                p.gameObject.AddComponent<HorizontalScrollSnap>();
+                (p.ItemPrefab, p.DefaultSlot) = (FirstScene.Prefab("Item", typeof(ItemView)), "Hat");
+            });
+            Assert.True(RunUntil(() => late.GetComponent<ScrollRect>().content.childCount == 3));
+            Assert.Equal("Hat_02", Service<IInventoryManager>().Inventory.GetSlot("Hat").Item.Path);
             Assert.Equal("Hat_02", ShownHat(Object.Instantiate(Character<PlayerCharacterViewController>())));
         }
     }

@@ -180,12 +180,11 @@ public class HorizontalScrollSnap : UIBehaviour, IEventSystemHandler, IBeginDrag
         float targetDelta = delta * tmpTarget;
         float delt = Mathf.Abs(targetDelta - currentNormalPos);
 
-        float t = 0f;
+        float t = Time.deltaTime;
 
-        while (t < FullSnapDuration * delt && !Draggin)
+        if (delt > 0f && !Draggin)
         {
-            t += Time.deltaTime;
-            float newdelata = Mathf.Lerp(currentNormalPos, targetDelta, t / FullSnapDuration);
+            float newdelata = Mathf.Lerp(currentNormalPos, targetDelta, t / (FullSnapDuration * delt));
             _scrollRect.horizontalNormalizedPosition = newdelata;
         }
 

@@ -21,18 +21,20 @@ public class ScrollSnapController : MonoBehaviour
     }
 
     /// <summary>
-    /// Reaching one end disables only that end's button; the opposite button keeps its previous
-    /// state. Any middle index re-enables both.
+    /// Reaching one end disables that end's button and enables the opposite one while there is
+    /// more than one item. Any middle index re-enables both.
     /// </summary>
     private void OnTargetChanged(int index)
     {
         if (index == 0)
         {
             First.interactable = false;
+            Last.interactable = ScrollSnap.ItemCount > 1;
         }
         else if (index == ScrollSnap.ItemCount - 1)
         {
             Last.interactable = false;
+            First.interactable = true;
         }
         else
         {

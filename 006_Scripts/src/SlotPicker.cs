@@ -55,16 +55,19 @@ public class SlotPickerViewController : MonoBehaviour
                 _playerInventory = itemInventory;
                 _playerInventory.ItemSlotChanged += OnItemSlotChanged;
                 popup.Kill();
+                SetSlot(DefaultSlot);
+                OnTargetChanged(_availableItems.FindIndex(x => x.Path == _itemSlot.Item.Path));
             });
         }
 
         var snap = GetComponent<HorizontalScrollSnap>();
         snap.TargetChanged += OnTargetChanged;
 
-        // SetSlot reads _playerInventory, so this only works if the inventory was set right away
-        // rather than in the callback.
+        // SetSlot reads _playerInventory, so without it the callback above builds the picker.
+        if (_playerInventory == null)
+            return;
         SetSlot(DefaultSlot);
-        OnTargetChanged(0);
+        OnTargetChanged(_availableItems.FindIndex(x => x.Path == _itemSlot.Item.Path));
     }
 
     public void OnDestroy()
