@@ -133,6 +133,9 @@ namespace Tests
             var radar = Make<RadarView>(r => r.Transform = r.GetComponent<RectTransform>());
             Make<RadarPopulator>(p => { p.Radar = radar; p.RadarItemPrefab = item.gameObject; });
             Assert.True(RunUntil(() => radar.Model.Count == 1));
+            var at = radar.Model[0].RectTransform.localPosition; // drawn at 360 - bearing: north right, east down
+            double north = radar.Model[0].Latitude - radar.CenterLatitude, east = (radar.Model[0].Longitude - radar.CenterLongitude) * Math.Cos(radar.CenterLatitude * Math.PI / 180);
+            Assert.InRange(Math.IEEERemainder(Math.Atan2(east, north) - Math.Atan2(-at.y, at.x), 2 * Math.PI), -0.05, 0.05);
             var card = Make<RadarOpponentViewController>(c => c.InstantiateAvatarView = Instantiator(c.gameObject, Avatar()));
             card.Model = ((RadarItemView)radar.Model[0]).Model;
             Assert.Equal("Neighbour", card.PlayerName);
@@ -497,13 +500,16 @@ namespace Tests
         public void MatchSummaryNextGameForfeitAndPlayAgain()
         {
             var rival = AcceptedMatch();
-            Manager.ChallengeUser(Opponent("Other").UserId);
+            var other = Opponent("Other");
+            Manager.ChallengeUser(other.UserId);
             Assert.True(RunUntil(() => Manager.GameSessions.Count == 2)); // the sessions' order is the challenges' order
             Manager.ChallengeUser(Opponent("Third").UserId); // two fresh challenges alike but for their ids
             Service<IInventoryManager>().GetInventory(_ => { });
             RoundScreens();
             MatchScreen();
             int id = OnlySession(rival.UserId).Id;
+            Game.GameSession = new BeerQuizSession(); // a match whose first category is not chosen yet has no rounds
+            var score = Make<ScoreViewController>();
             Game.GameSession = Manager.GetGameSession(id);
             var played = PlayOwnRound((i, correct) => correct);
             ScreenManager.Instance.ChangeScreen(UIScreen.InGame); // as the interstitial returns to the match
@@ -528,6 +534,7 @@ namespace Tests
                 next.GoToNextGame();
                 Assert.Equal(name, summary.Model.MyOpponentsName);
             }
+            Assert.Equal(played.UsersPoints, score.UserPoints);
 
             Find<ForfeitGameButtonBehaviour>().OnClick();
             Popup("Do you really want to give up this match?").OnOk();
@@ -537,7 +544,15 @@ namespace Tests
             Manager.RefreshNow(); // the server's Elo comes with the sync
             Popup("Player vs Rival\n\nYou lost. Elo: -16").OnOk();
             Assert.True(RunUntil(() => PopupManager.Instance.Current == null));
-            ScreenManager.Instance.ChangeScreen(UIScreen.MainMenu);
+            other.Reply(OnlySession(other.UserId).Id, false);
+            Manager.RefreshNow();
+            Assert.True(RunUntil(() => OnlySession(other.UserId).Status == BeerQuizSessionStatus.Rejected));
+            Game.GameSession = OnlySession(other.UserId); // the summary moves on to the turned-down match
+            Popup("").OnOk(); // its result
+            Find<PlayAgainButtonBehaviour>().OnClick();
+            Popup("Challenge this player again?").OnOk();
+            Assert.True(RunUntil(() => CurrentScreen == UIScreen.MainMenu && Manager.GameSessions.Values.Any(s => s.MyOpponentId == other.UserId && s.Status == BeerQuizSessionStatus.WaitingForAgreement)));
+            Game.GameSession = OnlySession(rival.UserId);
             EngineLoop.Frame();
             ScreenManager.Instance.ChangeScreen(UIScreen.InGame); // back into the lost match
             Popup("Player vs Rival\n\nYou lost. Elo: -16").OnOk();

@@ -63,10 +63,11 @@ public class PlayAgainButtonBehaviour : MonoBehaviour, IClickable
     }
 
     /// <summary>
-    /// Repeats the visibility rule from Awake for the new session.
+    /// Keeps the new session and repeats the visibility rule from Awake for it.
     /// </summary>
     private void OnGameSessionChanged(BeerQuizSession gameSession)
     {
+        _quizSession = gameSession;
         bool existingOpenSession = HasOpenSessionAgainstOpponent(gameSession.MyOpponentId);
         gameObject.SetActive(gameSession.IsOver && gameSession.Status != BeerQuizSessionStatus.Timeout && !existingOpenSession);
     }

@@ -110,13 +110,15 @@ public class RadarView : MonoBehaviour, IViewModel<List<IRadarItem>>, IPointerCl
   }
 
   /// <summary>
-  /// Returns the bearing from A to B in degrees in [0, 360], mirrored so it grows
-  /// counter-clockwise. Mathf.Sin and Mathf.Cos take radians.
+  /// Returns the bearing from A to B (given in degrees) in degrees in [0, 360], mirrored so it
+  /// grows counter-clockwise. Mathf.Sin and Mathf.Cos take radians.
   /// </summary>
   float GetAngleFromCoordinate(float latA, float longA, float latB, float longB)
   {
 
-    float longDiff = longB- longA;
+    float longDiff = (longB- longA) * Mathf.Deg2Rad;
+    latA *= Mathf.Deg2Rad;
+    latB *= Mathf.Deg2Rad;
     float y = Mathf.Sin(longDiff) * Mathf.Cos(latB);
     float x = Mathf.Cos(latA)*Mathf.Sin(latB) - Mathf.Sin(latA)*Mathf.Cos(latB)*Mathf.Cos(longDiff);
     float result = Mathf.Atan2(y, x);

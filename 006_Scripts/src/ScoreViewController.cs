@@ -52,7 +52,7 @@ public class ScoreViewController : MonoBehaviour, IViewModel<BeerQuizSession>
     private int GetOpponentPoints()
     {
         int points = 0;
-        foreach (BeerQuizRound round in Model.Rounds)
+        foreach (BeerQuizRound round in Model.Rounds ?? new BeerQuizRound[0])
         {
             if (round == null)
             {

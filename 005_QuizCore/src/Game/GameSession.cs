@@ -420,7 +420,7 @@ namespace QuizCore.Game
         public int GetFinalScore(bool opponentScore = false)
         {
             int tempScore = 0;
-            foreach (BeerQuizRound round in Rounds)
+            foreach (BeerQuizRound round in Rounds ?? new BeerQuizRound[0])
             {
                 if (round != null)
                 {
