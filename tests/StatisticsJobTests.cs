@@ -223,6 +223,15 @@ namespace Tests
             Assert.Equal(("Bavaria", "1 Player München 1016, 2 Rival Nürnberg 984", "1 München 1, 2 Nürnberg 0", $"{0.5f:P0}"), (lists.Title,
                 Texts<TopPlayerEntryView>(lists, p => $"{p.Position} {p.Name} {p.City} {p.Elo}"), Texts<TopCityEntryView>(top[1], c => $"{c.Position} {c.Name} {c.Value}"),
                 lists.GetComponentInChildren<CategoryStatsCellView>().Percent));
+
+            // A region without statistics yet, before any populator subscribed: nothing to show, no throw.
+            Make<RegionalStatsPopulator>(p => p.ViewModel = p.gameObject.AddComponent<RegionalMapStatsViewModel>()).ViewModel.Init(new Evolution.Ranking.RestModel.GetRegionalMapStatsResponse());
+            // Markers apart vertically keep their places even where their columns overlap; overlapping ones are moved apart.
+            var spread = Make<RectTransformRepositioner>();
+            var marks = new[] { Vector2.zero, new Vector2(50, -200), new Vector2(20, 10) }.Select(at => { var r = Make<RectTransform>(); r.anchoredPosition = at; return r; }).ToArray();
+            spread._rects.AddRange(marks);
+            EngineLoop.Frame();
+            Assert.Equal(new[] { Vector2.zero, new Vector2(50, -200), new Vector2(100, -80) }, marks.Select(r => r.anchoredPosition));
         }
     }
 }

@@ -36,8 +36,8 @@ public class RectTransformRepositioner : MonoBehaviour, IMarkerReposition
     {
         for(int i=0; i<_rects.Count; i++) {
             for(int j=i+1; j<_rects.Count; j++) {
-                if (_rects[i].rect.Overlaps(_rects[j].rect)) { //then fix it!
-                    Vector2 overlap = GetOverlap(_rects[i], _rects[j]);
+                Vector2 overlap = GetOverlap(_rects[i], _rects[j]);
+                if (overlap.x > 0 && overlap.y > 0) { //then fix it!
                     _rects[j].anchoredPosition += new Vector2(overlap.x, -overlap.y);    //set anchored position garantees that all childs are moved relatively also!
                 }
             }

@@ -44,13 +44,13 @@ public class RegionalStatsPopulator : MonoBehaviour
     // Model with null values can't do any harm...
     if (model == null)
     {
-      // A null model goes only to the first registered category's handlers. If none are
-      // registered, f.Value is null and the loop throws.
-      var f = this._handlers.FirstOrDefault();
-      foreach (var h in f.Value)
-      {
-        h.OnModelChanged(null);
-      }
+      // A null model goes to the selected category's handlers, if it has any.
+      List<IModelChangedHandler> f;
+      if (this._handlers.TryGetValue(category, out f))
+        foreach (var h in f)
+        {
+          h.OnModelChanged(null);
+        }
       
       return;
     }
