@@ -133,6 +133,15 @@ namespace Tests
             Assert.Null(PopupManager.Instance.Current);
             Assert.True(hint.activeSelf);
 
+            // The after-question tutorial, seen already: its exit commands run once and it listens to no question.
+            var rounds = new GameObject("Rounds").AddComponent<NextRoundTutorialTrigger>();
+            (rounds.PlayerPrefKey, rounds.OnExitTriggers) = ("MainMenuTutorial", new Command[] { exit });
+            hint.SetActive(false);
+            rounds.Execute();
+            Assert.True(hint.activeSelf);
+            foreach (var (type, name) in new[] { (typeof(QuestionViewController), "_questionOver"), (typeof(InGameViewController), "_nextQuestionClicked") })
+                Assert.DoesNotContain(rounds, ((System.Delegate)type.GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))?.GetInvocationList().Select(d => d.Target) ?? new object[0]);
+
             var help = new GameObject("Help").AddComponent<OpenTutorialPopup>();
             help.Prefab = PopupFactory.Instance.TutorialPrefab;
             help.DescKey = "FeatureNotAvailableYet";

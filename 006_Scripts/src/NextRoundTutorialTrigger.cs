@@ -10,8 +10,8 @@ public class NextRoundTutorialTrigger : InstantiateCustomTutorialPopup
         if (HasSeenTutorial())
         {
             Exit();
+            return;
         }
-        // Subscribes even when already seen, after running the exit commands.
         QuestionViewController.QuestionOver += OnCurrentQuestionOver;
         InGameViewController.NextQuestionClicked += OnNextQuestionClicked;
     }
