@@ -129,5 +129,17 @@ namespace Tests
             Assert.Equal("0", new LocalKeyValueStore("config", new JsonDotNetSerializer()).GetValue("SETTINGS", "EffectsVolume"));
             Assert.Equal(0f, audio.EffectsVolume);
         }
+
+        [Fact]
+        public void MirrorRectMirrorsAnchorsOnEitherAxis()
+        {
+            var mirror = new GameObject("Mirrored", typeof(RectTransform)).AddComponent<UIMirrorRect>();
+            (mirror.Transform.anchorMin, mirror.Transform.anchorMax) = (new Vector2(0.1f, 0.2f), new Vector2(0.3f, 0.6f));
+            mirror.Execute();
+            mirror.MirrorAlongAxis = UIMirrorRect.Axis.YAxis;
+            mirror.Execute();
+            var t = mirror.Transform;
+            Assert.Equal(new[] { 0.7f, 0.4f, 0.9f, 0.8f }, new[] { t.anchorMin.x, t.anchorMin.y, t.anchorMax.x, t.anchorMax.y }.Select(v => (float)System.Math.Round(v, 4)));
+        }
     }
 }

@@ -281,6 +281,8 @@ namespace Tests
             view.ContentContainer = Child(q, "Content").transform;
             view.SubmitButton = Child(q, "Submit");
             view.AnswerContainer = Child(q, "Answers").transform;
+            view.InteractiveBackgroundPrefab = Child(null, "Background");
+            Child(view.InteractiveBackgroundPrefab, "Layer");
             var overlay = Child(null, "OpponentPick", typeof(Text));
             var glasses = Part<QuestionViewBeerGlassesController>(q);
             view.AnswerViews = new[] { BeerAnswerMask.A, BeerAnswerMask.B, BeerAnswerMask.C, BeerAnswerMask.D }.Select(m =>
@@ -375,6 +377,13 @@ namespace Tests
             {
                 picture = picture ?? UnityEngine.Object.FindObjectsOfType<QuestionImageContentView>().SingleOrDefault(v => v.Model.Id == 502)?.Image;
                 if (i == 1) Manager.RefreshNow();
+                if (i == 2) // the last question's background is moved away
+                {
+                    var shown = UnityEngine.Object.FindObjectsOfType<QuestionViewController>().Last();
+                    var layer = shown.GetComponentsInChildren<Transform>().Single(t => t.name.StartsWith("Layer"));
+                    shown.StartCoroutine(shown.HideBackground());
+                    Assert.True(RunUntil(() => layer.localPosition.z == -5.5f, 3));
+                }
                 return i == 0 ? correct : i == 1 ? AllFour : (BeerAnswerMask?)null;
             });
             int expected = BeerQuestionHelper.GetMaxCorrectAnswers(round.Questions[0].AnswerMask);

@@ -201,9 +201,9 @@ public class QuestionViewController : MonoBehaviour, IViewModel<BeerQuestion>, I
         {
             while (PauseTime)
             {
-                // Pausing resets the start, so time spent paused is not counted; the elapsed time
-                // restarts from zero after a pause.
-                startTime = Time.realtimeSinceStartup;
+                // Pausing moves the start along, so time spent paused is not counted and the
+                // elapsed time goes on from where it stood.
+                startTime = Time.realtimeSinceStartup - _currentTime;
                 yield return null;
             }
 
@@ -242,6 +242,11 @@ public class QuestionViewController : MonoBehaviour, IViewModel<BeerQuestion>, I
     public void Awake()
     {
         TimeBar.Progress = this;
+        if (InteractiveBackgroundPrefab != null)
+        {
+            _bgController = Instantiate(InteractiveBackgroundPrefab);
+            _bgController.transform.SetParent(transform, false);
+        }
     }
 
     public IEnumerator Hide()
