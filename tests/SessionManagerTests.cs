@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Evolution;
 using Evolution.Implementations;
@@ -5,6 +6,7 @@ using Evolution.Interfaces;
 using Evolution.Webservice;
 using Evolution.Webservice.Consumers;
 using Evolution.Webservice.Enums;
+using Newtonsoft.Json;
 using QuizCore.Enums;
 using QuizCore.Game;
 using QuizCore.Webservice.Consumers;
@@ -85,6 +87,16 @@ namespace Tests
             var annas = Sync(anna, id);
             Assert.True(annas.IsMyTurn);
             Assert.Equal(3, annas.Rounds[0].OpponentsAnswers.Count);
+
+            // A saved session loads as it was saved, and its rounds equal the loaded ones.
+            var loaded = JsonConvert.DeserializeObject<BeerQuizSession>(JsonConvert.SerializeObject(annas));
+            Assert.Equal((0, false, annas.LastResponseTime), (loaded.CurrentRound, loaded.NeedsSynchronization, loaded.LastResponseTime));
+            Assert.True(loaded.Rounds[0].Equals(annas.Rounds[0]));
+            // The joiner's last round counts in the match result.
+            var last = new BeerQuizRound(5, "Kurioses", new[] { new BeerQuestion { Id = 1, AnswerMask = BeerAnswerMask.A } }, true) { UsersAnswers = new Dictionary<string, string> { { "1", "A" } } };
+            var joiner = new BeerQuizSession { CurrentRound = 5, Rounds = new BeerQuizRound[] { null, null, null, null, null, last } };
+            joiner.UpdateSessionState(0);
+            Assert.Equal(BeerQuizSessionStatus.Won, joiner.Status);
         }
     }
 }

@@ -2,6 +2,7 @@ using Evolution;
 using QuizCore.Enums;
 using QuizCore.Webservice.RestModels;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.Serialization;
 
 namespace QuizCore.Game
@@ -80,21 +81,26 @@ namespace QuizCore.Game
         }
 
         /// <summary>
-        /// Arrays and dictionaries are compared by reference, so two rounds holding equal but
-        /// separate answer maps or question arrays do not count as equal.
+        /// Answer maps are compared by their entries and question arrays by their question ids, so
+        /// a round rebuilt from an identical server response counts as equal.
         /// </summary>
         public bool Equals(BeerQuizRound other)
         {
             if (UserHasPlayed != other.UserHasPlayed) return false;
             if (IsOver != other.IsOver) return false;
             // Two rounds whose answer maps are both null pass this check.
-            if (UsersAnswers != other.UsersAnswers) return false;
-            if (OpponentsAnswers != other.OpponentsAnswers) return false;
-            if (Questions != other.Questions) return false;
+            if (!SameItems(UsersAnswers, other.UsersAnswers)) return false;
+            if (!SameItems(OpponentsAnswers, other.OpponentsAnswers)) return false;
+            if (!SameItems(Questions?.Select(q => q.Id), other.Questions?.Select(q => q.Id))) return false;
             if (UsersPoints != other.UsersPoints) return false;
             if (OpponentsPoints != other.OpponentsPoints) return false;
             if (Category != other.Category) return false;
             return true;
+        }
+
+        static bool SameItems<T>(IEnumerable<T> items, IEnumerable<T> others)
+        {
+            return items == null ? others == null : others != null && items.Count() == others.Count() && !items.Except(others).Any();
         }
 
         /// <summary>

@@ -316,10 +316,10 @@ namespace QuizCore.Game
             try
             {
                 // Fills in an empty answer for every question the user never answered in a round
-                // marked played but not over, so the scoring in UpdateSessionState counts them as
-                // unanswered instead of skipping the round's state. This runs after every JSON
-                // deserialization.
-                if (Rounds[CurrentRound].UserHasPlayed == true && Rounds[CurrentRound].IsOver == false)
+                // left mid-play (still the user's turn, marked played but not over), so the scoring
+                // in UpdateSessionState counts them as unanswered instead of skipping the round's
+                // state. A session in any other state is loaded as it was saved.
+                if (IsMyTurn && Rounds[CurrentRound].UserHasPlayed == true && Rounds[CurrentRound].IsOver == false)
                 {
                     if (Rounds[CurrentRound].IsMiniGame == false)
                     {
@@ -332,10 +332,10 @@ namespace QuizCore.Game
                             }
                         }
                     }
+                    // Recomputes turn, status and points with the current server time, and marks the
+                    // session for synchronization.
+                    UpdateSessionState(Singleton<GameServices>.Instance.GetService<IWebserviceManager>().GetUnixTime());
                 }
-                // Recomputes turn, status and points with the current server time, and marks the
-                // session for synchronization.
-                UpdateSessionState(Singleton<GameServices>.Instance.GetService<IWebserviceManager>().GetUnixTime());
             }
             catch (Exception exception)
             {
@@ -415,6 +415,10 @@ namespace QuizCore.Game
                     round.OpponentsPoints += tempPoints;
                 }
             }
+            // The joiner's last match result is decided again now that this round's question
+            // points are tallied (a mini-game round returned above with its points already in).
+            if (CurrentRound == MaxRoundsCount && !UserInitiatedChallenge)
+                Status = GetFinalScore() > GetFinalScore(true) ? BeerQuizSessionStatus.Won : GetFinalScore() == GetFinalScore(true) ? BeerQuizSessionStatus.Draw : BeerQuizSessionStatus.Lost;
         }
 
         public int GetFinalScore(bool opponentScore = false)
