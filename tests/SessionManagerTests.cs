@@ -10,6 +10,7 @@ using Newtonsoft.Json;
 using QuizCore.Enums;
 using QuizCore.Game;
 using QuizCore.Webservice.Consumers;
+using QuizCore.Webservice.RestModels;
 using UnityEngine;
 using Xunit;
 
@@ -97,6 +98,45 @@ namespace Tests
             var joiner = new BeerQuizSession { CurrentRound = 5, Rounds = new BeerQuizRound[] { null, null, null, null, null, last } };
             joiner.UpdateSessionState(0);
             Assert.Equal(BeerQuizSessionStatus.Won, joiner.Status);
+        }
+
+        [Fact]
+        public void FailedUploadOrFetchKeepsThePlayedRoundAndTheNextSyncSendsIt()
+        {
+            var anna = NewPlayer(Manager, "Anna", "KeyValueStore_");
+            var bernd = NewPlayer(NewManager(), "Bernd", "Bernd_");
+            var id = Challenge(anna, bernd);
+            Wait(cb => bernd.Sessions.RespondToRequest(id, true, cb));
+            Sync(bernd, id);
+            Server.Failing.Add("getallsessions");
+            Assert.False(Wait<bool>(cb => bernd.Sessions.Synchronize(cb)));
+            Server.Failing.Add("getsessionupdate");
+            Assert.Null(Wait<BeerQuizSession>(cb => bernd.Sessions.GetSessionUpdate(id, "en", cb)));
+            Server.Failing.Add("updatesessions");
+            Answer(bernd, id);
+            Assert.False(Wait<bool>(cb => bernd.Sessions.Synchronize(cb)));
+            var played = bernd.Sessions.GetGameSession(id);
+            Assert.True(played.NeedsSynchronization && played.Rounds[0].UsersAnswers.Count == 3);
+            Server.Failing.Clear();
+            Sync(bernd, id);
+            var annas = Sync(anna, id);
+            Assert.Equal(3, annas.Rounds[0].OpponentsAnswers.Count);
+            Assert.True(Wait<bool>(cb => new GameSessionService(anna.Web).BatchUpdateSessions(new GameSession[] { annas }, cb)));
+        }
+
+        [Fact]
+        public void FailedPictureDownloadEndsTheSyncAndIsReported()
+        {
+            var anna = NewPlayer(Manager, "Anna", "KeyValueStore_");
+            var bernd = NewPlayer(NewManager(), "Bernd", "Bernd_");
+            var id = Challenge(anna, bernd);
+            var failed = 0;
+            bernd.Sessions.DownloadFailed += () => failed++;
+            var offer = Sync(bernd, id).PotentialQuestions.Values.First();
+            offer[0] = new BeerQuestion(new BeerQuizGetQuestionResponse { Id = offer[0].Id, AnswerMask = "A", DataPath = "http://127.0.0.1:1/Pictures/gone.png" }); // nothing listens there
+            Sync(bernd, id);
+            Sync(bernd, id);
+            Assert.Equal(2, failed);
         }
     }
 }

@@ -24,6 +24,8 @@ namespace StubServer
         public string MinClientVersion = "1.0";
         /// <summary>Answers this many next requests with an empty body, unhandled (as a failing server does).</summary>
         public int EmptyReplies;
+        /// <summary>Answers these methods with a "Failed" error carrying no data (as a failing server does).</summary>
+        public readonly HashSet<string> Failing = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         /// <summary>Ends every login session, as the server's session timeout does.</summary>
         public void EndSessions() { lock (_lock) _logins.Clear(); }
         /// <summary>The requests received so far (last 10000), each as "method jsonstring".</summary>
@@ -119,6 +121,7 @@ namespace StubServer
                     return Err(3, "PlayerNotLoggedInOrTimeout");
                 r.Caller = u;
             }
+            if (Failing.Contains(r.Method)) return Err(-1, "Failed");
             try { return h(r); }
             catch (Exception e) { Console.Error.WriteLine($"GameServer {r.Method}: {e}"); return Err(-1, "Failed"); }
         }

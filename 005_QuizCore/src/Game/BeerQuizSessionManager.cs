@@ -228,10 +228,11 @@ namespace QuizCore.Game
 							_localization.Language.GetTwoLetterISOLanguageName(),
 							(response) =>
 							{
-								var gamesession = new BeerQuizSession(response);
+								// An error reply (null response) is handed on as null.
+								var gamesession = response != null ? new BeerQuizSession(response) : null;
 								// The stored session is replaced only when the server copy
 								// differs, so an equal copy keeps the existing object.
-								if (!GetGameSession(sessionId).Equals(gamesession))
+								if (gamesession != null && !GetGameSession(sessionId).Equals(gamesession))
 								{
 									_gameSessions[sessionId] = gamesession;
 								}
@@ -249,8 +250,8 @@ namespace QuizCore.Game
 					_localization.Language.GetTwoLetterISOLanguageName(),
 					(response) =>
 					{
-						var gamesession = new BeerQuizSession(response);
-						if (!GetGameSession(sessionId).Equals(gamesession))
+						var gamesession = response != null ? new BeerQuizSession(response) : null;
+						if (gamesession != null && !GetGameSession(sessionId).Equals(gamesession))
 						{
 							_gameSessions[sessionId] = gamesession;
 							// Downloads cover every session, not only this one; the callback waits
@@ -317,17 +318,31 @@ namespace QuizCore.Game
 			BeerQuizSession[] playedSessions = GameSessions.Where(session => session.Value.NeedsSynchronization).Select(pair => pair.Value).ToArray();
 			_service.BatchUpdateSessions(playedSessions, (success) =>
 			{
-				// Flags are cleared whether or not the upload succeeded, but the local repository
-				// is cleared only on success, so a failed upload stays in storage and is reloaded
-				// by Initialize on a later start.
+				// A failed upload ends the synchronization here: the played sessions keep their
+				// flags and stay in the repository, and no server copy replaces them, so the next
+				// Synchronize sends them again.
+				if (!success)
+				{
+					if (callBack != null)
+						callBack(false);
+					_isSynchronizing = false;
+					return;
+				}
 				foreach (var session in playedSessions)
 				{
 					session.NeedsSynchronization = false;
 				}
-				if(success)
-					_repo.Clear();
+				_repo.Clear();
 				_service.GetAllGameSessions((responses) =>
 				{
+					// A failed fetch (null) ends the synchronization and keeps the local sessions.
+					if (responses == null)
+					{
+						if (callBack != null)
+							callBack(false);
+						_isSynchronizing = false;
+						return;
+					}
 					var response = new List<GameSessionResponse>();
 					response.AddRange(responses);
 
@@ -377,18 +392,26 @@ namespace QuizCore.Game
 		{
 			foreach (var req in requiredDownloads)
 			{
-				// Downloads run one after another; each waits only for Loaded before the next
-				// starts.
+				// Downloads run one after another; each waits for its outcome (loaded, failed or
+				// no disk space) before the next starts.
 				bool downloadCompleted = false;
 				ICachedData cachedData = req.Data;
 				var url = req.DataPath;
 
 				void completed() => downloadCompleted = true;
+				// A failed download ends the wait too and is reported to the manager's subscribers.
 				void failed()
 				{
 					Debug.Log("Failed to download " + url);
+					downloadCompleted = true;
+					OnDownloadFailed(_downloadFailed);
 				}
-				void space() => Debug.Log("Insufficient space to download " + url);
+				void space()
+				{
+					Debug.Log("Insufficient space to download " + url);
+					downloadCompleted = true;
+					OnDownloadFailed(_insufficientDiskSpace);
+				}
 
 				// Handlers are attached before the download starts so a Loaded raised at once is
 				// not missed.
@@ -401,6 +424,9 @@ namespace QuizCore.Game
 				{
 					yield return null;
 				}
+				cachedData.Loaded -= completed;
+				cachedData.DownloadFailed -= failed;
+				cachedData.InsufficentDiskSpace -= space;
 			}
 		}
 

@@ -162,9 +162,8 @@ namespace QuizCore.Webservice.Consumers
                 WSResponse response = JsonConvert.DeserializeObject<WSResponse>(jsonStr);
 
                 GetAllGameSessionsResponse sessionsResponse = JsonConvert.DeserializeObject<GetAllGameSessionsResponse>(JsonConvert.SerializeObject(response.data));
-                // Throws inside the handler if data is missing, because Sessions is read from a
-                // null response.
-                callback?.Invoke(sessionsResponse.Sessions);
+                // A reply without data (an error) hands null to the callback.
+                callback?.Invoke(sessionsResponse?.Sessions);
             }, false);
         }
 
@@ -227,12 +226,12 @@ namespace QuizCore.Webservice.Consumers
             UpdateSessionRequest request = new UpdateSessionRequest { GameSession = (BeerQuizSession)session };
             string json = JsonConvert.SerializeObject(request);
 
-            // Sent with Post rather than Consume. The callback always receives true, and the reply
-            // body is never read.
+            // Sent with Post rather than Consume. The callback receives whether the reply's code
+            // is OK.
             _manager.Post("updatesession", json,
                 jsonStr =>
                 {
-                    callback?.Invoke(true);
+                    callback?.Invoke(JsonConvert.DeserializeObject<WSResponse>(jsonStr).code == StatusCode.StatusCodeOk);
                 }, true);
         }
         public void BatchUpdateSessions(GameSession[] sessions, Action<bool> callback)
@@ -244,15 +243,14 @@ namespace QuizCore.Webservice.Consumers
                 return;
             }
 
-            // An array cast only works if the runtime array really is a BeerQuizSession[]. A
-            // GameSession[] holding BeerQuizSession items still throws.
-            BatchUpdateSessionRequest request = new BatchUpdateSessionRequest { GameSessions = (BeerQuizSession[])sessions };
+            // Each item is cast, so any GameSession[] holding BeerQuizSession items is sent.
+            BatchUpdateSessionRequest request = new BatchUpdateSessionRequest { GameSessions = Array.ConvertAll(sessions, s => (BeerQuizSession)s) };
             string json = JsonConvert.SerializeObject(request);
 
             _manager.Post("updatesessions", json,
                 jsonStr =>
                 {
-                    callback?.Invoke(true);
+                    callback?.Invoke(JsonConvert.DeserializeObject<WSResponse>(jsonStr).code == StatusCode.StatusCodeOk);
                 }, true);
         }
 
