@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Types;
 using Evolution.Interfaces;
+using Evolution.Ranking;
 using Evolution.Social;
 using Evolution.UI.Popup;
 using Evolution.Webservice.Enums;
@@ -53,6 +54,9 @@ namespace Tests
             Assert.True(RunUntil(() => PopupManager.Instance.Current is MiniGameHighscoreViewController));
             var row = ((Component)PopupManager.Instance.Current).GetComponentInChildren<HighscoreEntryViewController>();
             Assert.Equal(("Player", "1", "00:01"), (row.PlayerName, row.Position, row.FormattedScore));
+            var rank = 0;
+            Web<IRankingService>().UpdateMinigameScore(2, "Balance", r => rank = r);
+            Assert.True(RunUntil(() => rank == 1)); // a caller that asks learns the new rank
         }
 
         class EloCondition : UnlockCondition
