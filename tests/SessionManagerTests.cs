@@ -106,6 +106,9 @@ namespace Tests
             var anna = NewPlayer(Manager, "Anna", "KeyValueStore_");
             var bernd = NewPlayer(NewManager(), "Bernd", "Bernd_");
             var id = Challenge(anna, bernd);
+            Server.Failing.Add("replychallengerequest");
+            Wait(cb => bernd.Sessions.RespondToRequest(id, true, cb));
+            Server.Failing.Clear();
             Wait(cb => bernd.Sessions.RespondToRequest(id, true, cb));
             Sync(bernd, id);
             Server.Failing.Add("getallsessions");

@@ -112,7 +112,9 @@ namespace QuizCore.Game
 					if (callback != null)
 						callback();
 					// The callback runs before the session is stored and SessionsChanged fires, so
-					// it sees the old entry.
+					// it sees the old entry. A failed reply (null) changes nothing.
+					if (gamesession == null)
+						return;
 					if(!_gameSessions.ContainsKey(gamesession.Id))
 						_gameSessions.Add(gamesession.Id, (BeerQuizSession)gamesession);
 					else

@@ -212,8 +212,8 @@ namespace QuizCore.Webservice.Consumers
                 GameSessionResponse gameSessionResponse = JsonConvert.DeserializeObject<GameSessionResponse>(JsonConvert.SerializeObject(response.data));
 
                 // The reply is wrapped in a BeerQuizSession whether the challenge was accepted or
-                // declined.
-                BeerQuizSession s = new BeerQuizSession(gameSessionResponse);
+                // declined; a reply without data (an error) hands null to the callback.
+                BeerQuizSession s = gameSessionResponse != null ? new BeerQuizSession(gameSessionResponse) : null;
                 callback?.Invoke(s);
             }, true);
         }
