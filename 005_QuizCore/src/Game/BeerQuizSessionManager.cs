@@ -231,10 +231,16 @@ namespace QuizCore.Game
 							(response) =>
 							{
 								// An error reply (null response) is handed on as null.
-								var gamesession = response != null ? new BeerQuizSession(response) : null;
+								if (response == null)
+								{
+									if(callback != null)
+										callback(null);
+									return;
+								}
+								var gamesession = new BeerQuizSession(response);
 								// The stored session is replaced only when the server copy
 								// differs, so an equal copy keeps the existing object.
-								if (gamesession != null && !GetGameSession(sessionId).Equals(gamesession))
+								if (!GetGameSession(sessionId).Equals(gamesession))
 								{
 									_gameSessions[sessionId] = gamesession;
 								}
@@ -252,8 +258,14 @@ namespace QuizCore.Game
 					_localization.Language.GetTwoLetterISOLanguageName(),
 					(response) =>
 					{
-						var gamesession = response != null ? new BeerQuizSession(response) : null;
-						if (gamesession != null && !GetGameSession(sessionId).Equals(gamesession))
+						if (response == null)
+						{
+							if(callback != null)
+								callback(null);
+							return;
+						}
+						var gamesession = new BeerQuizSession(response);
+						if (!GetGameSession(sessionId).Equals(gamesession))
 						{
 							_gameSessions[sessionId] = gamesession;
 							// Downloads cover every session, not only this one; the callback waits
