@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Evolution;
 using Evolution.Implementations;
@@ -5,9 +6,11 @@ using Evolution.Interfaces;
 using Evolution.Webservice;
 using Evolution.Webservice.Consumers;
 using Evolution.Webservice.Enums;
+using Newtonsoft.Json;
 using QuizCore.Enums;
 using QuizCore.Game;
 using QuizCore.Webservice.Consumers;
+using QuizCore.Webservice.RestModels;
 using UnityEngine;
 using Xunit;
 
@@ -85,6 +88,58 @@ namespace Tests
             var annas = Sync(anna, id);
             Assert.True(annas.IsMyTurn);
             Assert.Equal(3, annas.Rounds[0].OpponentsAnswers.Count);
+
+            // A saved session loads as it was saved, and its rounds equal the loaded ones.
+            var loaded = JsonConvert.DeserializeObject<BeerQuizSession>(JsonConvert.SerializeObject(annas));
+            Assert.Equal((0, false, annas.LastResponseTime), (loaded.CurrentRound, loaded.NeedsSynchronization, loaded.LastResponseTime));
+            Assert.True(loaded.Rounds[0].Equals(annas.Rounds[0]));
+            // The joiner's last round counts in the match result.
+            var last = new BeerQuizRound(5, "Kurioses", new[] { new BeerQuestion { Id = 1, AnswerMask = BeerAnswerMask.A } }, true) { UsersAnswers = new Dictionary<string, string> { { "1", "A" } } };
+            var joiner = new BeerQuizSession { CurrentRound = 5, Rounds = new BeerQuizRound[] { null, null, null, null, null, last } };
+            joiner.UpdateSessionState(0);
+            Assert.Equal(BeerQuizSessionStatus.Won, joiner.Status);
+        }
+
+        [Fact]
+        public void FailedUploadOrFetchKeepsThePlayedRoundAndTheNextSyncSendsIt()
+        {
+            var anna = NewPlayer(Manager, "Anna", "KeyValueStore_");
+            var bernd = NewPlayer(NewManager(), "Bernd", "Bernd_");
+            var id = Challenge(anna, bernd);
+            Server.Failing.Add("replychallengerequest");
+            Wait(cb => bernd.Sessions.RespondToRequest(id, true, cb));
+            Server.Failing.Clear();
+            Wait(cb => bernd.Sessions.RespondToRequest(id, true, cb));
+            Sync(bernd, id);
+            Server.Failing.Add("getallsessions");
+            Assert.False(Wait<bool>(cb => bernd.Sessions.Synchronize(cb)));
+            Server.Failing.Add("getsessionupdate");
+            Assert.Null(Wait<BeerQuizSession>(cb => bernd.Sessions.GetSessionUpdate(id, "en", cb)));
+            Server.Failing.Add("updatesessions");
+            Answer(bernd, id);
+            Assert.False(Wait<bool>(cb => bernd.Sessions.Synchronize(cb)));
+            var played = bernd.Sessions.GetGameSession(id);
+            Assert.True(played.NeedsSynchronization && played.Rounds[0].UsersAnswers.Count == 3);
+            Server.Failing.Clear();
+            Sync(bernd, id);
+            var annas = Sync(anna, id);
+            Assert.Equal(3, annas.Rounds[0].OpponentsAnswers.Count);
+            Assert.True(Wait<bool>(cb => new GameSessionService(anna.Web).BatchUpdateSessions(new GameSession[] { annas }, cb)));
+        }
+
+        [Fact]
+        public void FailedPictureDownloadEndsTheSyncAndIsReported()
+        {
+            var anna = NewPlayer(Manager, "Anna", "KeyValueStore_");
+            var bernd = NewPlayer(NewManager(), "Bernd", "Bernd_");
+            var id = Challenge(anna, bernd);
+            var failed = 0;
+            bernd.Sessions.DownloadFailed += () => failed++;
+            var offer = Sync(bernd, id).PotentialQuestions.Values.First();
+            offer[0] = new BeerQuestion(new BeerQuizGetQuestionResponse { Id = offer[0].Id, AnswerMask = "A", DataPath = "http://127.0.0.1:1/Pictures/gone.png" }); // nothing listens there
+            Sync(bernd, id);
+            Sync(bernd, id);
+            Assert.Equal(2, failed);
         }
 
         [Fact]

@@ -112,7 +112,9 @@ namespace QuizCore.Game
 					if (callback != null)
 						callback();
 					// The callback runs before the session is stored and SessionsChanged fires, so
-					// it sees the old entry.
+					// it sees the old entry. A failed reply (null) changes nothing.
+					if (gamesession == null)
+						return;
 					if(!_gameSessions.ContainsKey(gamesession.Id))
 						_gameSessions.Add(gamesession.Id, (BeerQuizSession)gamesession);
 					else
@@ -228,6 +230,13 @@ namespace QuizCore.Game
 							_localization.Language.GetTwoLetterISOLanguageName(),
 							(response) =>
 							{
+								// An error reply (null response) is handed on as null.
+								if (response == null)
+								{
+									if(callback != null)
+										callback(null);
+									return;
+								}
 								var gamesession = new BeerQuizSession(response);
 								// The stored session is replaced only when the server copy
 								// differs, so an equal copy keeps the existing object.
@@ -249,6 +258,12 @@ namespace QuizCore.Game
 					_localization.Language.GetTwoLetterISOLanguageName(),
 					(response) =>
 					{
+						if (response == null)
+						{
+							if(callback != null)
+								callback(null);
+							return;
+						}
 						var gamesession = new BeerQuizSession(response);
 						if (!GetGameSession(sessionId).Equals(gamesession))
 						{
@@ -317,17 +332,31 @@ namespace QuizCore.Game
 			BeerQuizSession[] playedSessions = GameSessions.Where(session => session.Value.NeedsSynchronization).Select(pair => pair.Value).ToArray();
 			_service.BatchUpdateSessions(playedSessions, (success) =>
 			{
-				// Flags are cleared whether or not the upload succeeded, but the local repository
-				// is cleared only on success, so a failed upload stays in storage and is reloaded
-				// by Initialize on a later start.
+				// A failed upload ends the synchronization here: the played sessions keep their
+				// flags and stay in the repository, and no server copy replaces them, so the next
+				// Synchronize sends them again.
+				if (!success)
+				{
+					if (callBack != null)
+						callBack(false);
+					_isSynchronizing = false;
+					return;
+				}
 				foreach (var session in playedSessions)
 				{
 					session.NeedsSynchronization = false;
 				}
-				if(success)
-					_repo.Clear();
+				_repo.Clear();
 				_service.GetAllGameSessions((responses) =>
 				{
+					// A failed fetch (null) ends the synchronization and keeps the local sessions.
+					if (responses == null)
+					{
+						if (callBack != null)
+							callBack(false);
+						_isSynchronizing = false;
+						return;
+					}
 					var response = new List<GameSessionResponse>();
 					response.AddRange(responses);
 
@@ -377,18 +406,26 @@ namespace QuizCore.Game
 		{
 			foreach (var req in requiredDownloads)
 			{
-				// Downloads run one after another; each waits only for Loaded before the next
-				// starts.
+				// Downloads run one after another; each waits for its outcome (loaded, failed or
+				// no disk space) before the next starts.
 				bool downloadCompleted = false;
 				ICachedData cachedData = req.Data;
 				var url = req.DataPath;
 
 				void completed() => downloadCompleted = true;
+				// A failed download ends the wait too and is reported to the manager's subscribers.
 				void failed()
 				{
 					Debug.Log("Failed to download " + url);
+					downloadCompleted = true;
+					OnDownloadFailed(_downloadFailed);
 				}
-				void space() => Debug.Log("Insufficient space to download " + url);
+				void space()
+				{
+					Debug.Log("Insufficient space to download " + url);
+					downloadCompleted = true;
+					OnDownloadFailed(_insufficientDiskSpace);
+				}
 
 				// Handlers are attached before the download starts so a Loaded raised at once is
 				// not missed.
@@ -401,6 +438,9 @@ namespace QuizCore.Game
 				{
 					yield return null;
 				}
+				cachedData.Loaded -= completed;
+				cachedData.DownloadFailed -= failed;
+				cachedData.InsufficentDiskSpace -= space;
 			}
 		}
 
