@@ -87,14 +87,14 @@ public class FindFriendViewController : MonoBehaviour, IViewModel<List<User>>
         {
             
             // A null result shows the "none found" text and keeps the previous rows. An empty
-            // array clears the rows without showing the text.
+            // array clears the rows and shows the text.
             if (users == null)
             {
                 NoFriendsFoundText.SetActive(true);
             }
             else
             {
-                NoFriendsFoundText.SetActive(false);
+                NoFriendsFoundText.SetActive(users.Length == 0);
                 Model = users.ToList();
             }
             ActivityIndicator.SetActive(false);
