@@ -13,7 +13,7 @@ namespace Assets.Scripts.Misc
         // The following constants may be changed without breaking existing hashes.
         const int SaltByteSize = 24;
         const int HashByteSize = 24;
-        const int Iterations = 1000; //Increase at will...
+        const int Iterations = 1300000; //Increase at will...
 
         // These constants define the encoding and may not be changed.
         const char Delimiter = ':';
