@@ -101,7 +101,7 @@ namespace QuizCore.Game
         /// </summary>
         public static bool AnyAnswersWereIncorrect(BeerAnswerMask correctAnswerMask, BeerAnswerMask givenAnswers)
         {
-            var incorrectAnswers = (BeerAnswerMask)(~correctAnswerMask);
+            var incorrectAnswers = ~correctAnswerMask;
             return givenAnswers == BeerAnswerMask.None || (incorrectAnswers & givenAnswers) != BeerAnswerMask.None;
         }
 
