@@ -49,11 +49,11 @@ namespace QuizCore.CharacterCreator
         /// The handler is copied to a local first, so unsubscribing concurrently cannot null it
         /// between the check and the call.
         /// </summary>
-        protected virtual void OnItemSlotChanged(ItemSlot arg1, Item arg2)
+        protected virtual void OnItemSlotChanged(ItemSlot slot, Item item)
         {
             Action<ItemSlot, Item> handler = _itemSlotChanged;
              if (handler != null) 
-                handler(arg1,arg2);
+                handler(slot,item);
         }
 
         public string GetJson()
@@ -75,9 +75,9 @@ namespace QuizCore.CharacterCreator
 
         public override string ToString()
         {
-            var x = "[ItemInventory]";
-            Slots.ForEach(slot => x = x + slot + "\n");
-            return x;
+            var text = "[ItemInventory]";
+            Slots.ForEach(slot => text = text + slot + "\n");
+            return text;
         }
 
         public event Action<ItemSlot, Item> ItemSlotChanged
