@@ -41,8 +41,7 @@ namespace QuizCore.CharacterCreator
 
         public ItemSlot GetSlot(string name)
         {
-            var slot = Slots.Find(x => x.Name == name);
-            return slot;
+            return Slots.Find(x => x.Name == name);
         }
 
         /// <summary>
