@@ -251,12 +251,12 @@ namespace QuizCore.CharacterCreator
         public List<Item> GetAllItems()
         {
             var items = new List<Item>();
-            foreach (Slots slots in Enum.GetValues(typeof(Slots)))
+            foreach (Slots slot in Enum.GetValues(typeof(Slots)))
             {
-                if (slots == Slots.All)
+                if (slot == Slots.All)
                     continue;
 
-                items.AddRange(GetAllItems(slots));
+                items.AddRange(GetAllItems(slot));
             }
 
             return items;
