@@ -217,9 +217,9 @@ namespace QuizCore.Game
 				Debug.Log("Session " + sessionId + " needs synchronizing");
 
 				if(synchComepleted == null)
-					synchComepleted = (b) =>
+					synchComepleted = (success) =>
 					{
-						if(!b)
+						if(!success)
 						{
 							if(callback != null)
 								callback(null);
