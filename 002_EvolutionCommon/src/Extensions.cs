@@ -11,7 +11,7 @@ namespace Evolution.Common
         /// <summary>
         /// Reads two bytes, the first the high one, as JPEG headers store their lengths.
         /// </summary>
-        public static short ReadLittleEndianInt16(BinaryReader reader)
+        public static short ReadBigEndianInt16(BinaryReader reader)
         {
             var bytes = reader.ReadBytes(2);
             if (bytes.Length < 2)

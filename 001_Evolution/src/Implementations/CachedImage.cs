@@ -76,14 +76,14 @@ namespace Evolution.Implementations {
                 while (reader.ReadByte() == 0xFF)
                 {
                     byte marker = reader.ReadByte();
-                    short chunkLength = Extensions.ReadLittleEndianInt16(reader);
+                    short chunkLength = Extensions.ReadBigEndianInt16(reader);
 
                     if (marker == 0xC0)
                     {
                         // Skips the sample precision byte that comes before height and width.
                         reader.ReadByte();
-                        int height = Extensions.ReadLittleEndianInt16(reader);
-                        int width = Extensions.ReadLittleEndianInt16(reader);
+                        int height = Extensions.ReadBigEndianInt16(reader);
+                        int width = Extensions.ReadBigEndianInt16(reader);
                         return new Vector2(width, height);
                     }
 
