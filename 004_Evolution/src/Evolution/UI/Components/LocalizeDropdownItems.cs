@@ -29,10 +29,10 @@ namespace Evolution.UI.Components
 
         private void GetKeys()
         {
-            var l = _dropdown.options;
-            for (var i = 0; i < l.Count; i++)
+            var options = _dropdown.options;
+            for (var i = 0; i < options.Count; i++)
             {
-                _keys[i] = l[i].text;
+                _keys[i] = options[i].text;
             }
         }
 
@@ -44,10 +44,10 @@ namespace Evolution.UI.Components
 
         private void Localize()
         {
-            var l = _dropdown.options;
-            for (var i = 0; i < l.Count; i++)
+            var options = _dropdown.options;
+            for (var i = 0; i < options.Count; i++)
             {
-                l[i].text = _localization.GetText(_keys[i]);
+                options[i].text = _localization.GetText(_keys[i]);
             }
 
             // The caption is set explicitly because changing option texts does not refresh the
