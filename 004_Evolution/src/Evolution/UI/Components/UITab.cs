@@ -70,16 +70,16 @@ namespace Evolution.UI.Components
         /// That Child Index is return!
         /// If parent is not contain target also Return is minus Value!
         /// </summary>
-        /// <param name="t">Parent of Children in Hierarchy</param>
+        /// <param name="parent">Parent of Children in Hierarchy</param>
         /// <param name="toFind">Find Target GameObject</param>
         /// <returns>If parent is not contain target also Return is minus Value</returns>
-        private int GetSiblingIndexRelativeTo(Transform t, Transform toFind)
+        private int GetSiblingIndexRelativeTo(Transform parent, Transform toFind)
         {
             // Checks each direct child of the bar and returns the one that is the target or
             // contains it.
-            for (var i = 0; i < t.childCount; i++)
+            for (var i = 0; i < parent.childCount; i++)
             {
-                var child = t.GetChild(i);
+                var child = parent.GetChild(i);
 
                 if (child == toFind)
                     return i;
