@@ -35,9 +35,9 @@ namespace Evolution.UI
             {
                 // A 100 px downward drag on a 1000 px screen at Speed 0.5 lowers both anchors by
                 // 0.05.
-                var scaleFactor = eventData.delta.y;
-                Center.anchorMin = new Vector2(Center.anchorMin.x, Mathf.Clamp01(Center.anchorMin.y + scaleFactor / Screen.height * Speed));
-                Center.anchorMax = new Vector2(Center.anchorMax.x, Mathf.Clamp01(Center.anchorMax.y + scaleFactor / Screen.height * Speed));
+                var delta = eventData.delta.y;
+                Center.anchorMin = new Vector2(Center.anchorMin.x, Mathf.Clamp01(Center.anchorMin.y + delta / Screen.height * Speed));
+                Center.anchorMax = new Vector2(Center.anchorMax.x, Mathf.Clamp01(Center.anchorMax.y + delta / Screen.height * Speed));
                 _normalizedPosY = 1 - Center.anchorMin.y;
                 // With threshold 0.75, an anchorMin.y of 0.375 gives 0.5.
                 NormalizedLength = 1 - Mathf.InverseLerp(0, threshold, Center.anchorMin.y);
