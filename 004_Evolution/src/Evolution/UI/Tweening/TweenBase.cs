@@ -78,11 +78,11 @@ namespace Evolution.UI.Tweening
         {
             // Fraction of the tween per frame: with a Duration of 2 and a deltaTime of 0.016, it
             // is 0.008. A Duration of 0 finishes in one frame.
-            float progress = Time.deltaTime/(Duration/1.0f);
+            float step = Time.deltaTime/(Duration/1.0f);
 
             if (_isPlayingForwards && _progress < 1.0f)
             {
-                _progress += progress;
+                _progress += step;
                 // The clamp keeps SampleTo within 0..1. Once at the end, the branch stops running,
                 // so completion fires once per arrival.
                 _progress = Mathf.Min(_progress, 1.0f);
@@ -94,7 +94,7 @@ namespace Evolution.UI.Tweening
             }
             else if (!_isPlayingForwards && _progress > 0.0f)
             {
-                _progress -= progress;
+                _progress -= step;
                 _progress = Mathf.Max(_progress, 0.0f);
                 SampleTo(_progress);
 
