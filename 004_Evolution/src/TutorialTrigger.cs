@@ -43,14 +43,14 @@ public abstract class TutorialTrigger : MonoCommand
     public override void Invoke(object args = null)
     {
         if (OnStartTriggers != null)
-            foreach (var t in OnStartTriggers)
-                t.Invoke();
+            foreach (var command in OnStartTriggers)
+                command.Invoke();
     }
 
     protected virtual void Exit()
     {
         // Unlike the start list, a null exit list throws here.
-        foreach (var t in OnExitTriggers)
-            t.Invoke();
+        foreach (var command in OnExitTriggers)
+            command.Invoke();
     }
 }
