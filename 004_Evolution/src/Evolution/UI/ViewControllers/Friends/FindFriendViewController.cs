@@ -55,17 +55,17 @@ namespace Evolution.UI.ViewControllers.Friends
 
         private void PopulateView(List<User> value)
         {
-            var childs = ListTransform.childCount;
+            var childCount = ListTransform.childCount;
             // Destroy takes effect at the end of the frame, so the old cells are still children
             // while the new ones are added.
-            for (var i = childs - 1; i >= 0; i--)
+            for (var i = childCount - 1; i >= 0; i--)
             {
                 Destroy(ListTransform.GetChild(i).gameObject);
             }
 
-            foreach (var rankingUserInfo in value)
+            foreach (var user in value)
             {
-                CreateFrindListItem(rankingUserInfo);
+                CreateFrindListItem(user);
             }
         }
 
