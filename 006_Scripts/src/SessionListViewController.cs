@@ -77,24 +77,24 @@ public class SessionListViewController : MonoBehaviour, IViewModel<List<BeerQuiz
         }
 
         //cache for lookup in new list
-        var newList = new Dictionary<int, BeerQuizSession>();
+        var idToSession = new Dictionary<int, BeerQuizSession>();
         foreach (BeerQuizSession session in newSessions)
         {
-            newList.Add(session.Id, session);
+            idToSession.Add(session.Id, session);
         }
 
 
-        List<int> remove = new List<int>();
+        List<int> sessionsToRemove = new List<int>();
         //handle removed items
         foreach (BeerQuizSession oldSession in oldSessions)
         {
-            if (!newList.ContainsKey(oldSession.Id))
+            if (!idToSession.ContainsKey(oldSession.Id))
             {
-                remove.Add(oldSession.Id);
+                sessionsToRemove.Add(oldSession.Id);
             }
         }
 
-        foreach (int id in remove)
+        foreach (int id in sessionsToRemove)
         {
             SessionListButton sessionListButton = _sessionToGameObject[id];
             // Removal is collected first so the dictionary is not changed while walking the old

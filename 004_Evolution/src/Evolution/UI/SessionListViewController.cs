@@ -65,10 +65,10 @@ namespace Evolution.UI
 
             //Remove
             Dictionary<int, GameSession<T>> idToSession = new Dictionary<int, GameSession<T>>();
-            foreach (GameSession<T> x in newSessions)
+            foreach (GameSession<T> session in newSessions)
             {
                 // Dictionary.Add throws if newSessions holds the same Id twice.
-                idToSession.Add(x.Id, x);
+                idToSession.Add(session.Id, session);
             }
 
             List<int> sessionsToRemove = new List<int>();
@@ -81,8 +81,8 @@ namespace Evolution.UI
 
             foreach (int id in sessionsToRemove)
             {
-                SessionListButton<T> go = _sessionToGameObject[id];
-                UnityEngine.Object.Destroy(go.gameObject);
+                SessionListButton<T> sessionListButton = _sessionToGameObject[id];
+                UnityEngine.Object.Destroy(sessionListButton.gameObject);
                 // Destroy takes effect at the end of the frame, but the entry is dropped now. A
                 // session that returns later gets a new button.
                 _sessionToGameObject.Remove(id);
@@ -120,19 +120,19 @@ namespace Evolution.UI
 
         private void DebugList(IEnumerable<GameSession<T>> newSessions, IEnumerable<GameSession<T>> oldSessions)
         {
-            string old = "";
-            foreach (GameSession<T> x in oldSessions)
+            string oldIds = "";
+            foreach (GameSession<T> session in oldSessions)
             {
-                old += x.Id + ", ";
+                oldIds += session.Id + ", ";
             }
-            string newS = "";
-            foreach (GameSession<T> x in newSessions)
+            string newIds = "";
+            foreach (GameSession<T> session in newSessions)
             {
-                newS += x.Id + ", ";
+                newIds += session.Id + ", ";
             }
 
-            Debug.Log("Old: " + old);
-            Debug.Log("New: " + newS);
+            Debug.Log("Old: " + oldIds);
+            Debug.Log("New: " + newIds);
         }
     }
 }
