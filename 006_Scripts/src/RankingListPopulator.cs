@@ -101,19 +101,19 @@ public class RankingListPopulator : MonoBehaviour
 
   }
 
-  private void OnRankingListReceived(UserRankElement[] obj)
+  private void OnRankingListReceived(UserRankElement[] rankElements)
   {
     // Needs the loading popup created before the request in the same branch.
     this._loadingPopup.Kill();
     // Clears previous rows so a repeated response does not stack lists.
     this.transform.DestroyChildren();
-    var temp = new List<UserRankElement>();
-    temp.AddRange(obj);
+    var sortedElements = new List<UserRankElement>();
+    sortedElements.AddRange(rankElements);
 
     // Sorted ascending by Rank, so rank 1 comes first regardless of server order.
-    temp.Sort((x, y) => x.Rank.CompareTo(y.Rank));
+    sortedElements.Sort((x, y) => x.Rank.CompareTo(y.Rank));
     
-    foreach (var userRankElement in temp)
+    foreach (var userRankElement in sortedElements)
     {
       var element = Instantiate(this.RankingListElement);
       element.transform.SetParent(this.transform, false);

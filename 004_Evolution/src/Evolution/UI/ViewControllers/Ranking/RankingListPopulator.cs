@@ -78,21 +78,21 @@ namespace Evolution.UI.ViewControllers.Ranking
             }
         }
 
-        private void OnRankingListReceived(UserRankElement[] obj)
+        private void OnRankingListReceived(UserRankElement[] rankElements)
         {
             
             _loadingPopup.Kill();
             transform.DestroyChildren();
 
-            if (obj == null)
+            if (rankElements == null)
                 return;
 
-            var tempList = new List<UserRankElement>();
-            tempList.AddRange(obj);
+            var sortedElements = new List<UserRankElement>();
+            sortedElements.AddRange(rankElements);
 
-            tempList.Sort((x,y)=>x.Rank.CompareTo(y.Rank));
+            sortedElements.Sort((x,y)=>x.Rank.CompareTo(y.Rank));
 
-            foreach (var element in tempList)
+            foreach (var element in sortedElements)
             {
                 var nextInstance = Instantiate(RankingListElement);
                 nextInstance.transform.SetParent(transform, false);
