@@ -55,7 +55,7 @@ public class SessionPollingActivator : MonoBehaviour
         PopupRequest.Send(PopupPriority.HIGH, loadingPopup);
         // The loading popup is killed whatever the result flag says, so a failed sync still
         // dismisses it.
-        _sessionManager.Synchronize(b => loadingPopup.Kill());
+        _sessionManager.Synchronize(succeeded => loadingPopup.Kill());
     }
 
     private void OnApplicationFocus(bool hasFocus)

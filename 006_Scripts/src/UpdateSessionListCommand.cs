@@ -26,7 +26,7 @@ public class UpdateSessionListCommand : MonoBehaviour, ICommand
         var loadingPopup = MonoSingleton<PopupFactory>.Instance.CreateLoadingPopup(_localization.GetText("Synchronizing"));
         PopupRequest.Send(PopupPriority.High, loadingPopup);
 
-        _sessionManager.DoRefresh(delegate(bool b)
+        _sessionManager.DoRefresh(delegate(bool succeeded)
         {
             loadingPopup.Kill();
         });

@@ -52,12 +52,12 @@ namespace Evolution.UI
             // Set before the call so that a callback that runs immediately still leaves the flag
             // false.
             _isSynchronizing = true;
-            _sessionManager.Synchronize(x => 
+            _sessionManager.Synchronize(succeeded => 
             {
                 // If this callback never runs, the flag stays true and later syncs are skipped.
                 popup.Kill(null);
                 _isSynchronizing = false;
-                UnityEngine.Debug.Log("Synchronized: " + x);
+                UnityEngine.Debug.Log("Synchronized: " + succeeded);
             });
         }
 

@@ -20,7 +20,7 @@ namespace Evolution.UI
             _localization = ServiceContainer.Instance.GetService<ILocalization>();
             var loadingPopup = PopupFactory.Instance.CreateLoadingPopup(_localization.GetText("Synchronizing"));
             PopupRequest.Send(PopupPriority.Normal, loadingPopup);
-            _sessionManager.DoRefresh(b => loadingPopup.Kill());
+            _sessionManager.DoRefresh(succeeded => loadingPopup.Kill());
         }
     }
 }
