@@ -56,9 +56,7 @@ public class FriendStatsPopulator : MonoBehaviour
 
             if (pvpStats != null)
             {
-                // A local copy is used for the lambda's capture.
-                var user1 = user;
-                var pvpStat = pvpStats.Find(stat => stat.UserId == user1.UserId);
+                var pvpStat = pvpStats.Find(stat => stat.UserId == user.UserId);
                 friendStatsViewController.Model = pvpStat ?? StatsVersusUser.FromUser(user);
             }
             else
