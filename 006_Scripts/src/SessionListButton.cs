@@ -81,9 +81,9 @@ public class SessionListButton : MonoBehaviour, IViewModel<BeerQuizSession>
                 Debug.Log("NULL");
             }
             // Each accepted model change creates another avatar instance through the instantiator.
-            GameObject opponentJson = PrefabInstantiator.Execute(true, true);
+            GameObject opponentAvatar = PrefabInstantiator.Execute(true, true);
 
-            var viewController = opponentJson.GetComponent<CharacterViewController>();
+            var viewController = opponentAvatar.GetComponent<CharacterViewController>();
             if (viewController != null)
             {
                 viewController.Init(ItemInventory.GetInventoryFromJson(_model.OpponentsAvatarJson));
