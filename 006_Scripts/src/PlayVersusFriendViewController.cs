@@ -111,10 +111,10 @@ public class PlayVersusFriendViewController : MonoBehaviour
         _loadingPopup = MonoSingleton<PopupFactory>.Instance.CreateLoadingPopup(_localization.GetText("PleaseWait"));
         PopupRequest.Send(PopupPriority.VeryHigh, _loadingPopup, false);
 
-        var qss = Singleton<ServiceContainer>.Instance.GetService<IBeerQuizSessionManager>();
-        if (qss != null)
+        var quizService = Singleton<ServiceContainer>.Instance.GetService<IBeerQuizSessionManager>();
+        if (quizService != null)
         {
-            qss.ChallengeUser(userId, OnChallengeResponseCodeReceived);
+            quizService.ChallengeUser(userId, OnChallengeResponseCodeReceived);
         }
     }
 
