@@ -143,13 +143,13 @@ public class PlayerStatsViewController : MonoBehaviour
 
                 // The part before the first underscore is the category id, so "3_MaxCorrect" gives
                 // "3".
-                string stat = Regex.Split(category.Key, "_")[0];
+                string categoryId = Regex.Split(category.Key, "_")[0];
                 string maxAnswers = category.Value;
 
                 // The total-correct key is looked up by the same prefix, so "3" matches
                 // "3_TotalCorrect".
-                KeyValuePair<string, string> answers = _rawData.Find(pair => Regex.IsMatch(pair.Key, string.Format("^{0}_TotalCorrect", stat)));
-                stats.Add(new CategoryStats(stat, answers.Value, maxAnswers));
+                KeyValuePair<string, string> answers = _rawData.Find(pair => Regex.IsMatch(pair.Key, string.Format("^{0}_TotalCorrect", categoryId)));
+                stats.Add(new CategoryStats(categoryId, answers.Value, maxAnswers));
             }
         }
 
