@@ -148,21 +148,21 @@ public class LoginViewController : MonoBehaviour
 					{PopupElements.PositiveText, _localization.GetText("Ok")},
 				};
 
-				var p = PopupFactory.Instance.Create(content, PopupElements.Title | PopupElements.Body | PopupElements.PositiveText, response =>
+				var updatePopup = PopupFactory.Instance.Create(content, PopupElements.Title | PopupElements.Body | PopupElements.PositiveText, response =>
 				{
-					var id = "https://play.google.com/store/apps/details?id=com.example.quiz";
+					var url = "https://play.google.com/store/apps/details?id=com.example.quiz";
 					switch (Application.platform)
 					{
 						case RuntimePlatform.Android:
-							id = "https://play.google.com/store/apps/details?id=com.example.quiz";
+							url = "https://play.google.com/store/apps/details?id=com.example.quiz";
 							break;
 						case RuntimePlatform.IPhonePlayer:
-							id = "https://itunes.apple.com/app/id0000000000";
+							url = "https://itunes.apple.com/app/id0000000000";
 							break;
 					}
-					Application.OpenURL(id);
+					Application.OpenURL(url);
 				});
-				PopupRequest.Send(PopupPriority.High, p);
+				PopupRequest.Send(PopupPriority.High, updatePopup);
 				break;
 			default:
 				throw new ArgumentOutOfRangeException("loginResponse");
