@@ -150,7 +150,7 @@ public class RegistrationViewController : MonoBehaviour
             PopupRequest.Send(PopupPriority.High, popup);
         }
 
-        if (validationCode == 0)
+        if (validationCode == Validation.Pass)
         {
             IUserAuthorization userAuthService = ServiceLocator<WebserviceLocator>.Instance.GetService<IUserAuthorization>();
 
