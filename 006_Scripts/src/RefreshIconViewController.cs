@@ -33,10 +33,10 @@ public class RefreshIconViewController : MonoBehaviour
   {
     // One normalized drag value drives arrow colour, rotation and background colour together. 0
     // gives the start values, 1 the end values.
-    var value = this.RefreshDrag.NormalizedLength;
-    this.Arrow.color = Color.Lerp(this.ArrowColorStart, this.ArrowColorEnd, value);
-    this.Arrow.rectTransform.rotation = Quaternion.Euler(0, 0, Mathf.Lerp(this.ArrowAngleStart, this.ArrowAngleEnd, value));
-    this.Background.color = Color.Lerp(this.BackgroundColorStart, this.BackgroundColorEnd, value);
+    var normalizedLength = this.RefreshDrag.NormalizedLength;
+    this.Arrow.color = Color.Lerp(this.ArrowColorStart, this.ArrowColorEnd, normalizedLength);
+    this.Arrow.rectTransform.rotation = Quaternion.Euler(0, 0, Mathf.Lerp(this.ArrowAngleStart, this.ArrowAngleEnd, normalizedLength));
+    this.Background.color = Color.Lerp(this.BackgroundColorStart, this.BackgroundColorEnd, normalizedLength);
   }
 
   #endregion
