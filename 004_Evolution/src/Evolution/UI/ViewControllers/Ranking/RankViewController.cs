@@ -37,7 +37,7 @@ namespace Evolution.UI.ViewControllers.Ranking
                 _model = value;
 
                 Progress = 1f -
-                           (float) (_model.MyRank - 1)/(float) Mathf.Clamp(_model.MaxRank - 1, 1, int.MaxValue);
+                           (float) (_model.MyRank - 1)/Mathf.Clamp(_model.MaxRank - 1, 1, int.MaxValue);
                 MaxRank = _model.MaxRank;
                 MyRank = _model.MyRank;
                 if (value is GetStateRankResponse)
