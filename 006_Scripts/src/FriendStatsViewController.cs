@@ -94,10 +94,10 @@ public class FriendStatsViewController : MonoBehaviour, IViewModel<StatsVersusUs
 
     private void AddToLegend(string key, int count, float percentage, Color color)
     {
-        GameObject obj = Instantiate(LegendPrefab);
-        obj.transform.SetParent(PieChartLegend, false);
+        GameObject legendGO = Instantiate(LegendPrefab);
+        legendGO.transform.SetParent(PieChartLegend, false);
 
-        var statsLineView = obj.GetComponent<Evolution.UI.ViewControllers.Ranking.ResultLineView>();
+        var statsLineView = legendGO.GetComponent<Evolution.UI.ViewControllers.Ranking.ResultLineView>();
 
         statsLineView.Color = color;
         // P1 formats the ratio as a percentage with one decimal, so 0.75 becomes "75.0 %" (spacing
