@@ -77,15 +77,15 @@ class ChallengeOpponentCommand : ICommand
                 break;
             case ChallengeUserResponseCode.Failed:
             {
-                var texts2 = new Dictionary<PopupElements, string>
+                var texts = new Dictionary<PopupElements, string>
                 {
                     { PopupElements.Title, _localization.GetText("SessionCreationFailedTitle") },
                     { PopupElements.Description, _localization.GetText("SessionCreationFailedDesc") },
                     { PopupElements.OkButton, _localization.GetText("Ok") }
                 };
 
-                    var popup2 = MonoSingleton<PopupFactory>.Instance.Create(texts2, PopupElements.Title | PopupElements.Description | PopupElements.OkButton, null);
-                    PopupRequest.Send(PopupPriority.High, popup2);
+                    var popup = MonoSingleton<PopupFactory>.Instance.Create(texts, PopupElements.Title | PopupElements.Description | PopupElements.OkButton, null);
+                    PopupRequest.Send(PopupPriority.High, popup);
                 }
                 break;
             default:
