@@ -110,19 +110,19 @@ public class ConnectionObserver : MonoBehaviour
                     Password = password;
                     break;
                 case LoginResponse.WrongPassword:
-                    Dictionary<PopupElements, string> content1 = new Dictionary<PopupElements, string>
+                    Dictionary<PopupElements, string> wrongPasswordContent = new Dictionary<PopupElements, string>
                     {
                         { PopupElements.Title, _localization.GetText("LoginFailed") }
                         , { PopupElements.Text, _localization.GetText("UsernameOrPasswordWrong") }
                         , { PopupElements.Button_Yes, _localization.GetText("Ok") }
                     };
 
-                    IPopup popup1 = PopupFactory.Instance.Create(content1, PopupElements.Title | PopupElements.Text | PopupElements.Button_Yes, _ =>
+                    IPopup wrongPasswordPopup = PopupFactory.Instance.Create(wrongPasswordContent, PopupElements.Title | PopupElements.Text | PopupElements.Button_Yes, _ =>
                     {
                         ScreenManager.Instance.ChangeScreen(UIScreen.Login, false);
                     });
 
-                    PopupRequest.Send(PopupPriority.Medium, popup1, false);
+                    PopupRequest.Send(PopupPriority.Medium, wrongPasswordPopup, false);
                     break;
                 case LoginResponse.WrongUserName:
                     Dictionary<PopupElements, string> content = new Dictionary<PopupElements, string>
