@@ -50,18 +50,18 @@ public class EmptyFinishedSessionsListButton : MonoBehaviour, IClickable
         keyValueService.SetValue("EmptiedSessionList", webserviceManager.GetNormalizedTime().ToString(), "PLAYERPREFS", true, s =>
         {
             // Only sessions flagged as over are collected for removal; running ones stay.
-            var mCodesToRemove = sessionManager.GameSessions.FindAll(session => session.Value.IsOver);
+            var entriesToRemove = sessionManager.GameSessions.FindAll(session => session.Value.IsOver);
             // Returning here skips killing the loading popup.
-            if (mCodesToRemove == null)
+            if (entriesToRemove == null)
                 return;
 
 
             // The matched key/value pairs are turned into a session list for RemoveSessions.
-            var mSessionsToRemove = new System.Collections.Generic.List<BeerQuizSession>();
-            foreach (var mIdentifierSession in mCodesToRemove)
-                mSessionsToRemove.Add(mIdentifierSession.Value);
+            var sessionsToRemove = new System.Collections.Generic.List<BeerQuizSession>();
+            foreach (var entry in entriesToRemove)
+                sessionsToRemove.Add(entry.Value);
 
-            sessionManager.RemoveSessions(mSessionsToRemove);
+            sessionManager.RemoveSessions(sessionsToRemove);
             loadingPopup.Kill();
         });
     }
