@@ -18,7 +18,7 @@ public class CharacterCreatorSlotButton : MonoBehaviour
         Outline.SetActive(false);
         Tween.enabled = false;
         // Opaque white is the resting tint the icon fades back to.
-        _target = new Color(1f, 1f, 1f, 1f);
+        _target = Color.white;
     }
 
     public void OnSlotChanged(string slotId)
@@ -28,7 +28,7 @@ public class CharacterCreatorSlotButton : MonoBehaviour
         // Rewinding first makes a newly selected slot replay its tween from the start.
         Tween.ResetToBeginning();
         Tween.enabled = select;
-        _target = select ? Highlight : new Color(1f, 1f, 1f, 1f);
+        _target = select ? Highlight : Color.white;
     }
 
     private void Update()
