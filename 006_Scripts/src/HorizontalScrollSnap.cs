@@ -178,14 +178,14 @@ public class HorizontalScrollSnap : UIBehaviour, IEventSystemHandler, IBeginDrag
         Target = tmpTarget;
 
         float targetDelta = delta * tmpTarget;
-        float delt = Mathf.Abs(targetDelta - currentNormalPos);
+        float distance = Mathf.Abs(targetDelta - currentNormalPos);
 
         float t = Time.deltaTime;
 
-        if (delt > 0f && !Draggin)
+        if (distance > 0f && !Draggin)
         {
-            float newdelata = Mathf.Lerp(currentNormalPos, targetDelta, t / (FullSnapDuration * delt));
-            _scrollRect.horizontalNormalizedPosition = newdelata;
+            float newNormalPos = Mathf.Lerp(currentNormalPos, targetDelta, t / (FullSnapDuration * distance));
+            _scrollRect.horizontalNormalizedPosition = newNormalPos;
         }
 
     }
