@@ -34,10 +34,10 @@ public class InterstitialViewController : MonoBehaviour {
 
         if (randomValue < ShowPremiumAdChance)
         {
-            GameObject obj = Instantiate(PremiumAdPrefab);
+            GameObject premiumAd = Instantiate(PremiumAdPrefab);
 
-            obj.transform.SetParent(transform, false);
-            obj.transform.SetAsLastSibling();
+            premiumAd.transform.SetParent(transform, false);
+            premiumAd.transform.SetAsLastSibling();
         }
         else
         {
