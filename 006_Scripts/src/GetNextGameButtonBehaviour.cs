@@ -22,21 +22,21 @@ public class GetNextGameButtonBehaviour : MonoBehaviour
 
     public void GoToNextGame()
     {
-        var sIdList = new List<int>(_sessionManager.GameSessions.Keys);
+        var sessionIds = new List<int>(_sessionManager.GameSessions.Keys);
         // With zero or one session there is nothing to switch to.
-        if (sIdList.Count <= 1)
+        if (sessionIds.Count <= 1)
             return;
 
         BeerQuizSession session = _gameManager.GameSession;
         // If the current id isn't in the list, IndexOf gives -1 and the step lands on index 0.
-        int index = sIdList.IndexOf(session.Id);
+        int index = sessionIds.IndexOf(session.Id);
         // With 3 sessions, index 2 wraps to 0; index 0 or 1 moves forward by one.
-        if (index < sIdList.Count - 1)
+        if (index < sessionIds.Count - 1)
             index++;
         else
             index = 0;
 
-        var nextSession = _sessionManager.GetGameSession(sIdList[index]);
+        var nextSession = _sessionManager.GetGameSession(sessionIds[index]);
         
         // Avoids assigning the same session, which would raise a needless session change.
         if(nextSession.Equals(_gameManager.GameSession))
