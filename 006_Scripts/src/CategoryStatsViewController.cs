@@ -52,17 +52,17 @@ public class CategoryStatsViewController : MonoBehaviour, IViewModel<CategorySta
 			}
 		}
 
-		List<CategoryStatsCellView> lst = new List<CategoryStatsCellView>();
+		List<CategoryStatsCellView> cellViews = new List<CategoryStatsCellView>();
 		foreach (var keyValuePair in _categoryIdToViewPairs)
 		{
-			lst.Add(keyValuePair.Value);
+			cellViews.Add(keyValuePair.Value);
 		}
 		
-		lst.Sort((x, y) => y.Progress.CompareTo(x.Progress));
+		cellViews.Sort((x, y) => y.Progress.CompareTo(x.Progress));
 
-		for (int i = 0; i < lst.Count; i++)
+		for (int i = 0; i < cellViews.Count; i++)
 		{
-			var key = lst[i].CategoryKey;
+			var key = cellViews[i].CategoryKey;
             
             try
             {
