@@ -50,8 +50,8 @@ public class BestCategoryPopulator : MonoBehaviour, IViewModel<List<DistrictCate
                 {
                     go.transform.localScale = Vector3.one * Mathf.Lerp(0.7f, 1, Mathf.InverseLerp(minV, maxV,0));
                 }
-                var piev = go.GetComponent<BestCategoryPieChartView>();
-                piev.Model = info;
+                var pieChart = go.GetComponent<BestCategoryPieChartView>();
+                pieChart.Model = info;
                 MarkersController.AddMarker(info.Location, new[] {info.Longitude, info.Latitude}, go);
             }
         }

@@ -33,8 +33,8 @@ public class BestCitiesLegendPopulator : MonoBehaviour, IModelChangedHandler
             return;
         }
         var go = Instantiate(Prefab);
-        var lego = go.GetComponent<TopCitiesLegendViewController>();
-        lego.Model = m;
+        var legend = go.GetComponent<TopCitiesLegendViewController>();
+        legend.Model = m;
         Legend.SetContent(_localization.GetText("BestCities"), go);
 	}
 }

@@ -42,8 +42,8 @@ public class BestCitiesMapPopulator : MonoBehaviour, IModelChangedHandler
         foreach (var info in m.TopCities)
         {
             var go = Instantiate(Prefab);
-            var picv = go.GetComponent<TotalMatchesPieChartController>();
-            picv.Init(info.Won, info.Lost, info.Drawn, info.Total, info.City);
+            var pieChart = go.GetComponent<TotalMatchesPieChartController>();
+            pieChart.Init(info.Won, info.Lost, info.Drawn, info.Total, info.City);
             go.transform.localScale = Vector3.one* Mathf.Lerp(0.7f,1, Mathf.InverseLerp(minElo, maxElo, info.Elo));
             MarkersController.AddMarker(info.City, new[] {info.Longitude,info.Latitude}, go);
         }

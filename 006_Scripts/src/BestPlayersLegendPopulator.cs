@@ -24,11 +24,11 @@ public class BestPlayersLegendPopulator : MonoBehaviour, IModelChangedHandler
     public void OnModelChanged(object model)
     {
         var go = Instantiate(Prefab);
-        var lego = go.GetComponent<BestPlayersLegendViewController>();
+        var legend = go.GetComponent<BestPlayersLegendViewController>();
         var m = model as BestPlayerStatsReponse;
         if (m != null)
         {
-            lego.Model = m;
+            legend.Model = m;
         }
         View.SetContent(_localization.GetText("TopDistrictPlayers"), go);
     }
