@@ -39,11 +39,11 @@ public class AndroidNotificationService : MonoBehaviour, INotificationManager
     /// Must run before any register call: the package name builds the plugin class name and the
     /// connector stores ids.
     /// </summary>
-    public void Init(INotificationConnectorService getService, string packageName, string cloudId)
+    public void Init(INotificationConnectorService connector, string packageName, string cloudId)
     {
         _packageName = packageName;
         _googleCloudMessageProjectId = cloudId;
-        _connector = getService;
+        _connector = connector;
     }
 
     public void RegisterForRemoteNotification()
