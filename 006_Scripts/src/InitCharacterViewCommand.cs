@@ -13,15 +13,15 @@ public class InitCharacterViewCommand : MonoCommand {
 
     public override void Invoke(object args = null)
     {
-        var gameObject = PrefabInstantiator.Execute();
-        CharacterViewController ctrl;
-        if (gameObject.TryGetComponent(out ctrl))
+        var instance = PrefabInstantiator.Execute();
+        CharacterViewController characterView;
+        if (instance.TryGetComponent(out characterView))
         {
             var user = args as User;
 
             if (user != null)
             {
-                ctrl.Init(ItemInventory.GetInventoryFromJson(user.InventoryJson));
+                characterView.Init(ItemInventory.GetInventoryFromJson(user.InventoryJson));
             }
         }
     }
