@@ -138,7 +138,7 @@ public class QuestionViewController : MonoBehaviour, IViewModel<BeerQuestion>, I
         return Math.Min(1, _currentTime / AnswerTime);
     }
 
-    public void SubmitAnswer(bool b = false)
+    public void SubmitAnswer(bool force = false)
     {
         // Guards against a second submission from a click, the submit button and the timeout in
         // the same question.
@@ -149,7 +149,7 @@ public class QuestionViewController : MonoBehaviour, IViewModel<BeerQuestion>, I
 
         // The button submits only with at least one answer picked; forced calls (click or timeout)
         // submit even with none.
-        if (GetUserAnswer() != BeerAnswerMask.None || b)
+        if (GetUserAnswer() != BeerAnswerMask.None || force)
         {
             _buttonClicked = true;
             SubmitButton.SetActive(false);
@@ -259,16 +259,16 @@ public class QuestionViewController : MonoBehaviour, IViewModel<BeerQuestion>, I
 
     public IEnumerator HideBackground()
     {
-        float restduration = 0f;
+        float elapsed = 0f;
         float duration = 1.5f;
         // Animates the first child's z from its current value to -5.5 over 1.5 seconds; needs the
         // background controller and one child.
         float currentZ = _bgController.transform.GetChild(0).localPosition.z;
-        while (restduration < duration)
+        while (elapsed < duration)
         {
-            restduration += Time.deltaTime;
+            elapsed += Time.deltaTime;
 
-            _bgController.transform.GetChild(0).localPosition = new Vector3(_bgController.transform.GetChild(0).localPosition.x, _bgController.transform.GetChild(0).localPosition.y, Mathf.Lerp(currentZ, -5.5f, restduration / duration));
+            _bgController.transform.GetChild(0).localPosition = new Vector3(_bgController.transform.GetChild(0).localPosition.x, _bgController.transform.GetChild(0).localPosition.y, Mathf.Lerp(currentZ, -5.5f, elapsed / duration));
 
             yield return null;
         }
