@@ -137,10 +137,10 @@ public class PlayAgainButtonBehaviour : MonoBehaviour, IClickable
     private bool HasOpenSessionAgainstOpponent(int opponentId)
     {
         Dictionary<int, BeerQuizSession> gameSessions = _sessionManager.GameSessions;
-        foreach (KeyValuePair<int, BeerQuizSession> session in gameSessions)
+        foreach (KeyValuePair<int, BeerQuizSession> entry in gameSessions)
         {
-            BeerQuizSession value = session.Value;
-            if (value.MyOpponentId == opponentId && !value.IsOver)
+            BeerQuizSession session = entry.Value;
+            if (session.MyOpponentId == opponentId && !session.IsOver)
             {
                 return true;
             }
