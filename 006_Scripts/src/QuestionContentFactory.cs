@@ -29,8 +29,8 @@ public class QuestionContentFactory : MonoBehaviour
             go = Instantiate(TextQuestionViewPrefab);
         }
 
-        var qcv = go.GetComponent<QuestionContentView>();
-        qcv.Model = question;
+        var contentView = go.GetComponent<QuestionContentView>();
+        contentView.Model = question;
 
         return go;
     }
