@@ -37,11 +37,11 @@ public class RadarClickHandler : MonoBehaviour
     /// Clicking again stops the running search, so only one animation ever resizes the shared
     /// image.
     /// </summary>
-    public void OnRadarClicked(Vector2 vec)
+    public void OnRadarClicked(Vector2 clickPosition)
     {
         if (_searchTask != null && _searchTask.IsRunning)
             _searchTask.Kill();
-        _searchTask = Task.Create(FindPlayers(vec));
+        _searchTask = Task.Create(FindPlayers(clickPosition));
     }
 
     /// <summary>
