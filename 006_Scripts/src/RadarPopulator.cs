@@ -83,18 +83,18 @@ public class RadarPopulator : MonoBehaviour
 
             var item = go.GetComponent<RadarItemView>();
 
-            var o = opponents[i];
+            var opponent = opponents[i];
 
             // Random offsets of up to 0.1 degrees and 1.5 km keep shown positions from being
             // exact.
-            o.Latitude += UnityEngine.Random.Range(-0.1f, 0.1f);
-            o.Longitude += UnityEngine.Random.Range(-0.1f, 0.1f);
-            o.Distance += UnityEngine.Random.Range(-1.5f, 1.5f);
+            opponent.Latitude += UnityEngine.Random.Range(-0.1f, 0.1f);
+            opponent.Longitude += UnityEngine.Random.Range(-0.1f, 0.1f);
+            opponent.Distance += UnityEngine.Random.Range(-1.5f, 1.5f);
             // The clamp keeps the jittered distance between zero and the radar edge, e.g. -0.7
             // becomes 0.
-            o.Distance = Mathf.Clamp(o.Distance, 0.0f, Radar.MaxRadius);
+            opponent.Distance = Mathf.Clamp(opponent.Distance, 0.0f, Radar.MaxRadius);
 
-            item.Model = o;
+            item.Model = opponent;
             radaritems.Add(item);
         }
 
