@@ -26,8 +26,8 @@ public class RadarVisibleItemsLabel : MonoBehaviour
     var radarDistance = string.Format(this._text, this.Radar.VisibleItems, 
     this._localization.Language == SystemLanguage.German ? this.Radar.CurrentRadius : KilometresToMiles(this.Radar.CurrentRadius));
       
-    var type = this._localization.Language == SystemLanguage.German? "km" : "mi.";
-    this.Text = string.Format("{0} {1}", radarDistance, type);
+    var unit = this._localization.Language == SystemLanguage.German? "km" : "mi.";
+    this.Text = string.Format("{0} {1}", radarDistance, unit);
   }
   
   private float KilometresToMiles(float km)
