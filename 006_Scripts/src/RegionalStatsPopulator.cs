@@ -45,11 +45,11 @@ public class RegionalStatsPopulator : MonoBehaviour
     if (model == null)
     {
       // A null model goes to the selected category's handlers, if it has any.
-      List<IModelChangedHandler> f;
-      if (this._handlers.TryGetValue(category, out f))
-        foreach (var h in f)
+      List<IModelChangedHandler> categoryHandlers;
+      if (this._handlers.TryGetValue(category, out categoryHandlers))
+        foreach (var handler in categoryHandlers)
         {
-          h.OnModelChanged(null);
+          handler.OnModelChanged(null);
         }
       
       return;
