@@ -63,7 +63,7 @@ public class UIScreenContainer : MonoBehaviour
                     "UISCREENCONTAINER: Unable to instantiate prefab. Did you forget to assign the prefab?");
                 return;
             }
-            _instance = (GameObject) Instantiate(prefab);
+            _instance = Instantiate(prefab);
             _instance.transform.SetParent(transform, false);
         }
         else if (!_instance.activeInHierarchy)
