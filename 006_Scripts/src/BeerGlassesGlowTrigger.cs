@@ -6,11 +6,11 @@ using Evolution;
 public class BeerGlassesGlowTrigger : SetActiveTriggerReceiver
 {
     public SingleRoundViewController ViewController;
-    protected override void OnActionDataReceived(ActionData obj)
+    protected override void OnActionDataReceived(ActionData actionData)
     {
         // Only execute for first round.
         if (ViewController.Round.Index != 0)
             return;
-        base.OnActionDataReceived(obj);
+        base.OnActionDataReceived(actionData);
     }
 }

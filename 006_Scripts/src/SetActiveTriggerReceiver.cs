@@ -16,13 +16,13 @@ public class SetActiveTriggerReceiver : MonoBehaviour
 	    SfApplication.ActionChannels[ActionChannel].Add(OnActionDataReceived);
     }
 
-	protected virtual void OnActionDataReceived(ActionData obj)
+	protected virtual void OnActionDataReceived(ActionData actionData)
 	{
 		// Other actions on the same channel are ignored.
-		if(obj.Name!= ActionName)
+		if(actionData.Name!= ActionName)
 			return;
 		// The tag must be a bool, as SetActiveTrigger sends it.
-		var targetState = (bool)obj.Tag;
+		var targetState = (bool)actionData.Tag;
 		if(Target != null)
 			Target.SetActive(targetState);
 
