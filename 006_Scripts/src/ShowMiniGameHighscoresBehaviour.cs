@@ -34,8 +34,8 @@ public class ShowMiniGameHighscoresBehaviour : MonoBehaviour, IClickable
     private void OnMiniGameScoresReceived(MiniGameHighscore[] scores)
     {
         _loadingPopup.Kill(null);
-        GameObject pagePrefab = Object.Instantiate(Prefab);
-        MiniGameHighscoreViewController controller = pagePrefab.GetComponent<MiniGameHighscoreViewController>();
+        GameObject page = Object.Instantiate(Prefab);
+        MiniGameHighscoreViewController controller = page.GetComponent<MiniGameHighscoreViewController>();
         // Only the "Balance" game is shown as a time, and every other game as points.
         controller.Format = Game == "Balance" ? ScoreFormat.Time : ScoreFormat.Points;
         controller.Model = scores;
