@@ -3,16 +3,16 @@ using UnityEngine;
 [RequireComponent (typeof(RectTransform))]
 public class RotateAroundPivot : MonoBehaviour
 {
-    private RectTransform _t;
+    private RectTransform _rectTransform;
     public float Speed;
 
     private void Awake()
     {
-        _t = GetComponent<RectTransform>();
+        _rectTransform = GetComponent<RectTransform>();
     }
 
     private void Update()
     {
-        _t.Rotate(Vector3.forward, Time.deltaTime * Speed);
+        _rectTransform.Rotate(Vector3.forward, Time.deltaTime * Speed);
     }
 }
