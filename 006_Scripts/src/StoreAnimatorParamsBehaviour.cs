@@ -67,9 +67,9 @@ public class StoreAnimatorParamsBehaviour : MonoBehaviour
 
     private void InitParameters()
 	{
-		foreach (var @param in _params)
+		foreach (var entry in _params)
 		{
-			InitParameter(@param.Value);
+			InitParameter(entry.Value);
 		}
 	}
 }
