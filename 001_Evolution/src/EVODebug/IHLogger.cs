@@ -9,32 +9,32 @@ namespace Evolution.EVODebug
     /// </summary>
     public class IHLogger : ILog
     {
-        public void Debug(string p0)
+        public void Debug(string message)
         {
-            UnityEngine.Debug.Log("[Debug] " + p0);
+            UnityEngine.Debug.Log("[Debug] " + message);
         }
 
-        public void Info(string s)
+        public void Info(string message)
         {
-            UnityEngine.Debug.Log("[INFO] " + s);
+            UnityEngine.Debug.Log("[INFO] " + message);
         }
 
         /// <summary>
         /// The exception overload prints "[DEBUG]" in upper case, unlike the string overload.
         /// </summary>
-        public void Debug(Exception p0)
+        public void Debug(Exception exception)
         {
-            UnityEngine.Debug.Log("[DEBUG] "+p0);
+            UnityEngine.Debug.Log("[DEBUG] "+exception);
         }
 
-        public void Error(string s)
+        public void Error(string message)
         {
-            UnityEngine.Debug.LogError("[ERROR] " + s);
+            UnityEngine.Debug.LogError("[ERROR] " + message);
         }
 
-        public void Warn(string s)
+        public void Warn(string message)
         {
-            UnityEngine.Debug.LogWarning("[WARN] " + s);
+            UnityEngine.Debug.LogWarning("[WARN] " + message);
         }
     }
 }

@@ -5,10 +5,10 @@ namespace Evolution.EVODebug
     /// </summary>
     public interface ILog
     {
-        void Debug(string p0);
-        void Info(string s);
-        void Debug(System.Exception p0);
-        void Error(string s);
-        void Warn(string s);
+        void Debug(string message);
+        void Info(string message);
+        void Debug(System.Exception exception);
+        void Error(string message);
+        void Warn(string message);
     }
 }
