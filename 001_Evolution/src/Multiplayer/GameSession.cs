@@ -28,22 +28,22 @@ namespace Evolution.Multiplayer
         {
         }
 
-        public GameSession(GameSessionResponse<T> r)
+        public GameSession(GameSessionResponse<T> response)
         {
-            PayLoad = r.Data;
-            Id = r.SessionId;
-            MyOpponentId = r.OpponentId;
-            MyOpponentsName = r.OpponentName;
-            MyId = r.MyId;
-            MyName = r.MyName;
-            UserInitiatedChallenge = r.InitiatedChallenge;
-            LastResponseTime = r.LastResponseTime;
-            IsMyTurn = r.IsMyTurn;
-            NewMessageCount = r.NewMessageCount;
-            UserGaveUp = r.UserHasGivenUp;
-            OpponentGaveUp = r.OpponentHasGivenUp;
-            MyDeltaElo = r.MyDeltaElo;
-            Status = r.Data != null ? r.Data.GetStatus(r.Status, r.UserHasGivenUp, r.OpponentHasGivenUp, r.IsMyTurn) : SessionStatus.Unknown;
+            PayLoad = response.Data;
+            Id = response.SessionId;
+            MyOpponentId = response.OpponentId;
+            MyOpponentsName = response.OpponentName;
+            MyId = response.MyId;
+            MyName = response.MyName;
+            UserInitiatedChallenge = response.InitiatedChallenge;
+            LastResponseTime = response.LastResponseTime;
+            IsMyTurn = response.IsMyTurn;
+            NewMessageCount = response.NewMessageCount;
+            UserGaveUp = response.UserHasGivenUp;
+            OpponentGaveUp = response.OpponentHasGivenUp;
+            MyDeltaElo = response.MyDeltaElo;
+            Status = response.Data != null ? response.Data.GetStatus(response.Status, response.UserHasGivenUp, response.OpponentHasGivenUp, response.IsMyTurn) : SessionStatus.Unknown;
         }
 
         public bool IsOver
