@@ -59,7 +59,7 @@ namespace Evolution.Multiplayer
 				// value is null.
 				if (this._gameSession == null || ( this._gameSession != null && !this._gameSession.Equals( value ) ))
 				{
-					var temp = this._gameSession;
+					var previousSession = this._gameSession;
 
 					this._gameSession = value;
 
@@ -67,7 +67,7 @@ namespace Evolution.Multiplayer
 
 					if ( this._activeSessionChanged != null )
 					{
-			                this._activeSessionChanged( temp, value );
+			                this._activeSessionChanged( previousSession, value );
 					}
 				}
 				this._gameSession = value;
@@ -244,10 +244,10 @@ namespace Evolution.Multiplayer
 					// This is always true, because the variable was just set to null.
 					if ( synchronizeCallback == null )
 					{
-						synchronizeCallback = (b) => {
+						synchronizeCallback = (synchronized) => {
 							// false means another sync was already running or the fetch failed.
 							// The caller then gets null.
-							if ( !b )
+							if ( !synchronized )
 							{
 								Debug.Log("Already synchronizing...");
 								if ( callback != null ) callback(null);
@@ -370,19 +370,19 @@ namespace Evolution.Multiplayer
 			GaltaRio.Logger.Info( "fetching stored sessions..." );
 			// Initialize adds entries with Add, so the same Id appearing twice in the repository
 			// would throw.
-			var l = this._repo.GetAll().ToList();
-			GaltaRio.Logger.Info( "found sessions: " + l.Count );
+			var storedSessions = this._repo.GetAll().ToList();
+			GaltaRio.Logger.Info( "found sessions: " + storedSessions.Count );
 
 			// When the repository is empty, the current dictionary is kept, including any sessions
 			// already added in memory.
-			if ( l.Count > 0 )
+			if ( storedSessions.Count > 0 )
 			{
 				this._gameSessions = new Dictionary<int, GameSession<T>>();
 
-				foreach ( var s in l )
+				foreach ( var session in storedSessions )
 				{
-					GaltaRio.Logger.Info( "adding stored session to gamesessions: " + l.Count );
-					this._gameSessions.Add( s.Id, s );
+					GaltaRio.Logger.Info( "adding stored session to gamesessions: " + storedSessions.Count );
+					this._gameSessions.Add( session.Id, session );
 				}
 			}
 		}
@@ -393,12 +393,12 @@ namespace Evolution.Multiplayer
 			this._gameSessions = new Dictionary<int, GameSession<T>>();
 		}
 
-		public void CacheSession( GameSession<T> s )
+		public void CacheSession( GameSession<T> session )
 		{
-			Debug.Log("Chacing session: " + s);
+			Debug.Log("Chacing session: " + session);
 			//make sure we synchronize the next time
-			s.NeedsSynchronization = true;
-			this._repo.Store( s.Id, s );
+			session.NeedsSynchronization = true;
+			this._repo.Store( session.Id, session );
 		}
 
 		public void OnGameSessionsReceived(List<GameSessionResponse<T>> gameSessionResponses)
@@ -469,10 +469,10 @@ namespace Evolution.Multiplayer
 		{
 			Debug.Log("Checking for incoming challenges");
 			//Check if we caught any incoming gamesessions
-			foreach ( var g in this._gameSessions )
+			foreach ( var entry in this._gameSessions )
 			{
-				Debug.Log( g );
-				if ( g.Value.Status == SessionStatus.WaitingForAgreement && !g.Value.UserInitiatedChallenge )
+				Debug.Log( entry );
+				if ( entry.Value.Status == SessionStatus.WaitingForAgreement && !entry.Value.UserInitiatedChallenge )
 				{
 					Debug.Log("Sessino is New");
 					//We have a match
@@ -480,7 +480,7 @@ namespace Evolution.Multiplayer
 					{
 						Debug.Log("Firing event");
 						//Listeners should check if this challenge was already shown
-						this._challengeReceived( g.Value );
+						this._challengeReceived( entry.Value );
 					}
 				}
 			}

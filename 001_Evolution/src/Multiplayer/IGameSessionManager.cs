@@ -45,7 +45,7 @@ namespace Evolution.Multiplayer
 		void Synchronize(Action<bool> callBack = null);
 		void Initialize();
 		void Clear();
-		void CacheSession(GameSession<T> s);
+		void CacheSession(GameSession<T> session);
 		/// <summary>
 		/// Takes raw server responses and turns them into sessions.
 		/// </summary>
