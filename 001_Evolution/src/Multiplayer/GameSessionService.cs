@@ -185,8 +185,8 @@ namespace Evolution.Multiplayer
                 var response = JsonConvert.DeserializeObject<WSResponse>(json2);
                 if (response.code == StatusCode.OK)
                 {
-                    var session = JsonConvert.DeserializeObject<GetAllGameSessionsResponse<T>>(JsonConvert.SerializeObject(response.data));
-                    if (callback != null) callback(session.Sessions);
+                    var allSessions = JsonConvert.DeserializeObject<GetAllGameSessionsResponse<T>>(JsonConvert.SerializeObject(response.data));
+                    if (callback != null) callback(allSessions.Sessions);
                 }
                 else
                 {
@@ -208,8 +208,8 @@ namespace Evolution.Multiplayer
                 var response = JsonConvert.DeserializeObject<WSResponse>(json2);
                 if (response.code == StatusCode.OK)
                 {
-                    var session = JsonConvert.DeserializeObject<GetPlayersInVicinityResponse>(JsonConvert.SerializeObject(response.data));
-                    if (callback != null) callback(session);
+                    var playersInVicinity = JsonConvert.DeserializeObject<GetPlayersInVicinityResponse>(JsonConvert.SerializeObject(response.data));
+                    if (callback != null) callback(playersInVicinity);
                 }
                 else
                 {
