@@ -148,14 +148,14 @@ namespace Evolution.Webservice
             {
                 // data arrives as an untyped object, so it is turned back into JSON to read it as
                 // LoginResponse.
-                var temp = JsonConvert.DeserializeObject<Evolution.Webservice.RestModels.LoginResponse>(JsonConvert.SerializeObject(response.data));
-                if (temp != null)
+                var loginResponse = JsonConvert.DeserializeObject<Evolution.Webservice.RestModels.LoginResponse>(JsonConvert.SerializeObject(response.data));
+                if (loginResponse != null)
                 {
-                    Debug.Log("Setting userId: " + temp.UserId);
-                    _sessionId = temp.SessionId;
-                    _email = temp.Email;
-                    _userId = temp.UserId;
-                    _username = temp.Name;
+                    Debug.Log("Setting userId: " + loginResponse.UserId);
+                    _sessionId = loginResponse.SessionId;
+                    _email = loginResponse.Email;
+                    _userId = loginResponse.UserId;
+                    _username = loginResponse.Name;
 
                     // Offset from local clock to server clock, e.g. server 1000, local 990 gives
                     // 10.
