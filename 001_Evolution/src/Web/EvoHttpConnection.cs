@@ -223,10 +223,10 @@ namespace Evolution.Web
                     {
                         // Copying the delegate first avoids a null call if a handler is removed in
                         // between.
-                        var temp = _wrongUserData;
-                        if (temp != null)
+                        var wrongUserData = _wrongUserData;
+                        if (wrongUserData != null)
                         {
-                            temp();
+                            wrongUserData();
                         }
                         if (request.CallBackAction != null) request.CallBackAction(www.text);
                     }
