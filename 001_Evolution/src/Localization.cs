@@ -33,11 +33,11 @@ namespace Evolution
             _texts.Clear();
             // Entries are split at the first "=", so values may contain "="; a line without "=" is
             // logged and skipped.
-            TextReader txr = new StreamReader(stream);
-            string s = null;
-            while ((s = txr.ReadLine()) != null)
+            TextReader reader = new StreamReader(stream);
+            string line = null;
+            while ((line = reader.ReadLine()) != null)
             {
-                var items = s.Split(new string[] { "=" }, 2, StringSplitOptions.None);
+                var items = line.Split(new string[] { "=" }, 2, StringSplitOptions.None);
                 if (items.Length == 2)
                 {
                     // The first occurrence of a key wins, and later duplicates are only logged.
@@ -48,12 +48,12 @@ namespace Evolution
                     }
                     else
                     {
-                        Debug.Log("LanguageDict - Line: " + s + "already in the dictionary!");
+                        Debug.Log("LanguageDict - Line: " + line + "already in the dictionary!");
                     }
                 }
                 else
                 {
-                    Debug.Log("LanguageDict - Line: " + s + " is not valid");
+                    Debug.Log("LanguageDict - Line: " + line + " is not valid");
                 }
             }
 
@@ -62,7 +62,7 @@ namespace Evolution
             action?.Invoke();
 
             // Closing the reader also disposes the stream it wraps.
-            txr.Close();
+            reader.Close();
         }
 
         public string GetText(string key)
