@@ -122,8 +122,8 @@ namespace Evolution.Implementations
 
             using (var stream = new FileStream(path, FileMode.Create))
             {
-                var info = System.Text.Encoding.UTF8.GetBytes(text);
-                stream.Write(info, 0, info.Length);
+                var bytes = System.Text.Encoding.UTF8.GetBytes(text);
+                stream.Write(bytes, 0, bytes.Length);
                 stream.Close();
             }
         }
@@ -138,12 +138,12 @@ namespace Evolution.Implementations
 
             try
             {
-                using (var sw = new StreamReader(path))
+                using (var reader = new StreamReader(path))
                 {
-                    var text = sw.ReadToEnd();
+                    var text = reader.ReadToEnd();
 
                     _values = _serializer.Deserialize<Dictionary<string, Dictionary<string, string>>>(text);
-                    sw.Close();
+                    reader.Close();
                 }
             }
             catch(Exception ex)
