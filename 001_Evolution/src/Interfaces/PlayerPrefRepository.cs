@@ -13,16 +13,16 @@ namespace Evolution.Interfaces
     {
         private readonly string _keyPrefix;
         private Dictionary<int, string> _indices = new Dictionary<int, string>();
-        private readonly string IndexIndex;
+        private readonly string IndexKey;
 
         public PlayerPrefRepository(string id = "KeyValueStore_")
         {
             _keyPrefix = id;
             // Index key is derived from the prefix, so two repositories with the same prefix share
             // items and index.
-            IndexIndex = "Indices" + id;
+            IndexKey = "Indices" + id;
                 
-            var jsonData = PlayerPrefs.GetString(IndexIndex, "");
+            var jsonData = PlayerPrefs.GetString(IndexKey, "");
             // An empty or missing index deserializes to null and leaves the empty dictionary in
             // place.
             var keyVals = JsonConvert.DeserializeObject<Dictionary<int, string>>(jsonData);
@@ -31,7 +31,7 @@ namespace Evolution.Interfaces
 
         public IEnumerable<T> GetAll()
         {
-            var del = new List<int>();
+            var idsToRemove = new List<int>();
             var items = new List<T>();
 
             foreach (var valuePair in _indices)
@@ -40,14 +40,14 @@ namespace Evolution.Interfaces
                 var t = JsonConvert.DeserializeObject<T>(jsonData);
                 if (t == null)
                 {
-                    del.Add(valuePair.Key);
+                    idsToRemove.Add(valuePair.Key);
                     continue;
                 }
 
                 items.Add(t);
             }
 
-            foreach (var index in del)
+            foreach (var index in idsToRemove)
             {
                 Remove(index);
             }
@@ -91,7 +91,7 @@ namespace Evolution.Interfaces
             }
 
             _indices = new Dictionary<int, string>();
-            PlayerPrefs.DeleteKey(IndexIndex);
+            PlayerPrefs.DeleteKey(IndexKey);
             PlayerPrefs.Save();
         }
 
@@ -110,7 +110,7 @@ namespace Evolution.Interfaces
 
         private void StoreIndices()
         {
-            PlayerPrefs.SetString(IndexIndex, JsonConvert.SerializeObject(_indices));
+            PlayerPrefs.SetString(IndexKey, JsonConvert.SerializeObject(_indices));
         }
     }
 }
