@@ -9,7 +9,7 @@ namespace Evolution.Interfaces
     /// </summary>
     public class PlayerPrefRepositoryS<T> : IRepository<T>
     {
-        private readonly string _indexIndex;
+        private readonly string _indexKey;
         private readonly string _keyPrefix;
         private readonly ISerializer _serializer;
         private Dictionary<int, string> _indices = new Dictionary<int, string>();
@@ -24,8 +24,8 @@ namespace Evolution.Interfaces
 
             // The index has its own key. A missing key reads as an empty string, which Json.NET
             // turns into null, so the index stays empty.
-            _indexIndex = "Indices" + id;
-            var indexString = PlayerPrefs.GetString(_indexIndex, "");
+            _indexKey = "Indices" + id;
+            var indexString = PlayerPrefs.GetString(_indexKey, "");
             var indices = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<int, string>>(indexString);
 
             if (indices != null)
@@ -50,7 +50,7 @@ namespace Evolution.Interfaces
 
         private void StoreIndices()
         {
-            PlayerPrefs.SetString(_indexIndex, Newtonsoft.Json.JsonConvert.SerializeObject(_indices));
+            PlayerPrefs.SetString(_indexKey, Newtonsoft.Json.JsonConvert.SerializeObject(_indices));
         }
 
         public T Remove(int id)
@@ -134,7 +134,7 @@ namespace Evolution.Interfaces
             }
 
             _indices = new Dictionary<int, string>();
-            PlayerPrefs.DeleteKey(_indexIndex);
+            PlayerPrefs.DeleteKey(_indexKey);
             PlayerPrefs.Save();
         }
     }
