@@ -15,12 +15,12 @@ namespace Evolution.Interfaces
         private Dictionary<int, string> _indices = new Dictionary<int, string>();
         private readonly string IndexKey;
 
-        public PlayerPrefRepository(string id = "KeyValueStore_")
+        public PlayerPrefRepository(string keyPrefix = "KeyValueStore_")
         {
-            _keyPrefix = id;
+            _keyPrefix = keyPrefix;
             // Index key is derived from the prefix, so two repositories with the same prefix share
             // items and index.
-            IndexKey = "Indices" + id;
+            IndexKey = "Indices" + keyPrefix;
                 
             var jsonData = PlayerPrefs.GetString(IndexKey, "");
             // An empty or missing index deserializes to null and leaves the empty dictionary in

@@ -14,9 +14,9 @@ namespace Evolution.Interfaces
         private readonly ISerializer _serializer;
         private Dictionary<int, string> _indices = new Dictionary<int, string>();
 
-        public PlayerPrefRepositoryS(string id = "KeyValueStore_", ISerializer serializer = null)
+        public PlayerPrefRepositoryS(string keyPrefix = "KeyValueStore_", ISerializer serializer = null)
         {
-            _keyPrefix = id;
+            _keyPrefix = keyPrefix;
             _serializer = serializer;
 
             if (_serializer == null)
@@ -24,7 +24,7 @@ namespace Evolution.Interfaces
 
             // The index has its own key. A missing key reads as an empty string, which Json.NET
             // turns into null, so the index stays empty.
-            _indexKey = "Indices" + id;
+            _indexKey = "Indices" + keyPrefix;
             var indexString = PlayerPrefs.GetString(_indexKey, "");
             var indices = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<int, string>>(indexString);
 
