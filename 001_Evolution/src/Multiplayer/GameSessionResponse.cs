@@ -1,6 +1,0 @@
-using Evolution.Webservice.Consumers;
-using UnityEngine;
-
-namespace Evolution.Multiplayer
-{
-}
