@@ -28,8 +28,8 @@ public class BestCategoryPieChartView : MonoBehaviour, IViewModel<DistrictCatego
             }
             // With 30 of 40 correct the segments are 0.75 and 0.25, and CenterText is "75 %" or
             // similar, depending on culture.
-            var correctPercentage = (float)value.TotalCorrect /(float)value.MaxCorrect;
-            var incorrectPercentage = (float) (value.MaxCorrect - value.TotalCorrect) / (float) value.MaxCorrect;
+            var correctPercentage = (float)value.TotalCorrect /value.MaxCorrect;
+            var incorrectPercentage = (float) (value.MaxCorrect - value.TotalCorrect) / value.MaxCorrect;
             PieChart.AddSegment(new PieChartSegment(correctPercentage, CorrectColor));
             PieChart.AddSegment(new PieChartSegment(incorrectPercentage, IncorrectColor));
             Location = value.Location;

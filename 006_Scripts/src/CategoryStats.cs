@@ -53,6 +53,6 @@ public class CategoryStats
             return 0f;
         }
 
-        return ((float) count / (float) total);
+        return ((float) count / total);
     }
 }
